@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base type for in-game objects; it adds no members.
+/// </summary>
+public class IngameObject  : MonoBehaviour
+{
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TacticUI : LobbyUI 
+{
+    public TacticsGrid tacticsGrid;
+
+    public UILabel helpLabel;
+    public UISprite helpBackPanel;
+
+    public override void ShowUI()
+    {
+        gameObject.SetActive(true);
+
+        List<TacticsObjectData> list = new List<TacticsObjectData>();
+        // One entry per enum value from energyCharge up to, not including, total; new tactics must
+        // sit inside that range.
+        for (TacticsObjectData.TacticsType i = TacticsObjectData.TacticsType.energyCharge; i < TacticsObjectData.TacticsType.total; i++)
+        {
+            list.Add(new TacticsObjectData(i));
+        }
+        tacticsGrid.UpdateList(list, 0, false);
+
+        helpLabel.text = LangPack.Get("Tactic_HelpMessage");
+        // Backing width follows the rendered text plus eight font sizes of padding, so it must run
+        // after the text is set.
+        helpBackPanel.width = Mathf.RoundToInt(helpLabel.printedSize.x + helpLabel.fontSize * 8);
+    }
+    
+    public override void HideUI()
+    {
+        gameObject.SetActive(false);
+    }
+
+    public override void Refresh()
+    {
+        tacticsGrid.Refresh(-1);
+    }
+}

@@ -1,0 +1,183 @@
+using UnityEngine;
+
+public class TimerUI : MonoBehaviour
+{
+    public UILabel hourLabel;
+    public UILabel minuteLabel;
+    public UILabel secondLabel;
+    public UILabel msLabel;
+
+    private float prevValue;
+    private float currentValue;
+    private float nextValue;
+    public float CurrentValue { get { return currentValue; } }
+    public float NextValue { get { return nextValue; } }
+
+    private bool m_isChangeValue;
+    public bool IsChangeValue { get { return m_isChangeValue; } }
+    private float m_gameFinissIncreaseNumberAnimationTime = 0.7f;
+    private float m_gameFinissIncreaseNumberAnimationTimer = 0;
+    public float GameFinissIncreaseNumberAnimationTime { get { return m_gameFinissIncreaseNumberAnimationTime; } set { m_gameFinissIncreaseNumberAnimationTime = value; } }
+
+    private float m_prefixPlaySpeed = 1f;
+    public float PrefixPlaySpeed { set { m_prefixPlaySpeed = value; } }
+
+    private bool m_isPlaying = false;
+    public bool IsPlaying { get { return m_isPlaying; } }
+
+    /// <summary>
+    /// Eases currentValue from prevValue to nextValue over the animation time, scaled by play
+    /// speed. The first frame only starts the timer without redrawing. Once the time elapses, the
+    /// value snaps to nextValue and playback stops.
+    /// </summary>
+    public void Update()
+    {
+        if (m_isPlaying)
+        {
+            if (m_isChangeValue)
+            {
+                if (m_gameFinissIncreaseNumberAnimationTimer == 0f)
+                {
+                    m_gameFinissIncreaseNumberAnimationTimer += Time.deltaTime * m_prefixPlaySpeed;
+                }
+                else if (m_gameFinissIncreaseNumberAnimationTimer < m_gameFinissIncreaseNumberAnimationTime)
+                {
+                    m_gameFinissIncreaseNumberAnimationTimer += Time.deltaTime * m_prefixPlaySpeed;
+                    float percent = m_gameFinissIncreaseNumberAnimationTimer / m_gameFinissIncreaseNumberAnimationTime;
+
+                    if (percent > 1)
+                    {
+                        percent = 1;
+                    }
+
+                    currentValue = prevValue + ((nextValue - prevValue) * percent);
+                    setTimerUI();
+                }
+                else
+                {
+                    currentValue = nextValue;
+                    setTimerUI();
+                    m_isChangeValue = false;
+                    m_isPlaying = false;
+                }
+            }
+        }
+    }
+
+    public void Play()
+    {
+        if (m_isChangeValue)
+        {
+            m_isPlaying = true;
+            gameObject.SetActive(true);
+        }
+    }
+
+    public void Stop()
+    {
+        m_isPlaying = false;
+    }
+    
+    /// <summary>
+    /// Sets the value instantly with no animation, and leaves prevValue at the old value.
+    /// </summary>
+    public void setTimerUI(float timer)
+    {
+        nextValue = timer;
+        prevValue = currentValue;
+
+        currentValue = nextValue;
+
+        setTimerUI();
+    }
+
+    public void ChangeTimer(float value)
+    {
+
+        // Skips starting an animation when the target equals the value already shown or already
+        // being animated to; it only redraws.
+        if ((!m_isChangeValue && currentValue == value) ||
+            (m_isChangeValue && nextValue == value))
+        {
+            setTimerUI();
+            return;
+        }
+
+
+        nextValue = value;
+        prevValue = currentValue;
+        m_isChangeValue = true;
+        m_gameFinissIncreaseNumberAnimationTimer = 0f;
+        m_isPlaying = true;
+
+        
+    }
+
+    /// <summary>
+    /// Same as ChangeTimer(value), but also replaces the animation duration for this and later
+    /// changes.
+    /// </summary>
+    public void ChangeTimer(float value, float time)
+    {
+        if ((!m_isChangeValue && currentValue == value) ||
+            (m_isChangeValue && nextValue == value))
+        {
+            setTimerUI();
+            return;
+        }
+
+        nextValue = value;
+        prevValue = currentValue;
+        m_isChangeValue = true;
+        m_gameFinissIncreaseNumberAnimationTimer = 0f;
+        m_gameFinissIncreaseNumberAnimationTime = time;
+        m_isPlaying = true;
+    }
+    public void SetAnimationTime(float time)
+    {
+        m_gameFinissIncreaseNumberAnimationTime = time;
+    }
+    public void ResetText()
+    {
+        prevValue = 0f;
+        currentValue = 0f;
+        setTimerUI();
+        m_isChangeValue = false;
+    }
+
+    /// <summary>
+    /// Treats currentValue as seconds. Each label gets the remainder after the larger units, for
+    /// example 3725.5 gives 01 02 05 50. If the hour label is absent, hours roll into minutes.
+    /// msLabel shows hundredths, not milliseconds.
+    /// </summary>
+    public void setTimerUI()
+    {
+        int collecCount = (int)Mathf.FloorToInt(currentValue);
+
+        int collecHour = 0, collecMinute = 0, collecSecond = 0, collecMillieSecond = 0;
+
+        if (hourLabel != null)
+        {
+            collecHour = (int)Mathf.FloorToInt((collecCount / 60) / 60);
+            hourLabel.text = string.Format(@"{0:d2}", collecHour);
+        }
+
+        if (minuteLabel != null)
+        {
+            collecMinute = (int)Mathf.FloorToInt((collecCount - collecHour * 60 * 60) / 60);
+            minuteLabel.text = string.Format(@"{0:d2}", collecMinute);
+        }
+
+        if (secondLabel != null)
+        {
+            collecSecond = (int)Mathf.FloorToInt(collecCount - collecHour * 60 * 60 - collecMinute * 60);
+            secondLabel.text = string.Format(@"{0:d2}", collecSecond);
+        }
+
+        if (msLabel != null)
+        {
+            collecMillieSecond = (int)Mathf.FloorToInt(currentValue * 100) % 100;
+            msLabel.text = string.Format(@"{0:d2}", collecMillieSecond);
+        }
+    }
+}
