@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System;
-using TELREMEX;
 
 public class CollectUI : UI_Singleton<CollectUI> {
 

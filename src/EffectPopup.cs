@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// Single shared pop-up that plays queued animated banners one after another, then destroys itself.

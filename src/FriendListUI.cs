@@ -1,6 +1,5 @@
 using UnityEngine;
 using Facebook;
-using WP8Native;
 
 public class FriendListUI : LobbyUI {
 	public FriendViewUI friendViewUI;

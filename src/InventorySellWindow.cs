@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
-using JSON;
 
 /// <summary>
 /// Sell panel: its grid shows only the units picked for sale, and it sells them all in one server

@@ -3,6 +3,6 @@ using System;
 /// <summary>
 /// Common base for everything shown in a list grid.
 /// </summary>
-public abstract class ListDataBase : Nullable
+public abstract class ListDataBase
 {
 }

@@ -1,12 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using ProjectDTO;
 using System.Collections.Generic;
-using DorlaDex;
-using LightWeight;
-using LockstepServerDotNet;
 using System.Linq;
-using UI;
 
 /// <summary>
 /// Shows one pop-up from popupUIArray at a time; the array is indexed by PopupType, so its order

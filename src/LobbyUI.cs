@@ -1,6 +1,4 @@
 using UnityEngine;
-using ProjectDTO;
-using DorlaDex;
 
 /// <summary>
 /// Base for lobby pop-ups; the empty virtuals let each subclass override only the overloads it

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityEngine.UI;
 
 public class Manager4Game : SA_Singleton<Manager4Game>
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using DaltaRa;
 using SGuard;
 
 public class User {

@@ -1,0 +1,63 @@
+// Stand-in for NGUI (outside code): UICamera, the UI event camera. It holds the input switches the game
+// turns on and off; the host's Click delivers what a tap on an object does.
+using System.Collections.Generic;
+using UnityEngine;
+
+[RequireComponent(typeof(Camera))]
+public class UICamera : MonoBehaviour
+{
+    public static List<UICamera> list = new List<UICamera>();
+
+    /// <summary>The camera of the last event (and, before any, of the first UI camera).</summary>
+    public static Camera currentCamera;
+
+    public bool useMouse = true;
+    public bool useTouch = true;
+    public bool useKeyboard = true;
+    public bool useController = true;
+
+    public Camera cachedCamera { get { return GetComponent<Camera>(); } }
+
+    /// <summary>The camera of the first enabled UI camera.</summary>
+    public static Camera mainCamera
+    {
+        get
+        {
+            foreach (UICamera c in list)
+                if (c != null && c.isActiveAndEnabled) return c.cachedCamera;
+            return null;
+        }
+    }
+
+    void Awake()
+    {
+        list.Add(this);
+        if (currentCamera == null) currentCamera = cachedCamera;
+    }
+
+    void OnDestroy() { list.Remove(this); }
+
+    /// <summary>
+    /// A tap on go: OnPress(true), OnPress(false) and OnClick sent to its scripts, as NGUI does. Nothing is
+    /// sent to an inactive object, to one whose UIButton is disabled, or while every UI camera has touch
+    /// input off (the game blocks input so during scene changes). Returns whether the tap was delivered.
+    /// </summary>
+    public static bool Click(GameObject go)
+    {
+        if (go == null || !go.activeInHierarchy) return false;
+        UIButton button = go.GetComponent<UIButton>();
+        if (button != null && !button.takesTaps) return false;
+        UICamera handler = null;
+        foreach (UICamera c in list)
+        {
+            if (c == null || !c.isActiveAndEnabled || !c.useTouch) continue;
+            if (handler == null || go.transform.IsChildOf(c.transform.root)) handler = c;
+        }
+        if (handler == null && list.Exists(c => c != null && c.isActiveAndEnabled)) return false;
+        if (handler != null) currentCamera = handler.cachedCamera;
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        return true;
+    }
+}
