@@ -85,9 +85,8 @@ public class Achievement : Entity
     }
 
     /// <summary>
-    /// Throws if achievementData is null. Each loop step adds the current grade's target, not the
-    /// target of step i. The loop runs min(grade + 1, reward count) times, and zero times for a
-    /// negative grade.
+    /// Throws if achievementData is null. Sums the targets of grades 0 to grade. The loop runs
+    /// min(grade + 1, reward count) times, and zero times for a negative grade.
     /// </summary>
     public int totalTargetValue() {
 
@@ -96,7 +95,7 @@ public class Achievement : Entity
             if(grade < 0 || grade < i){
                 break;
             }
-            total += achievementData.targetValues(grade);
+            total += achievementData.targetValues(i);
         }
         return total;
     }
@@ -202,7 +201,7 @@ public class Achievement : Entity
 
                 if (success)
                 {
-                    SendLog.LogType logType = SendLog.LogType.ACHIEVEMENT_ACCEPT_SUCCESS;
+                    SendLog.LogType logType = SendLog.LogType.AchievementAccept;
                     Dictionary<string, string> param = new Dictionary<string, string>();
                     param.Add("achievementType", achievement.achievementId.ToString());
                     param.Add("achievementGrade", achievement.grade.ToString());

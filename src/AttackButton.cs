@@ -82,7 +82,7 @@ public class AttackButton : MonoBehaviour {
 
 	private void _CheckCoolTIme()
 	{
-		if ( m_playerBaseCamp.currentState == BaseCampObject.STATE.SHOOT )
+		if ( m_playerBaseCamp.currentState == FSM_STATE.FSM_STATE_ID_ATTACK )
 		{
 			if ( !m_isCoolTime )
 			{

@@ -305,7 +305,7 @@ public class AutoRespawnControler : MonoBehaviour
 
                     // A blizzard or other sub-state effect is showing, so remember to put it back
                     // once the warning ends.
-                    if (StageManager.Instance.currentSubState != StageManager.StageSubState.Normal)
+                    if (StageManager.Instance.currentSubState != StageManager.StageSubState.None)
                     {
                         m_isOtherScreeneffect = true;
                     }
@@ -316,7 +316,7 @@ public class AutoRespawnControler : MonoBehaviour
                 {
                     if (m_isWarning == true)
                     {
-                        if (StageManager.Instance.currentSubState == StageManager.StageSubState.Normal)
+                        if (StageManager.Instance.currentSubState == StageManager.StageSubState.None)
                         {
                             IngameUIManager.Instance.inGameScreenEffect.StopScreenEffect();
                         }

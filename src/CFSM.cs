@@ -68,7 +68,7 @@ public abstract class CFSM {
         }
     }
 
-    public static void SendFSMMessage(TObject tObject, FSM_INPUT nInputID, float stateTotalTime, object param = null)
+    public static void SendFSMMessage(TObject tObject, FSM_INPUT nInputID, float stateTotalTime = 0, object param = null)
     {
         if(tObject != null)
         {

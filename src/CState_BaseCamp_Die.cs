@@ -6,7 +6,7 @@ public class CState_BaseCamp_Die : CState_BaseCamp_Base {
     /// When the player's camp dies, the stage is lost. When any other camp dies, the stage is won.
     /// </summary>
     public override void OnEnd() {
-        if (ownerBaseCamp.currentCamp == CAMP_TYPE.CAMP_PLAYER) {
+        if (ownerBaseCamp.currentCamp == TObject.CampType.Player) {
             StageManager.Instance.Lose();
         }
         else {

@@ -36,8 +36,8 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 			SoundManager.instance.PlaySound(SoundManager.SoundType.character, ownerMissilePort.attackVoice.ToString());
 		}
 		// Animation events drive the attack. THROW launches a thrown weapon at the target, or, for
-		// healers, at the nearest recovery target in range and otherwise at the owning tower. SHOW
-		// displays the weapon at that same target.
+		// healers, at the nearest recovery target in range and otherwise at the owning tower. HIT
+		// applies the hit, and SHOW displays the weapon at that same target.
 		modelAnimationManager.EventTrigger = delegate(string eventName, int param) {
 			if(eventName == StringList.THROW) {
 				attackEffect = null;
@@ -59,7 +59,7 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 						ownerMissilePort.GetCurrentWeapon().ThrowWeapon(__target);
 					}
 				}
-			}else if(eventName == StringList.THROW) {
+			}else if(eventName == StringList.HIT) {
 				attackEffect = null;
 				if(ownerMissilePort.attackType != UnitData.AttackType.Heal){
 					if(ownerMissilePort.AvailableAttack()) {
@@ -95,9 +95,9 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 			modelAnimationManager.EndEventTrigger = null;
 			SetStateStep(STATE_STEP.STATE_STEP_END);
 		};
-		// Fast weapons hit immediately on entering the state instead of waiting for an animation
+		// Effect weapons hit immediately on entering the state instead of waiting for an animation
 		// event.
-		if(ownerMissilePort.GetCurrentWeapon() != null && ownerMissilePort.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Fast) {
+		if(ownerMissilePort.GetCurrentWeapon() != null && ownerMissilePort.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Effect) {
 			if(ownerMissilePort.attackType != UnitData.AttackType.Heal){
 				__target = ownerMissilePort.targetObject;
 			}else{

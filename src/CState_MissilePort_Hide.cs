@@ -9,7 +9,7 @@ public class CState_MissilePort_Hide : CState_MissilePort_Base {
 	public override void OnEnd ()
 	{
 		if(!isHide) {
-			ownerMissilePort.HideMissilePort();
+			ownerMissilePort.HideObject();
 			isHide = true;
 		}
 	}
@@ -19,8 +19,8 @@ public class CState_MissilePort_Hide : CState_MissilePort_Base {
 		m_stateTimer = 0f;
 		m_stateTime = ownerFSM.ownerObject.currFSMMsg.m_stateTotalTime;
 		isHide = false;
-		// The reverse animation plays as the port hides, and its end event triggers
-		// HideMissilePort.
+		// The reverse animation plays as the port hides, and its end event hides the port
+		// object.
 		modelAnimationManager.CrossFadeAuto(StringList.REVERSE, false, 1f);
 		modelAnimationManager.EndEventTrigger = delegate() {
 			modelAnimationManager.EndEventTrigger = null;

@@ -238,11 +238,11 @@ public class CState_Unit_Attack : CState_Unit_Base
 				}
 			}
 			vector = target.cachedTransform.position;
-			if (this.ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Collider)
+			if (this.ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Effect)
 			{
 				if (this.ownerUnit.currentCamp == TObject.CampType.Player)
 				{
-					// Collider hits are clamped to the unit's reach on the side it faces. Player
+					// Effect hits are clamped to the unit's reach on the side it faces. Player
 					// units reach rightXPos + attackRange; enemy units reach leftXPos -
 					// attackRange.
 					vector.x = UnityEngine.Mathf.Min(this.ownerUnit.rightXPos + this.ownerUnit.unitObjData.attackRange, vector.x);

@@ -253,9 +253,9 @@ public class CState_Unit_SpecialAttack : CState_Unit_Base
 				}
 			}
 			Vector3 vector = targetObject.cachedTransform.position;
-			// Bullets stop at attack range past the unit's front edge: a player unit at rightXPos
+			// Effect hits stop at attack range past the unit's front edge: a player unit at rightXPos
 			// 10 with range 5 hits no farther than x 15; an enemy is clamped on the left side.
-			if (this.ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Bullets)
+			if (this.ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Effect)
 			{
 				if (this.ownerUnit.currentCamp == TObject.CampType.Player)
 				{

@@ -220,7 +220,7 @@ public class CollectUnitItemObject : LobbyUI
             SoundManager.instance.PlaySound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_scout.ToString());
             // Clicking the unit already selected only plays the sound.
             if (!m_select)
-                m_CollectUnitScrollWindow.SelectMainUnit(m_CollectUnitItem);
+                m_CollectUnitScrollWindow.SelectMainUnit(m_CollectUnitItem, true, true);
         }
     }
 }

@@ -298,7 +298,7 @@ public class EarthKeeperPopupUI : MonoBehaviour {
     public static void ShowServicePopup(Transform parent, Action okAction) {
         // Korean language picks the _RUS prefab; every other language picks _ENG.
         PopupType popupType = PopupType.ServicePopup_RUS;
-        if(LangPack.langType != LangPack.Type.KOR) {
+        if(LangPack.langType != LangPack.LangType.KOR) {
             popupType = PopupType.ServicePopup_ENG;
         }
 

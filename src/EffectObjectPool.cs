@@ -182,12 +182,12 @@ public class EffectObjectPool : MonoBehaviour {
             } else {
                 // The fixed offset is mirrored on x when the owner faces LEFT. z is pushed to -100
                 // relative to the owner.
-                unit.cachedTransform.position = new Vector3(owner.cachedTransform.position.x + (unit.fixedPosition.x * (owner.currentMoveDir == TObject.eMoveDir.LEFT ? -1 : 1)), owner.cachedTransform.position.y + unit.fixedPosition.y, owner.cachedTransform.position.z + -100f);
+                unit.cachedTransform.position = new Vector3(owner.cachedTransform.position.x + (unit.fixedPosition.x * (owner.currentMoveDir == TObject.MoveDir.Left ? -1 : 1)), owner.cachedTransform.position.y + unit.fixedPosition.y, owner.cachedTransform.position.z + -100f);
             }
 
             if (unit.isFixedRotate) {
                 // Facing LEFT negates all three Euler components.
-                unit.cachedTransform.localRotation = Quaternion.Euler(unit.fixedRotate * (owner.currentMoveDir == TObject.eMoveDir.LEFT ? -1 : 1));
+                unit.cachedTransform.localRotation = Quaternion.Euler(unit.fixedRotate * (owner.currentMoveDir == TObject.MoveDir.Left ? -1 : 1));
             }
         }
         return unit;

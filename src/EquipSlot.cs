@@ -564,7 +564,7 @@ public class EquipSlot : Entity {
                     int status = data.GetInt( "status" );
 
                     ProductData productData = ProductTable.GetProductData( productId );
-                    int logID = (int)SendLog.LogType.BuyPussleCutFromWealth;
+                    int logID = (int)SendLog.LogType.BuyProduct;
                     var dictLogs = new Dictionary<string, string>();
                     dictLogs.Add( "productID", productData.id.ToString() );
                     dictLogs.Add( "productType", productData.productType.ToString() );
@@ -615,7 +615,7 @@ public class EquipSlot : Entity {
                     // Store purchases log the store's currency code and local price instead of the
                     // table values.
                     if( productData.priceType == Wealth.WealthType.market ) {
-                        logID = (int)SendLog.LogType.BuyPussleCutFromMarket;
+                        logID = (int)SendLog.LogType.Purchase;
                         var productInfo = BillingManager.GetProductDetailInfo( productData.data );
                         dictLogs = new Dictionary<string, string>();
                         dictLogs.Add( "productID", productData.id.ToString() );
@@ -624,7 +624,7 @@ public class EquipSlot : Entity {
                         dictLogs.Add( "priceType", productInfo.priceCurrencyCode );
                         dictLogs.Add( "price", productInfo.price.ToString() );
                     } else {
-                        logID = (int)SendLog.LogType.BuyPussleCutFromWealth;
+                        logID = (int)SendLog.LogType.BuyProduct;
                         dictLogs = new Dictionary<string, string>();
                         dictLogs.Add( "productID", productData.id.ToString() );
                         dictLogs.Add( "productType", productData.productType.ToString() );

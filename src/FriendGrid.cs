@@ -10,7 +10,7 @@ public class FriendGrid : ListGridBase
 
     public GameObject scrollObj;
 
-    public void UpdateList(List<User.FriendInfo> friendItemList, int index, bool refresh)
+    public void UpdateList(List<User.FriendInfo> friendItemList, int index = -1, bool refresh = false)
     {
         if (friendItems == null)
         {

@@ -33,6 +33,7 @@ public class IngameUIManager : MonoBehaviour {
 	void Awake() 
 	{
 		s_instance = this;
+		UIMessageManager.AddReceiver(OnUIMessage);
 
 		float barHeight = 0f;
 		float barWidth = 0f;
@@ -72,6 +73,7 @@ public class IngameUIManager : MonoBehaviour {
 	
 	void OnDestroy()
 	{
+		UIMessageManager.RemoveReceiver(OnUIMessage);
 		s_instance = null;
 	}
 	
@@ -193,6 +195,74 @@ public class IngameUIManager : MonoBehaviour {
 	
 	public void ShowResultScreen() {
 		resuleScreen.SetUI();
+	}
+
+	/// <summary>
+	/// The battle's UI messages: pause and resume, leaving the stage, the unit buttons, the item
+	/// and summon buttons, and sending the result.
+	/// </summary>
+	void OnUIMessage(UIMessageID messageID, object[] param)
+	{
+		switch (messageID) {
+			case UIMessageID.OnClickPause:
+				// The pause button and resume both send it: it toggles play and pause.
+				if (StageManager.Instance.currentState == StageManager.StageState.Play) {
+					StageManager.Instance.ChangeStageState(StageManager.StageState.Pause);
+					SetPause(true);
+				}
+				else if (StageManager.Instance.currentState == StageManager.StageState.Pause) {
+					StageManager.Instance.ChangeStageState(StageManager.StageState.Play);
+					SetPause(false);
+				}
+				break;
+			case UIMessageID.OnClickExit:
+				SceneManager.LoadLobbySceneToWorldMap();
+				break;
+			case UIMessageID.OnClickCreateButton:
+				// param: the index of the unit slot.
+				ObjectManager.Instance.playerBaseCamp.RespawnUnit((int)param[0]);
+				break;
+			case UIMessageID.OnClickSummon:
+				ObjectManager.Instance.SummonUnit(ObjectManager.Instance.playerBaseCamp);
+				break;
+			case UIMessageID.OnClickItemUse:
+			{
+				// param: the equipped item; it hits the enemy's side, and is kept for the result.
+				Item item = (Item)param[0];
+				StageManager.Instance.useItemId.Add(item.itemId);
+				switch ((ItemObject.ItemType)item.itemId) {
+					case ItemObject.ItemType.FireBall:
+						SoundManager.instance.PlaySound(SoundManager.SoundType.ingame, SoundManager.ingameSoundName.item_fireball_1.ToString(), false);
+						ObjectManager.Instance.ShowFireBall(TObject.CampType.Player);
+						break;
+					case ItemObject.ItemType.StopTime:
+						SoundManager.instance.PlaySound(SoundManager.SoundType.ingame, SoundManager.ingameSoundName.item_stoptime.ToString(), false);
+						StageManager.Instance.ChangeSubState(StageManager.StageSubState.PlayerBlizzard, item.itemData.value);
+						break;
+					case ItemObject.ItemType.Nuclear:
+						SoundManager.instance.PlaySound(SoundManager.SoundType.ingame, SoundManager.ingameSoundName.item_nuclear_1.ToString(), false);
+						ObjectManager.Instance.ShowNuclear();
+						break;
+					case ItemObject.ItemType.AttackAura:
+						StageManager.Instance.ChangeSubState(StageManager.StageSubState.PlayerAttackAura, item.itemData.value);
+						break;
+					case ItemObject.ItemType.DefenseAura:
+						StageManager.Instance.ChangeSubState(StageManager.StageSubState.PlayerDefenceAura, item.itemData.value);
+						break;
+					case ItemObject.ItemType.WindStorm:
+						SoundManager.instance.PlaySound(SoundManager.SoundType.ingame, SoundManager.ingameSoundName.item_windstorm.ToString(), false);
+						ObjectManager.Instance.ShowWindStorm(TObject.CampType.Enemy);
+						break;
+				}
+				break;
+			}
+			case UIMessageID.SendResult:
+				// The bonus NPC counts as a success when it is still alive at the win; the clear time
+				// is the player's base camp's active time in milliseconds.
+				User.GameEnd(StageManager.Instance.isWin, StageManager.Instance.captureCount, StageManager.Instance.useItemId.ToArray(),
+					StageManager.Instance.isWin && ObjectManager.Instance.isNpcLive, (long)(ObjectManager.Instance.playerBaseCamp.activeTimer * 1000));
+				break;
+		}
 	}
 	
 	

@@ -40,7 +40,7 @@ public class InventoryGrid : ListGridBase
     public int rowCount = 3;
     public int lineCount = 2;
 
-    public void UpdateList(List<ListDataBase> inventoryList, int index, bool refresh)
+    public void UpdateList(List<ListDataBase> inventoryList, int index = -1, bool refresh = false)
     {
         if (inventoryItems == null)
         {

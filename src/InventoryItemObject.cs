@@ -200,7 +200,7 @@ public class InventoryItemObject : LobbyUI
         {
             // Main and sub-slot filters ignore taps on the already-selected unit; the sell filter
             // toggles the sell mark.
-            if (m_inventoryScrollWindow.currentFilterType == InventoryScrollWindow.FilterType.Main)
+            if (m_inventoryScrollWindow.currentFilterType == InventoryScrollWindow.FilterType.None)
             {
                 SoundManager.instance.PlaySound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_scout.ToString());
                 if (!m_select)

@@ -111,6 +111,33 @@ public class InventoryScrollWindow : LobbyUI
         }
     }
 
+    void OnEnable()
+    {
+        UIMessageManager.AddReceiver(OnUIMessage);
+    }
+
+    void OnDisable()
+    {
+        UIMessageManager.RemoveReceiver(OnUIMessage);
+    }
+
+    /// <summary>
+    /// A tapped unit (param: the unit) becomes the main or the sub selection, and the list redraws
+    /// its marks.
+    /// </summary>
+    void OnUIMessage(UIMessageID messageID, object[] param)
+    {
+        switch (messageID)
+        {
+            case UIMessageID.MyRoomChangeMainSlot:
+                SelectMainUnit((Unit)param[0], true, true);
+                break;
+            case UIMessageID.MyRoomChangeSubSlot:
+                SelectSubUnit((Unit)param[0], true, true);
+                break;
+        }
+    }
+
     public override void ShowUI()
     {
         base.ShowUI();
@@ -221,7 +248,7 @@ public class InventoryScrollWindow : LobbyUI
     }
 
     /// <summary>
-    /// Builds a new list on each call. Every filter skips units whose unitGroup is not None, and
+    /// Builds a new list on each call. Every filter skips units whose unitGroup is not Player, and
     /// Equip, Fusion and Sell also skip equipped units.
     /// </summary>
     public virtual List<ListDataBase> GetShowInventoryItem()
@@ -233,7 +260,7 @@ public class InventoryScrollWindow : LobbyUI
             case FilterType.Equip:
                 foreach (Unit unit in User.myInfo.hasUnits.Values)
                 {
-                    if (User.myInfo.equipSlot.CheckUnitEquip(unit) == false && unit.unitGroup == Unit.UnitGroup.None)
+                    if (User.myInfo.equipSlot.CheckUnitEquip(unit) == false && unit.unitGroup == Unit.UnitGroup.Player)
                     {
                         showingList.Add(unit);
                     }
@@ -248,7 +275,7 @@ public class InventoryScrollWindow : LobbyUI
             case FilterType.Sell:
                 foreach (Unit unit in User.myInfo.hasUnits.Values)
                 {
-                    if (User.myInfo.equipSlot.CheckUnitEquip(unit) == false && unit.unitGroup == Unit.UnitGroup.None)
+                    if (User.myInfo.equipSlot.CheckUnitEquip(unit) == false && unit.unitGroup == Unit.UnitGroup.Player)
                     {
                         showingList.Add(unit);
                     }
@@ -262,7 +289,7 @@ public class InventoryScrollWindow : LobbyUI
                 {
                     foreach (Unit unit in User.myInfo.hasUnits.Values)
                     {
-                        if (User.myInfo.equipSlot.CheckUnitEquip(unit) == false && unit.unitGroup == Unit.UnitGroup.None && unit.GetGrade() == m_mainSelectUnit.GetGrade() && unit.isMaxLevel == true)
+                        if (User.myInfo.equipSlot.CheckUnitEquip(unit) == false && unit.unitGroup == Unit.UnitGroup.Player && unit.GetGrade() == m_mainSelectUnit.GetGrade() && unit.isMaxLevel == true)
                         {
                             showingList.Add(unit);
                         }
@@ -277,7 +304,7 @@ public class InventoryScrollWindow : LobbyUI
             default:
                 foreach (Unit unit in User.myInfo.hasUnits.Values)
                 {
-                    if (unit.unitGroup == Unit.UnitGroup.None)
+                    if (unit.unitGroup == Unit.UnitGroup.Player)
                     {
                         showingList.Add(unit);
                     }
@@ -380,7 +407,7 @@ public class InventoryScrollWindow : LobbyUI
     public enum FilterType
     {
         /// <summary>
-        /// None is the default filter and lists every ungrouped unit, including equipped ones.
+        /// None is the default filter and lists every player unit, including equipped ones.
         /// </summary>
         None,
         Equip,

@@ -26,6 +26,33 @@ public class InventorySellWindow : InventoryScrollWindow
     }
 
     /// <summary>
+    /// Replaces the base window's OnEnable, so the sell window takes the sell messages and not the
+    /// main and sub selection.
+    /// </summary>
+    void OnEnable()
+    {
+        UIMessageManager.AddReceiver(OnUIMessage);
+    }
+
+    void OnDisable()
+    {
+        UIMessageManager.RemoveReceiver(OnUIMessage);
+    }
+
+    void OnUIMessage(UIMessageID messageID, object[] param)
+    {
+        switch (messageID)
+        {
+            case UIMessageID.MyTeamAddSellUnit:
+                AddSellUnit((Unit)param[0]);
+                break;
+            case UIMessageID.MyTeamRemoveSellUnit:
+                RemoveSellUnit((Unit)param[0]);
+                break;
+        }
+    }
+
+    /// <summary>
     /// Ignores duplicates, then refreshes the team list so the unit shows as picked, and updates
     /// the help text and gold total.
     /// </summary>

@@ -5,4 +5,6 @@ using System;
 /// </summary>
 public abstract class ListDataBase
 {
+    // Tested like a Unity object: if (User.myInfo) ...
+    public static implicit operator bool(ListDataBase data) { return data != null; }
 }

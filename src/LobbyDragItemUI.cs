@@ -37,7 +37,7 @@ public class LobbyDragItemUI : LobbyUI
                         Spine.Bone bone = model.skeleton.FindBone("center");
                         if (bone != null)
                         {
-                            model.transform.localPosition = new Vector3(-bone.x, -bone.Y, 0);
+                            model.transform.localPosition = new Vector3(-bone.X, -bone.Y, 0);
                         }
                     }
                 }

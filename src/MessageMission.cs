@@ -520,7 +520,7 @@ public class Mission : Entity
                 int status = data.GetInt("status");
                 if (success)
                 {
-                    SendLog.Send(SendLog.LogType.MissionTake, new Dictionary<string, string>() 
+                    SendLog.Send(SendLog.LogType.MissionAccept, new Dictionary<string, string>() 
                     {
                         {"missionType", mission.type.ToString()},
                         {"takeType", mission.takeType.ToString()},

@@ -8,7 +8,7 @@ public class MissionGrid : ListGridBase
 {
 	private List<ListDataBase> missions;
 
-	public void UpdateList(List<Mission> missionDatas, int index, bool refresh) {
+	public void UpdateList(List<Mission> missionDatas, int index = -1, bool refresh = false) {
 		if (missions == null) {
 			missions = new List<ListDataBase> ();
 		}

@@ -33,47 +33,47 @@ public class MissionObject : ListObjectBase
 		// term 0 reads lifetime totals; any other term reads daily counts.
 		switch (mission.type) {
 		case Mission.MissionType.playCount:
-			nowCount = User.myInfo.userRecord.playCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.playCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_stage";
 			break;
 		case Mission.MissionType.winCount:
-			nowCount = User.myInfo.userRecord.winCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.winCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_stage";
 			break;
 		case Mission.MissionType.loseCount:
-			nowCount = User.myInfo.userRecord.loseCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.loseCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_stage";
 			break;
 		case Mission.MissionType.efcPlayCount:
-			nowCount = User.myInfo.userRecord.efcPlayCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.efcPlayCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_efc";
 			break;
 		case Mission.MissionType.efcWinCount:
-			nowCount = User.myInfo.userRecord.efcWinCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.efcWinCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_efc";
 			break;
 		case Mission.MissionType.efcLoseCount:
-			nowCount = User.myInfo.userRecord.efcLoseCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.efcLoseCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_efc";
 			break;
 		case Mission.MissionType.captureCount:
-			nowCount = User.myInfo.userRecord.captureCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.captureCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_tower";
 			break;
 		// buyItemCount and obtainGold set no sprite, so the icon is left with an empty sprite
 		// name.
 		case Mission.MissionType.buyItemCount:
-			nowCount = User.myInfo.userRecord.buyItemCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.buyItemCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			break;
 		case Mission.MissionType.reinfoceCount:
-			nowCount = User.myInfo.userRecord.reinforceCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.reinforceCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_fusion";
 			break;
 		case Mission.MissionType.obtainGold:
-			nowCount = User.myInfo.userRecord.obtainGold ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.obtainGold ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			break;
 		case Mission.MissionType.drawCount:
-			nowCount = User.myInfo.userRecord.drawCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.Day);
+			nowCount = User.myInfo.userRecord.drawCount ((mission.term == 0) ? Record.RecordType.Total : Record.RecordType.ToDay);
 			missionSprite = "mission_icon_recruit";
 			break;
 		// Round-clear missions compare against the best round reached, not a per-term count.

@@ -410,15 +410,15 @@ public class ObjectManager : MonoBehaviour {
 		//타워 초기화
 		for(int a = 0; a < m_towerObjects.Length; a++) {
 			m_towerObjects[a].ResetData();
-			m_towerObjects[a].SendFSMMessage(FSM_INPUT.FSM_INPUT_ID_IDLE, 0f);
+			CFSM.SendFSMMessage(m_towerObjects[a], FSM_INPUT.FSM_INPUT_ID_IDLE, 0f);
 		}
 			
 		//건물 초기화
 		m_playerBaseCamp.ResetData();
 		m_enemyBaseCamp.ResetData();
 
-		m_playerBaseCamp.SendFSMMessage(FSM_INPUT.FSM_INPUT_ID_IDLE, 0f);
-		m_enemyBaseCamp.SendFSMMessage(FSM_INPUT.FSM_INPUT_ID_IDLE, 0f);
+		CFSM.SendFSMMessage(m_playerBaseCamp, FSM_INPUT.FSM_INPUT_ID_IDLE, 0f);
+		CFSM.SendFSMMessage(m_enemyBaseCamp, FSM_INPUT.FSM_INPUT_ID_IDLE, 0f);
 	}
 
 	//! 유닛 생성을 위한 함수

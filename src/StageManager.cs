@@ -93,10 +93,9 @@ public class StageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unity calls a method only by its exact message name, and this name is not OnDestroy, so
-    /// Unity never calls it and the instance is not cleared here.
+    /// Clears the instance when the stage scene is unloaded.
     /// </summary>
-    void OnDestory()
+    void OnDestroy()
     {
         s_instance = null;
     }
@@ -200,10 +199,9 @@ public class StageManager : MonoBehaviour
                     break;
                 case StageState.Reset:
                     ObjectManager.Instance.ResetObjectManager();
-                    // This inner call sets m_currentState to Result, and then the outer call sets
-                    // it back to Reset when it returns.
+                    // The inner call leaves the stage in Result, so the outer call stops here.
                     ChangeStageState(StageState.Result);
-                    break;
+                    return;
                 case StageState.Result:
                     if(!Synopsys.showSynopsys)
                     { 

@@ -219,8 +219,9 @@ public class TowerObject : TObject
 
         ResetData();
 
-        // Sent after ResetData so the tower starts idle, neutral and without a rider.
-        CFSM.SendFSMMessage(this, FSM_INPUT.FSM_INPUT_ID_IDLE, 0, null);
+        // Sent after ResetData so the tower starts idle, neutral and without a rider: the hide
+        // state it starts in takes only APPEAR, which leads to idle.
+        CFSM.SendFSMMessage(this, FSM_INPUT.FSM_INPUT_ID_APPEAR, 0, null);
     }
 
     public override void SetActive(bool active)

@@ -775,7 +775,7 @@ public class Unit : Entity
                     if (success)
                     {
                         // The "unitID" key carries the owned id, not the table unitID.
-                        SendLog.Send(SendLog.LogType.UnitSell, new Dictionary<string, string>() {
+                        SendLog.Send(SendLog.LogType.SellUnit, new Dictionary<string, string>() {
                             {"unitID",baseUnit.id.ToString() },
                             {"rewardGold", rewardGold.ToString()}
                         });
@@ -826,7 +826,7 @@ public class Unit : Entity
                             unitIDs.Append(sellUnitids[i]);
                         }
 
-                        SendLog.Send(SendLog.LogType.UnitSell, new Dictionary<string, string>() {
+                        SendLog.Send(SendLog.LogType.SellUnit, new Dictionary<string, string>() {
                             {"unitID",unitIDs.ToString() },
                             {"rewardGold", rewardGold.ToString()}
                         });

@@ -128,7 +128,7 @@ public class Wealth : Entity
 
 				// The purchase is logged on any Ok response, whether or not success is true.
 				ProductData datav = ProductTable.GetProductData(productId);
-				int logType = (int)SendLog.LogType.PURCHASE_COMPLETE;
+				int logType = (int)SendLog.LogType.BuyProduct;
 				Dictionary<string, string> extraData = new Dictionary<string, string>()
 				{
 					{ "productID", datav.id.ToString() },
@@ -203,7 +203,7 @@ public class Wealth : Entity
 					// 인앱구매로 구매
 					BillingManager.ProductDetailInfo detailinfo = BillingManager.GetProductDetailInfo(datav.data);
 				
-					int logType = (int)SendLog.LogType.PURCHASE_COMPLETE_MONEY;
+					int logType = (int)SendLog.LogType.Purchase;
 					Dictionary<string, string> extraData = new Dictionary<string, string>()
 					{
 						{ "productID", datav.id.ToString() },
@@ -216,7 +216,7 @@ public class Wealth : Entity
 				}
 				else
 				{
-					int logType = (int)SendLog.LogType.PURCHASE_COMPLETE;
+					int logType = (int)SendLog.LogType.BuyProduct;
 					Dictionary<string, string> extraData = new Dictionary<string, string>()
 					{
 						{ "productID", datav.id.ToString() },

@@ -25,6 +25,11 @@ public class User {
 
 		outOfIndex,
 	}
+
+	// The size of a profile picture that GetImgURL is asked for.
+	public enum Image_Type{
+		FacePhoto = 0,
+	}
 	
 	#region User Methods
 	
@@ -149,9 +154,9 @@ public class User {
 	
 	public static void CheckSubData(string entityName, JSONObject data){
 		if(data.Get(entityName)!=null){
-			// A key ending in 's' is read as a single JSON object, and any other key as a list.
-			// The key's spelling decides the shape the payload must have.
-			if(entityName[entityName.Length -1] == 's'){
+			// A key ending in 's' (a plural name: hasMissions) is read as a list, any other key as a
+			// single JSON object. The key's spelling decides the shape the payload must have.
+			if(entityName[entityName.Length -1] != 's'){
 				JSONObject entityData = data.GetJSONObject(entityName);
 				
 				int userId = -1;
@@ -249,7 +254,7 @@ public class User {
 		string URLAddress = Config.URL_USER_SETUP;
 		
 		Dictionary<string, object> query = new Dictionary<string, object>();
-		query.Add("lang " + "", lang);
+		query.Add("lang", lang);
 		query.Add("entities", entities);
 		JSON.post(URLAddress, query, ((HttpManager.HttpStatus httpStatus, JSONObject result) => {
 			if(callBack!=null){
@@ -465,10 +470,10 @@ public class User {
 							errorMessage = errors[0].GetString("message");
 						}
 					}
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
+					InfoPopup.ShowWarningPopup(errorMessage);
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.Show();
+				ConnectErrorPopup.Show();
 			}
 		}));
 		#endregion
@@ -545,7 +550,7 @@ public class User {
 					selectItem.Append(items[i]);
 				}
 				
-				SendLog.LogType logType = SendLog.LogType.Start_Stage;
+				SendLog.LogType logType = SendLog.LogType.GameStart;
 				Dictionary<string, string> itemsInfo = new Dictionary<string, string>();
 				itemsInfo.Add("userID", Manager4Game.Instance.id);
 				itemsInfo.Add("equipSlot", equipSlot.ToString());
@@ -619,7 +624,7 @@ public class User {
 				}
 				
 				
-				SendLog.LogType logType = SendLog.LogType.Clear_Stage;
+				SendLog.LogType logType = SendLog.LogType.GameEnd;
 				Dictionary<string, string> itemsInfo = new Dictionary<string, string>();
 				itemsInfo.Add("userID", Manager4Game.Instance.id);
 				itemsInfo.Add("isEFC", Stage.selectStageData.stageID > 2000 ? "true" : "false");
@@ -667,13 +672,13 @@ public class User {
 							errorMessage = errors[0].GetString("message");
 						}
 					}
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
+					InfoPopup.ShowWarningPopup(errorMessage);
 					if(callBack!=null){
 						callBack(httpStatus, data);
 					}
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.ShowRetryPopup(()=>{
+				ConnectErrorPopup.ShowRetryPopup(()=>{
 					RequestEntity(entities, callBack);
 				},()=>{
 					if(callBack != null){
@@ -711,13 +716,13 @@ public class User {
 							errorMessage = errors[0].GetString("message");
 						}
 					}
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
-					GameObject popup1 = ConnectErrorPopup.ShowRetryPopup(()=>{
+					InfoPopup.ShowWarningPopup(errorMessage);
+					ConnectErrorPopup.ShowRetryPopup(()=>{
 						RequestEntity_NotCancel(entities, callBack);
 					});
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.ShowRetryPopup(()=>{
+				ConnectErrorPopup.ShowRetryPopup(()=>{
 					RequestEntity_NotCancel(entities, callBack);
 				});
 			}
@@ -756,13 +761,13 @@ public class User {
 							errorMessage = errors[0].GetString("message");
 						}
 					}
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
+					InfoPopup.ShowWarningPopup(errorMessage);
 					if(callBack!=null){
 						callBack(httpStatus, data);
 					}
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.ShowRetryPopup(()=>{
+				ConnectErrorPopup.ShowRetryPopup(()=>{
 					RequestEntity(entityName, id, fieldName, query, callBack);
 				},()=>{
 					if(callBack != null){
@@ -790,7 +795,7 @@ public class User {
 				int statusCode = data.GetInt("status");
 				if(success){
 					#region FriendShipLOG
-					SendLog.LogType logType = SendLog.LogType.Delete_Friend;
+					SendLog.LogType logType = SendLog.LogType.FriendDelete;
 					Dictionary<string, string> itemsInfo = new Dictionary<string, string>();
 					itemsInfo.Add("userID", Manager4Game.Instance.id);
 					itemsInfo.Add("friendID", user.id.ToString());
@@ -814,13 +819,13 @@ public class User {
 						}
 					}
 					
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
+					InfoPopup.ShowWarningPopup(errorMessage);
 					if(callBack!=null){
 						callBack(httpStatus, data);
 					}
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.ShowRetryPopup(()=>{
+				ConnectErrorPopup.ShowRetryPopup(()=>{
 					DeleteFriend(user, callBack);
 				}, ()=>{
 					if(callBack != null){
@@ -844,7 +849,7 @@ public class User {
 				int statusCode = data.GetInt("status");
 				if(success){
 					#region FriendShipLOG
-					SendLog.LogType logType = SendLog.LogType.Request_Friend;
+					SendLog.LogType logType = SendLog.LogType.FriendRequest;
 					Dictionary<string, string> itemsInfo = new Dictionary<string, string>();
 					itemsInfo.Add("userID", Manager4Game.Instance.id);
 					itemsInfo.Add("friendID", user.id.ToString());
@@ -867,13 +872,13 @@ public class User {
 						}
 					}
 					
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
+					InfoPopup.ShowWarningPopup(errorMessage);
 					if(callBack!=null){
 						callBack(httpStatus, data);
 					}
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.ShowRetryPopup(()=>{
+				ConnectErrorPopup.ShowRetryPopup(()=>{
 					RequestFriend(user, callBack);
 				}, ()=>{
 					if(callBack != null){
@@ -917,13 +922,13 @@ public class User {
 						}
 					}
 					
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
+					InfoPopup.ShowWarningPopup(errorMessage);
 					if(callBack!=null){
 						callBack(httpStatus, data);
 					}
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.ShowRetryPopup(()=>{
+				ConnectErrorPopup.ShowRetryPopup(()=>{
 					AddFriend(user, callBack);
 				}, ()=>{
 					if(callBack != null){
@@ -959,7 +964,7 @@ public class User {
 				int statusCode = data.GetInt("status");
 				if(success){
 					#region FriendShipLOG
-					SendLog.LogType logType = SendLog.LogType.Accept_Request_Friend;
+					SendLog.LogType logType = SendLog.LogType.FriendAccept;
 					Dictionary<string, string> itemsInfo = new Dictionary<string, string>();
 					itemsInfo.Add("userID", Manager4Game.Instance.id);
 					itemsInfo.Add("friendID", user.id.ToString());
@@ -982,13 +987,13 @@ public class User {
 						}
 					}
 					
-					GameObject popup = InfoPopup.ShowWarningPopup(errorMessage);
+					InfoPopup.ShowWarningPopup(errorMessage);
 					if(callBack!=null){
 						callBack(httpStatus, data);
 					}
 				}
 			}else{
-				GameObject popup = ConnectErrorPopup.ShowRetryPopup(()=>{
+				ConnectErrorPopup.ShowRetryPopup(()=>{
 					AcceptFriendRequest(user, accept, callBack);
 				}, ()=>{
 					if(callBack != null){
@@ -1590,17 +1595,17 @@ public class User {
 			switch(mission.type){
 				// A term of 0 counts toward the cumulative record, and any other term counts
 				// toward the daily record.
-				case Mission.MissionType.playCount:current = (userRecord.playCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;                    
-				case Mission.MissionType.winCount:current = (userRecord.winCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.loseCount:current = (userRecord.loseCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.efcPlayCount:current = (userRecord.efcPlayCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.efcWinCount:current = (userRecord.efcWinCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.efcLoseCount:current = (userRecord.efcLoseCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.captureCount:current = (userRecord.captureCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.buyItemCount:current = (userRecord.buyItemCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.reinfoceCount:current = (userRecord.reinforceCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.obtainGold:current = (userRecord.obtainGold(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
-				case Mission.MissionType.drawCount:current = (userRecord.drawCount(mission.term == 0 ? Record.RecordType.Cumulation : Record.RecordType.Daily));break;
+				case Mission.MissionType.playCount:current = (userRecord.playCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;                    
+				case Mission.MissionType.winCount:current = (userRecord.winCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.loseCount:current = (userRecord.loseCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.efcPlayCount:current = (userRecord.efcPlayCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.efcWinCount:current = (userRecord.efcWinCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.efcLoseCount:current = (userRecord.efcLoseCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.captureCount:current = (userRecord.captureCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.buyItemCount:current = (userRecord.buyItemCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.reinfoceCount:current = (userRecord.reinforceCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.obtainGold:current = (userRecord.obtainGold(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
+				case Mission.MissionType.drawCount:current = (userRecord.drawCount(mission.term == 0 ? Record.RecordType.Total : Record.RecordType.ToDay));break;
 				// The EFC round mission compares against the best round reached, not a counter
 				// from the record.
 				case Mission.MissionType.efcRoundClear:current = (this.maximumClearRound);break;
@@ -2618,7 +2623,7 @@ public class User {
 			}
 			if (equipSlot.helperSlot != null && equipSlot.helperSlot is ProductData) {
 				if (gold >= (equipSlot.helperSlot as ProductData).price) {
-					gold -= ((equipSlot.helperSlot as ProductData).price);
+					gold -= (int)((equipSlot.helperSlot as ProductData).price);
 				}
 				else {
 					equipSlot.EquipHelper(null);

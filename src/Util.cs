@@ -16,7 +16,7 @@ public class Util
 
     public static void Zip(string[] filenames, string target)
     {
-        ICSharpCode.SharpZipLib.Checksums.Crc32 crc = new ICSharpCode.SharpZipLib.Checksums.Crc32();
+        ICSharpCode.SharpZipLib.Checksum.Crc32 crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
         ICSharpCode.SharpZipLib.Zip.ZipOutputStream OutStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(target));
         OutStream.SetLevel(6);
         foreach (string filename in filenames)

@@ -52,7 +52,7 @@ public class WeaponObject : baseObject
 
 	public void Awake()
 	{
-		if (bulletObjects == null || bulletObjects.Length < 0)
+		if (bulletObjects == null || bulletObjects.Length == 0)
 		{
 			bulletObjects = cachedTransform.GetComponentsInChildren<BulletObject>(true);
 		}

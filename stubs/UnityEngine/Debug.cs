@@ -38,3 +38,12 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>The short logging helper that SceneManager calls: Log.e writes an error line.</summary>
+    public static class Log
+    {
+        public static void e(object message) { Debug.LogError(message); }
+    }
+}

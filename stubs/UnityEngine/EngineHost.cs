@@ -555,7 +555,7 @@ namespace UnityEngine
                 if (ft == typeof(string)) f.SetValue(c, "");
                 else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-                else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && !ft.IsAbstract && c.owner.fillDepth < 3 && !InChain(c.transform, ft))
+                else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && !ft.IsAbstract && c.owner.fillDepth < 3 && (ft == typeof(GameObject) || ft == typeof(Transform) || !InChain(c.transform, ft)))
                 {
                     GameObject child = new GameObject(f.Name, true) { fillDepth = c.owner.fillDepth + 1 };
                     child.transform.parentTransform = c.transform;

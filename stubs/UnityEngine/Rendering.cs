@@ -25,6 +25,7 @@ namespace UnityEngine
         public Shader shader;
         public Texture mainTexture;
         public Vector2 mainTextureOffset = Vector2.zero;
+        public Vector2 mainTextureScale = Vector2.one;
         public Color color = Color.white;
 
         Material() : this(Shader.Find("Standard")) { }
@@ -41,6 +42,7 @@ namespace UnityEngine
             shader = source.shader;
             mainTexture = source.mainTexture;
             mainTextureOffset = source.mainTextureOffset;
+            mainTextureScale = source.mainTextureScale;
             color = source.color;
         }
     }
