@@ -4,6 +4,7 @@ using UnityEngine;
 /// Counts the attached UILabel from the number it shows to a new one over m_changeValueTime
 /// seconds, scaled by m_prefixPlaySpeed. The label starts at 0.
 /// </summary>
+[RequireComponent(typeof(UILabel))]
 public class ChangeNumberAnimate : MonoBehaviour {
 	private double prevValue;
 

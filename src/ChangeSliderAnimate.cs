@@ -4,6 +4,7 @@ using UnityEngine;
 /// Sets the attached UISlider's value and keeps it as CurrentValue; the NGUI slider counterpart of
 /// ChangeUITextureSliderAnimate.
 /// </summary>
+[RequireComponent(typeof(UISlider))]
 public class ChangeSliderAnimate : MonoBehaviour {
 	private float currentValue;
 

@@ -63,6 +63,11 @@ public class JSON
 				}
 				data = new JSONObject("{}");
 			}
+			// Every answer's entities are applied before the caller reads them (User.Login reads myInfo).
+			if (httpStatus == HttpManager.HttpStatus.Ok)
+			{
+				User.UpdateMyInfo(data);
+			}
 			if (callBack != null)
 			{
 				callBack(httpStatus, data);

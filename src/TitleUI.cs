@@ -42,7 +42,6 @@ public class TitleUI : LobbyUI
 	private List<AssetManager.AssetBundleRef> m_assetRefs = new List<AssetManager.AssetBundleRef>();
 	private int m_assetIndex;
 	private UserType m_userType;
-	private bool m_isNewUser;
 
 	void Awake()
 	{
@@ -54,7 +53,6 @@ public class TitleUI : LobbyUI
 	{
 		gameObject.SetActive(true);
 		ShowLoginButtons(false);
-		m_isNewUser = false;
 		VersionCheck();
 	}
 
@@ -67,14 +65,14 @@ public class TitleUI : LobbyUI
 	{
 		currentLoginState = LoginState.VersionCheck;
 
-		// The answer lists the assets: {"success":true,"assets":[{"name","type","url","version"}]},
+		// The answer lists the assets: {"success":true,"versions":[{"name","type","url","version"}]},
 		// type naming an AssetManager.AssetType and version being the file's MD5.
 		JSON.post(Config.URL_VERSION_CHECK, new Dictionary<string, object>(), (HttpManager.HttpStatus httpStatus, JSONObject result) =>
 		{
 			if (httpStatus == HttpManager.HttpStatus.Ok && result.GetBoolean("success"))
 			{
 				m_assetRefs.Clear();
-				foreach (JSONObject asset in result.GetJSONList("assets"))
+				foreach (JSONObject asset in result.GetJSONList("versions"))
 				{
 					m_assetRefs.Add(new AssetManager.AssetBundleRef(Util.Parse<AssetManager.AssetType>(asset.GetString("type")), asset.GetString("name"), asset.GetString("url"), asset.GetString("version")));
 				}
@@ -193,7 +191,6 @@ public class TitleUI : LobbyUI
 			}
 			else if (result.GetBoolean("success"))
 			{
-				m_isNewUser = true;
 				RetryAuth();
 			}
 			else
@@ -254,15 +251,7 @@ public class TitleUI : LobbyUI
 			{
 				PlayerPrefsManager.LoginSuccess(m_userType);
 				currentLoginState = LoginState.LoginComplete;
-
-				if (m_isNewUser)
-				{
-					Synopsys.StartSynopsys();
-				}
-				else
-				{
-					LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.Main);
-				}
+				LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.Main);
 			}
 			else
 			{

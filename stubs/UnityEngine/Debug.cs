@@ -25,7 +25,12 @@ namespace UnityEngine
 
         public static void LogError(object message, Object context) { Write("Error: ", message); }
 
-        public static void LogException(Exception exception) { Write("Exception: ", exception); }
+        public static void LogException(Exception exception)
+        {
+            // The script's own frames; the engine's reflection calls under them are left out.
+            string[] lines = exception.ToString().Split('\n');
+            Write("Exception: ", string.Join("\n", Array.FindAll(lines, l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"))));
+        }
 
         public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 

@@ -544,6 +544,15 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>A new child of a blank prefab, itself part of the prefab (for the host's table of prefab contents).</summary>
+        public static GameObject PrefabChild(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name, true) { fillDepth = parent.gameObject.fillDepth + 1 };
+            child.transform.parentTransform = parent;
+            parent.children.Add(child.transform);
+            return child;
+        }
+
         /// <summary>Gives a component added to a blank prefab a child for each null object field, empty arrays and lists.</summary>
         internal static void FillBlankFields(Component c)
         {
@@ -555,11 +564,9 @@ namespace UnityEngine
                 if (ft == typeof(string)) f.SetValue(c, "");
                 else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-                else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && !ft.IsAbstract && c.owner.fillDepth < 3 && (ft == typeof(GameObject) || ft == typeof(Transform) || !InChain(c.transform, ft)))
+                else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && !ft.IsAbstract && c.owner.fillDepth < 6 && (ft == typeof(GameObject) || ft == typeof(Transform) || !InChain(c.transform, ft)))
                 {
-                    GameObject child = new GameObject(f.Name, true) { fillDepth = c.owner.fillDepth + 1 };
-                    child.transform.parentTransform = c.transform;
-                    c.transform.children.Add(child.transform);
+                    GameObject child = PrefabChild(c.transform, f.Name);
                     if (ft == typeof(GameObject)) f.SetValue(c, child);
                     else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
                     else f.SetValue(c, child.AddComponent(ft));

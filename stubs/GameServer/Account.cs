@@ -1,0 +1,174 @@
+// Stands in for the game's server: one stored user (kept in memory) and the state a new user starts with.
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    /// <summary>A unit the user owns (hasUnits) or a summon (hasSummons).</summary>
+    public class OwnedUnit
+    {
+        public int Id;
+        public int UnitId;
+        public int Level = 1;
+        public int Reinforcement;
+        public int Exp;
+    }
+
+    public class AchievementState
+    {
+        public int Id;
+        public string Type;
+        public int Grade;
+        public int CurrentValue;
+    }
+
+    public class MissionState
+    {
+        public int Id;
+        public string Type;
+        public int Term;
+        public int Target;
+        public string TakeType;
+        public int TakeValue;
+        public bool AcceptReward;
+    }
+
+    public class MessageState
+    {
+        public int Id;
+        public string Text;
+        public string TextEng;
+        public int SenderId = -1;
+        public string TakeType;
+        public int TakeId = -1;
+        public int TakeNumber;
+    }
+
+    /// <summary>
+    /// A stored user, keyed as register and login send it: "userType/username", or "userType/deviceId"
+    /// when the username is empty (a guest).
+    /// </summary>
+    public class Account
+    {
+        /// <summary>The record counters (User.Record's RecordData keys), each kept for total, weekly and today.</summary>
+        public static readonly string[] RecordKeys = { "playCount", "winCount", "loseCount", "efcPlayCount", "efcWinCount", "efcLoseCount", "captureCount", "reinforceCount", "buyItemCount", "obtainGold", "drawCount" };
+        public static readonly string[] RecordPeriods = { "total", "weekly", "today" };
+        /// <summary>TacticsObjectData.TacticsType's names, the keys of userTactic.</summary>
+        public static readonly string[] TacticNames = { "energyCharge", "maxEnergy", "hitPoint", "attack", "leadership", "gatherGold", "gatherExp" };
+
+        public int Id;
+        public string Key;
+        public string UserType;
+        public string Username;
+        public string DeviceId;
+        public string Password;
+        public string OsType;
+        public string Lang;
+        public string DeviceToken;
+        public string ProfileUrl = string.Empty;
+        public string FullName = string.Empty;
+        public int Level = 1;
+        public int Exp;
+        public bool Push = true;
+        public int ProfileUnitId = -1;
+        public int Attendance = -1;
+        public int NoticeCount;
+
+        public int Star = 5;
+        public int Gold = 1000;
+        public int Stone = 30;
+        public int FriendPoint = 200;
+        /// <summary>Minutes for one star to refill.</summary>
+        public int ChargeTime = 15;
+
+        public int NextUnitId = 1;
+        public List<OwnedUnit> Units = new List<OwnedUnit>();
+        public List<OwnedUnit> Summons = new List<OwnedUnit>();
+        /// <summary>Item id -> count held.</summary>
+        public SortedDictionary<int, int> Items = new SortedDictionary<int, int>();
+        /// <summary>The six unit slots by orderNumber: the owned unit's Id, 0 when empty.</summary>
+        public int[] Slots = new int[6];
+        /// <summary>How many of the slots are open.</summary>
+        public int SlotNumber = 5;
+
+        public int ClearStageId;
+        public List<int> GmSuccessStageIds = new List<int>();
+        public List<int> StageScores = new List<int>();
+        public Dictionary<string, int> Tactics = new Dictionary<string, int>();
+        /// <summary>Period ("total", "weekly", "today") -> counter -> value.</summary>
+        public Dictionary<string, Dictionary<string, int>> Record = new Dictionary<string, Dictionary<string, int>>();
+        public List<int> UnitCollects = new List<int>();
+        public List<int> UserCollects = new List<int>();
+        public List<AchievementState> Achievements = new List<AchievementState>();
+        public List<MissionState> Missions = new List<MissionState>();
+        public List<MessageState> Messages = new List<MessageState>();
+        public List<int> Friends = new List<int>();
+        public List<int> FriendRequests = new List<int>();
+
+        public int MaximumClearRound = -1;
+        public long MaximumClearTime;
+        public int ClearRound = -1;
+        public long ClearTime;
+
+        public static string MakeKey(string userType, string username, string deviceId)
+        {
+            return (userType ?? string.Empty) + "/" + (string.IsNullOrEmpty(username) ? deviceId ?? string.Empty : username);
+        }
+
+        /// <summary>A new user: a few units in the slots, a summon, some items, the tables' achievements, two missions and a welcome gift.</summary>
+        public static Account Create(int id, string key, Tables tables)
+        {
+            Account a = new Account();
+            a.Id = id;
+            a.Key = key;
+            foreach (string name in TacticNames) a.Tactics[name] = 1;
+            foreach (string period in RecordPeriods)
+            {
+                Dictionary<string, int> counters = new Dictionary<string, int>();
+                foreach (string counter in RecordKeys) counters[counter] = 0;
+                a.Record[period] = counters;
+            }
+
+            int order = 0;
+            foreach (int unitId in new int[] { 23, 24, 41 })
+            {
+                if (tables.Row("units", unitId) == null) continue;
+                OwnedUnit unit = a.AddUnit(unitId);
+                a.Slots[order++] = unit.Id;
+                if (a.ProfileUnitId == -1) a.ProfileUnitId = unitId;
+            }
+            if (tables.Row("units", 4001) != null) a.Summons.Add(new OwnedUnit { Id = a.NextUnitId++, UnitId = 4001 });
+
+            foreach (JObject item in tables.Rows("items")) a.Items[(int)item["id"]] = 0;
+            a.Items[1] = 1;
+            a.Items[2] = 2;
+
+            foreach (JObject row in tables.Rows("achievements"))
+            {
+                a.Achievements.Add(new AchievementState { Id = (int)row["id"], Type = (string)row["type"] });
+            }
+            a.Missions.Add(new MissionState { Id = 1, Type = "playCount", Term = 1, Target = 3, TakeType = "gold", TakeValue = 300 });
+            a.Missions.Add(new MissionState { Id = 2, Type = "winCount", Term = 0, Target = 5, TakeType = "stone", TakeValue = 5 });
+            a.Messages.Add(new MessageState { Id = 1, Text = "Welcome, commander! A gift to start with.", TextEng = "Welcome, commander! A gift to start with.", TakeType = "stone", TakeNumber = 10 });
+            return a;
+        }
+
+        /// <summary>Adds an owned unit (and marks it collected).</summary>
+        public OwnedUnit AddUnit(int unitId)
+        {
+            OwnedUnit unit = new OwnedUnit { Id = NextUnitId++, UnitId = unitId };
+            Units.Add(unit);
+            if (!UnitCollects.Contains(unitId)) UnitCollects.Add(unitId);
+            return unit;
+        }
+
+        public OwnedUnit FindUnit(int id)
+        {
+            foreach (OwnedUnit unit in Units)
+            {
+                if (unit.Id == id) return unit;
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,285 @@
+// Stands in for the game's server: the entities an answer carries. A request's "entities" list holds
+// entries built as Util.CreateEntityReq does: {"name", "id"?, "query"?, "fields"?}; each field is a name
+// ("*" for the entity's plain fields, or a sub-entity such as "wealth") or such an entry again.
+// The answer holds each asked entity under its name: the user's sub-entities inside the "user" object,
+// plural names (hasUnits, messages, friends, ...) as lists, singular ones (wealth, unitSlot, ...) as objects.
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class Entities
+    {
+        readonly Server server;
+
+        public Entities(Server server)
+        {
+            this.server = server;
+        }
+
+        /// <summary>Adds to answer every entity that the request's "entities" list names, for the user me.</summary>
+        public void AddTo(JObject answer, Account me, JToken entities)
+        {
+            JArray list = entities as JArray;
+            if (list == null) return;
+            foreach (JToken entry in list)
+            {
+                JObject req = entry as JObject;
+                string name = req != null ? (string)req["name"] : (string)entry;
+                if (string.IsNullOrEmpty(name)) continue;
+                JToken value = TopEntity(me, name, req);
+                if (value != null) answer[name] = value;
+            }
+        }
+
+        JToken TopEntity(Account me, string name, JObject req)
+        {
+            JArray fields = req != null ? req["fields"] as JArray : null;
+            int id = req != null && req["id"] != null ? (int)req["id"] : -1;
+            switch (name)
+            {
+                case "user":
+                    return User(me, fields);
+                case "friend":
+                case "userInfo":
+                    Account other = server.FindAccount(id);
+                    return other == null ? null : User(other, fields);
+                case "efc":
+                    return Efc();
+                case "ranking":
+                    return Ranking();
+                case "rewards":
+                    return Rewards();
+                default:
+                    return Field(me, name, fields);
+            }
+        }
+
+        /// <summary>A user (or friend) object with the asked fields; no list means "*".</summary>
+        public JObject User(Account a, JArray fields)
+        {
+            JObject o = new JObject();
+            IEnumerable<JToken> asked = fields != null ? fields : (IEnumerable<JToken>)new JToken[] { "*" };
+            foreach (JToken f in asked)
+            {
+                JObject sub = f as JObject;
+                string name = sub != null ? (string)sub["name"] : (string)f;
+                if (string.IsNullOrEmpty(name)) continue;
+                if (name == "*")
+                {
+                    foreach (KeyValuePair<string, JToken> pair in Plain(a)) o[pair.Key] = pair.Value;
+                    continue;
+                }
+                JToken value = Field(a, name, sub != null ? sub["fields"] as JArray : null);
+                if (value != null) o[name] = value;
+            }
+            return o;
+        }
+
+        // The user's plain fields, those "*" gives.
+        static JObject Plain(Account a)
+        {
+            return new JObject
+            {
+                ["id"] = a.Id,
+                ["username"] = a.Username ?? string.Empty,
+                ["fullName"] = a.FullName,
+                ["level"] = a.Level,
+                ["exp"] = a.Exp,
+                ["userType"] = a.UserType,
+                ["deviceId"] = a.DeviceId ?? string.Empty,
+                ["profileUnitId"] = a.ProfileUnitId,
+                ["profileURL"] = a.ProfileUrl ?? string.Empty,
+                ["push"] = a.Push,
+                ["maximumClearRound"] = a.MaximumClearRound,
+                ["maximumClearTime"] = a.MaximumClearTime,
+                ["clearRound"] = a.ClearRound,
+                ["clearTime"] = a.ClearTime,
+            };
+        }
+
+        /// <summary>One named field or sub-entity of a user; null for a name it doesn't know.</summary>
+        public JToken Field(Account a, string name, JArray fields)
+        {
+            switch (name)
+            {
+                case "wealth": return Wealth(a);
+                case "unitSlot": return UnitSlot(a);
+                case "hasUnits": return new JArray(a.Units.Select(Unit).ToArray());
+                case "hasSummons": return new JArray(a.Summons.Select(Unit).ToArray());
+                case "hasItems": return new JArray(a.Items.Select(p => Item(p.Key, p.Value)).ToArray());
+                case "userStage": return Stage(a);
+                case "userTactic": return Tactic(a);
+                case "userRecord": return Record(a, fields);
+                case "userAchievements": return new JArray(a.Achievements.Select(Achievement).ToArray());
+                case "hasMissions": return new JArray(a.Missions.Select(Mission).ToArray());
+                case "messages": return new JArray(a.Messages.Select(Message).ToArray());
+                case "events": return new JArray();
+                case "crm": return new JObject { ["productId"] = -1, ["purchaseStep"] = 0, ["showDelayTerm"] = 48 };
+                case "friends": return Users(a.Friends, fields);
+                case "friendsRequests":
+                case "friendRequests": return Users(a.FriendRequests, fields);
+                case "unitCollects": return new JArray(a.UnitCollects.ToArray());
+                case "userCollects": return new JArray(a.UserCollects.ToArray());
+                case "attendance": return a.Attendance;
+                case "noticeCount": return a.NoticeCount;
+                default:
+                    JToken plain;
+                    return Plain(a).TryGetValue(name, out plain) ? plain : null;
+            }
+        }
+
+        JArray Users(List<int> ids, JArray fields)
+        {
+            JArray list = new JArray();
+            foreach (int id in ids)
+            {
+                Account other = server.FindAccount(id);
+                if (other != null) list.Add(User(other, fields));
+            }
+            return list;
+        }
+
+        public static JObject Wealth(Account a)
+        {
+            return new JObject
+            {
+                ["star"] = a.Star,
+                ["gold"] = a.Gold,
+                ["stone"] = a.Stone,
+                ["friendPoint"] = a.FriendPoint,
+                ["chargeTime"] = a.ChargeTime,
+                ["remainTimeStar"] = a.ChargeTime * 60 * 1000,
+            };
+        }
+
+        public static JObject Unit(OwnedUnit u)
+        {
+            return new JObject
+            {
+                ["id"] = u.Id,
+                ["unitId"] = u.UnitId,
+                ["level"] = u.Level,
+                ["reinforcement"] = u.Reinforcement,
+                ["exp"] = u.Exp,
+            };
+        }
+
+        public static JObject Item(int itemId, int count)
+        {
+            return new JObject { ["id"] = itemId, ["itemId"] = itemId, ["hasCount"] = count };
+        }
+
+        /// <summary>{"id","slotNumber","slots":[{"orderNumber","hasUnit":{unit}}]}, one entry a filled slot.</summary>
+        public static JObject UnitSlot(Account a)
+        {
+            JArray slots = new JArray();
+            for (int i = 0; i < a.Slots.Length; i++)
+            {
+                OwnedUnit unit = a.Slots[i] == 0 ? null : a.FindUnit(a.Slots[i]);
+                if (unit != null) slots.Add(new JObject { ["orderNumber"] = i, ["hasUnit"] = Unit(unit) });
+            }
+            return new JObject { ["id"] = a.Id, ["slotNumber"] = a.SlotNumber, ["slots"] = slots };
+        }
+
+        public static JObject Stage(Account a)
+        {
+            return new JObject
+            {
+                ["clearStageId"] = a.ClearStageId,
+                ["gmSuccessStageIds"] = new JArray(a.GmSuccessStageIds.ToArray()),
+                ["stageScores"] = new JArray(a.StageScores.ToArray()),
+            };
+        }
+
+        public static JObject Tactic(Account a)
+        {
+            JObject o = new JObject();
+            foreach (string name in Account.TacticNames) o[name] = a.Tactics[name];
+            return o;
+        }
+
+        /// <summary>{"total":{...},"weekly":{...},"today":{...}}, each with the asked counters ("*" or none: all).</summary>
+        public static JObject Record(Account a, JArray fields)
+        {
+            List<string> names = fields == null ? null : fields.Where(f => f.Type == JTokenType.String).Select(f => (string)f).ToList();
+            bool all = names == null || names.Count == 0 || names.Contains("*");
+            JObject o = new JObject();
+            foreach (string period in Account.RecordPeriods)
+            {
+                JObject counters = new JObject();
+                foreach (KeyValuePair<string, int> pair in a.Record[period])
+                {
+                    if (all || names.Contains(pair.Key)) counters[pair.Key] = pair.Value;
+                }
+                o[period] = counters;
+            }
+            return o;
+        }
+
+        public static JObject Achievement(AchievementState s)
+        {
+            return new JObject { ["id"] = s.Id, ["type"] = s.Type, ["grade"] = s.Grade, ["currentValue"] = s.CurrentValue };
+        }
+
+        public static JObject Mission(MissionState m)
+        {
+            return new JObject
+            {
+                ["id"] = m.Id,
+                ["type"] = m.Type,
+                ["term"] = m.Term,
+                ["target"] = m.Target,
+                ["takeType"] = m.TakeType,
+                ["takeValue"] = m.TakeValue,
+                ["acceptReward"] = m.AcceptReward,
+            };
+        }
+
+        public static JObject Message(MessageState m)
+        {
+            return new JObject
+            {
+                ["id"] = m.Id,
+                ["text"] = m.Text,
+                ["textEng"] = m.TextEng,
+                ["senderId"] = m.SenderId,
+                ["takeType"] = m.TakeType,
+                ["takeId"] = m.TakeId,
+                ["takeNumber"] = m.TakeNumber,
+            };
+        }
+
+        // The challenge (EFC) season: as many taking part as there are users; no times, so the client keeps its defaults.
+        JObject Efc()
+        {
+            return new JObject { ["population"] = server.AccountCount, ["resetCount"] = 0 };
+        }
+
+        // Every user with a challenge round, best first.
+        JArray Ranking()
+        {
+            JArray list = new JArray();
+            int rank = 1;
+            foreach (Account a in server.AllAccounts().Where(x => x.MaximumClearRound >= 0)
+                .OrderByDescending(x => x.MaximumClearRound).ThenBy(x => x.MaximumClearTime))
+            {
+                JObject o = Plain(a);
+                o["rank"] = rank++;
+                list.Add(o);
+            }
+            return list;
+        }
+
+        static JArray Rewards()
+        {
+            return new JArray
+            {
+                new JObject { ["startRank"] = 1, ["endRank"] = 1, ["takeType"] = "stone", ["takeValue"] = 50 },
+                new JObject { ["startRank"] = 2, ["endRank"] = 10, ["takeType"] = "stone", ["takeValue"] = 20 },
+                new JObject { ["startRank"] = 11, ["endRank"] = 100, ["takeType"] = "gold", ["takeValue"] = 500 },
+            };
+        }
+    }
+}

@@ -1,0 +1,35 @@
+// Stands in for the game's server: the console start. `dotnet run --project stubs/GameServer [-- --port N]`
+// serves on http://127.0.0.1:N/ (default 5080) until the process is ended.
+using System;
+using System.Threading;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int port = Server.DefaultPort;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out port)) i++;
+                else if (args[i] == "--port")
+                {
+                    Console.Error.WriteLine("usage: GameServer [--port N]");
+                    return 2;
+                }
+            }
+
+            Server server = new Server(port);
+            server.Start();
+            Console.WriteLine("GameServer listening on " + server.BaseUrl + "/");
+
+            ManualResetEvent quit = new ManualResetEvent(false);
+            Console.CancelKeyPress += (sender, e) => { e.Cancel = true; quit.Set(); };
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => quit.Set();
+            quit.WaitOne();
+            server.Stop();
+            return 0;
+        }
+    }
+}
