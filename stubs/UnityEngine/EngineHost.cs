@@ -224,6 +224,7 @@ namespace UnityEngine
             coroutines.Clear();
             pendingDestroy.Clear();
             pendingLoad = null;
+            Resources.Clear();
             Time.Reset();
         }
 

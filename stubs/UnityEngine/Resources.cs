@@ -23,6 +23,8 @@ namespace UnityEngine
             return null;
         }
 
+        internal static void Clear() { loaded.Clear(); }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }

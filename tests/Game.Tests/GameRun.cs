@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// One game server for the whole run (the game keeps its server address in statics), and a fresh
+    /// player a test: the engine reset, a new prefs folder, the Player's scene table, a command log.
+    /// </summary>
+    public sealed class GameRun
+    {
+        static GameServer.Server server;
+
+        public static GameServer.Server Server
+        {
+            get
+            {
+                if (server == null)
+                {
+                    server = new GameServer.Server(GameServer.Server.FreePort());
+                    server.Start();
+                }
+                return server;
+            }
+        }
+
+        public readonly Player.Host Host;
+        public readonly StringWriter Output = new StringWriter();
+
+        public GameRun(string prefs = null, string serverUrl = null)
+        {
+            EngineHost.Reset();
+            LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.None);
+            typeof(User).GetProperty("myInfo").SetValue(null, null);
+            // GameConfig copies its server address into Config once a process: a fresh player copies anew.
+            typeof(GameConfig).GetField("mInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            Config.BASE_URL = null;
+            Host = new Player.Host(Output, serverUrl ?? Server.BaseUrl + "/", prefs ?? NewPrefs());
+        }
+
+        public static string NewPrefs()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>Runs the commands and returns what they printed.</summary>
+        public string Run(params string[] commands)
+        {
+            int start = Output.GetStringBuilder().Length;
+            foreach (string c in commands) Host.Run(c);
+            return Output.ToString().Substring(start);
+        }
+
+        /// <summary>From the title: a guest signs in and registers under the nickname, ending on the lobby's main screen.</summary>
+        public string RegisterGuest(string nickname)
+        {
+            Host.Start("Lobby");
+            return Run("frames 60", "click guestButton", "frames 30", "type inputText " + nickname, "click okButton", "frames 120");
+        }
+    }
+}
