@@ -22,7 +22,21 @@ namespace GameServer
             Route("/user/update", UserUpdate);
             Route("/user/setup", UserSetup);
             Route("/log", Log);
+            AddTeamRoutes();
+            AddRecruitRoutes();
+            AddFriendRoutes();
+            AddMissionRoutes();
+            AddShopRoutes();
+            AddStageRoutes();
         }
+
+        // The routes of each part of the game, one file each (Routes.<Part>.cs).
+        partial void AddTeamRoutes();
+        partial void AddRecruitRoutes();
+        partial void AddFriendRoutes();
+        partial void AddMissionRoutes();
+        partial void AddShopRoutes();
+        partial void AddStageRoutes();
 
         /// <summary>
         /// URL_VERSION_CHECK: the assets to load, each as AssetManager.AssetBundleRef takes it:

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Player
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static string serverUrl = "http://127.0.0.1:5080/";
 
@@ -35,7 +35,8 @@ namespace Player
 
         public static void Build(string scene)
         {
-            GameConfig config = Place("GameConfig").GetComponent<GameConfig>();
+            Place("GameConfig");
+            BuildStage(scene);
             switch (scene)
             {
                 case "Lobby":
@@ -74,9 +75,28 @@ namespace Player
             return list;
         }
 
+        // The prefab values of each part of the game, one file each (Scenes.<Part>.cs).
+        static partial void FillTeam(string path, GameObject prefab);
+        static partial void FillRecruit(string path, GameObject prefab);
+        static partial void FillFriends(string path, GameObject prefab);
+        static partial void FillMissions(string path, GameObject prefab);
+        static partial void FillShop(string path, GameObject prefab);
+        static partial void FillStage(string path, GameObject prefab);
+        static partial void FillAssets(string path, GameObject prefab);
+
+        // The scenes other than the Lobby (Scenes.<Part>.cs).
+        static partial void BuildStage(string scene);
+
         /// <summary>Inspector values of prefabs, set when Resources builds the blank prefab.</summary>
         public static void FillPrefab(string path, GameObject prefab)
         {
+            FillTeam(path, prefab);
+            FillRecruit(path, prefab);
+            FillFriends(path, prefab);
+            FillMissions(path, prefab);
+            FillShop(path, prefab);
+            FillStage(path, prefab);
+            FillAssets(path, prefab);
             switch (path)
             {
                 case "GameConfig":
