@@ -24,19 +24,21 @@ namespace GameServer
             Route("/log", Log);
             AddTeamRoutes();
             AddRecruitRoutes();
-            AddFriendRoutes();
-            AddMissionRoutes();
+            AddFriendsRoutes();
+            AddMissionsRoutes();
             AddShopRoutes();
             AddStageRoutes();
+            AddAssetsRoutes();
         }
 
         // The routes of each part of the game, one file each (Routes.<Part>.cs).
         partial void AddTeamRoutes();
         partial void AddRecruitRoutes();
-        partial void AddFriendRoutes();
-        partial void AddMissionRoutes();
+        partial void AddFriendsRoutes();
+        partial void AddMissionsRoutes();
         partial void AddShopRoutes();
         partial void AddStageRoutes();
+        partial void AddAssetsRoutes();
 
         /// <summary>
         /// URL_VERSION_CHECK: the assets to load, each as AssetManager.AssetBundleRef takes it:
