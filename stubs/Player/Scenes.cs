@@ -93,6 +93,24 @@ namespace Player
                     PlayResourceUI stars = Child<PlayResourceUI>(top, "playResource");
                     stars.StarIcons = Children<UISprite>(stars, "star", 5);
                     top.childUI = new LobbyUI[] { stars, Child<GoldInfoUI>(top, "goldInfo"), Child<JwelInfoUI>(top, "jwelInfo"), Child<friendPointUI>(top, "friendPointInfo") };
+                    LobbyUIManager lobby = prefab.GetComponent<LobbyUIManager>();
+                    lobby.tacticUI.tacticsGrid.itemPrefab = Resources.Load<TacticsObject>("TacticsObject");
+                    lobby.itemSelectWindow.isItemWindow = true;
+                    lobby.itemSelectWindow.selectGrid.selectWindow = lobby.itemSelectWindow;
+                    lobby.itemSelectWindow.selectGrid.itemPrefab = Resources.Load<SelectObject>("SelectObject");
+                    lobby.friendSelectWindow.selectGrid.selectWindow = lobby.friendSelectWindow;
+                    lobby.friendSelectWindow.selectGrid.itemPrefab = Resources.Load<SelectObject>("SelectObject");
+                    LobbyPopupUI popups = lobby.lobbyPopupUI;
+                    // Slots in PopupType order; the setting popup (slot 4) has no class in src/.
+                    popups.popupUIArray = new LobbyUI[] { Child<StatusPopup>(popups, "statusPopup"), Child<LevelUpEffectPopup>(popups, "levelUpEffectPopup"), Child<RecruitPopup>(popups, "recruitPopup"), Child<MessagePopup>(popups, "messagePopup") };
+                    ((MessagePopup)popups.popupUIArray[3]).messageGrid.itemPrefab = Resources.Load<MessageObject>("MessageObject");
+                    break;
+                }
+                case "SelectObject":
+                {
+                    SelectObject row = prefab.GetComponent<SelectObject>();
+                    row.selectSubObject = Children<SelectSubObject>(row, "cell", 3);
+                    foreach (SelectSubObject cell in row.selectSubObject) cell.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickButton"));
                     break;
                 }
                 case "UI/InputPopup/InputPopup":
