@@ -106,6 +106,23 @@ namespace Player
                     Button(prefab, "okBtn", "OnClickOkButton");
                     Button(prefab, "noBtn", "OnClickCancelButton");
                     break;
+                case "ParticleSystem/BaseCampDie":
+                    prefab.AddComponent<ParticleSystem>();
+                    break;
+                case "Commander/playercommander/playercommander":
+                case "Commander/enemycommander/enemycommander":
+                    prefab.AddComponent<SkeletonRenderSize>();
+                    prefab.AddComponent<SkeletonAnimation>();
+                    break;
+                case "Tower/neutral_tower/neutral_tower":
+                case "Tower/lift/lift":
+                case "Tower/missile/missile":
+                case string unit when unit.StartsWith("Unit/") && unit.Split('/')[1] == unit.Split('/')[2]:
+                    prefab.AddComponent<SkeletonAnimation>();
+                    break;
+                case "Unit/Rookie/Rookie_Weapon":
+                    Child<BulletObject>(prefab.AddComponent<WeaponObject>(), "bullet");
+                    break;
                 case "UI/SceneManager":
                 {
                     SceneManager manager = prefab.GetComponent<SceneManager>();
