@@ -85,6 +85,14 @@ public class LobbyUIManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The lobby menu's friends button.
+	/// </summary>
+	public void OnClickFriends()
+	{
+		SetLobbyState(LobbyState.Friends);
+	}
+
 	void ChangeState(LobbyState lobbyState)
 	{
 		if (User.myInfo == null)
@@ -263,8 +271,8 @@ public class LobbyUIManager : MonoBehaviour
 		switch (messageID)
 		{
 			case UIMessageID.ShowLobbyPopup:
-				// param: the popup type as an int, then what the popup shows.
-				lobbyPopupUI.ShowPopup((LobbyPopupUI.PopupType)(int)param[0], param[1]);
+				// param: the popup type as an int, then what the popup shows (none from a UIButtonMessageSender).
+				lobbyPopupUI.ShowPopup((LobbyPopupUI.PopupType)(int)param[0], param.Length > 1 ? param[1] : null);
 				break;
 			case UIMessageID.HideLobbyPopup:
 				lobbyPopupUI.HidePopup();
