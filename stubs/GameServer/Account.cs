@@ -104,6 +104,8 @@ namespace GameServer
         public List<MessageState> Messages = new List<MessageState>();
         public List<int> Friends = new List<int>();
         public List<int> FriendRequests = new List<int>();
+        /// <summary>Friend id -> when friendship points were last sent to that friend (UTC).</summary>
+        public Dictionary<int, System.DateTime> FriendShipSent = new Dictionary<int, System.DateTime>();
 
         public int MaximumClearRound = -1;
         public long MaximumClearTime;

@@ -44,7 +44,7 @@ namespace GameServer
                 case "friend":
                 case "userInfo":
                     Account other = server.FindAccount(id);
-                    return other == null ? null : User(other, fields);
+                    return other == null ? null : name == "friend" ? Friend(me, other, fields) : User(other, fields);
                 case "efc":
                     return Efc();
                 case "ranking":
@@ -117,9 +117,9 @@ namespace GameServer
                 case "messages": return new JArray(a.Messages.Select(Message).ToArray());
                 case "events": return new JArray();
                 case "crm": return new JObject { ["productId"] = -1, ["purchaseStep"] = 0, ["showDelayTerm"] = 48 };
-                case "friends": return Users(a.Friends, fields);
+                case "friends": return new JArray(a.Friends.Select(f => Friend(a, server.FindAccount(f), fields)).ToArray());
                 case "friendsRequests":
-                case "friendRequests": return Users(a.FriendRequests, fields);
+                case "friendRequests": return Requests(a, fields);
                 case "unitCollects": return new JArray(a.UnitCollects.ToArray());
                 case "userCollects": return new JArray(a.UserCollects.ToArray());
                 case "attendance": return a.Attendance;
@@ -130,13 +130,24 @@ namespace GameServer
             }
         }
 
-        JArray Users(List<int> ids, JArray fields)
+        // A friend of me, with "lastFriendShip" (yyyyMMddHHmmss, UTC) once me has sent friendship points.
+        JObject Friend(Account me, Account friend, JArray fields)
+        {
+            JObject o = User(friend, fields);
+            System.DateTime sent;
+            if (me.FriendShipSent.TryGetValue(friend.Id, out sent)) o["lastFriendShip"] = sent.ToString("yyyyMMddHHmmss");
+            return o;
+        }
+
+        // The users asking me to be friends, each with the "requestId" that URL_FRIEND_ACCEPT takes (the asking user's id).
+        JArray Requests(Account me, JArray fields)
         {
             JArray list = new JArray();
-            foreach (int id in ids)
+            foreach (int id in me.FriendRequests)
             {
-                Account other = server.FindAccount(id);
-                if (other != null) list.Add(User(other, fields));
+                JObject o = User(server.FindAccount(id), fields);
+                o["requestId"] = id;
+                list.Add(o);
             }
             return list;
         }
