@@ -90,13 +90,6 @@ namespace Player
         /// <summary>Inspector values of prefabs, set when Resources builds the blank prefab.</summary>
         public static void FillPrefab(string path, GameObject prefab)
         {
-            FillTeam(path, prefab);
-            FillRecruit(path, prefab);
-            FillFriends(path, prefab);
-            FillMissions(path, prefab);
-            FillShop(path, prefab);
-            FillStage(path, prefab);
-            FillAssets(path, prefab);
             switch (path)
             {
                 case "GameConfig":
@@ -169,6 +162,13 @@ namespace Player
                     break;
                 }
             }
+            FillTeam(path, prefab);
+            FillRecruit(path, prefab);
+            FillFriends(path, prefab);
+            FillMissions(path, prefab);
+            FillShop(path, prefab);
+            FillStage(path, prefab);
+            FillAssets(path, prefab);
         }
     }
 }
