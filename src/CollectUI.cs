@@ -4,6 +4,7 @@ using System;
 public class CollectUI : UI_Singleton<CollectUI> {
 
     public CollectUnitScrollWindow collectUnitScrollWindow;
+    public CollectionPageGrid collectionPageGrid;
     public GameObject newIcon;
 
     #region Play
@@ -15,6 +16,7 @@ public class CollectUI : UI_Singleton<CollectUI> {
         // and refresh.
         newIcon.SetActive(User.myInfo.isCompleteCollect());
         collectUnitScrollWindow.ShowUI();
+        collectionPageGrid.UpdateList(CollectTable.itemDataList, 0, false);
     }
 
     public override void HideUI()
@@ -29,6 +31,7 @@ public class CollectUI : UI_Singleton<CollectUI> {
         
         newIcon.SetActive(User.myInfo.isCompleteCollect());
         collectUnitScrollWindow.Refresh();
+        collectionPageGrid.Refresh(-1);
     }
 
     public void ShowStatusPopup()

@@ -33,4 +33,13 @@ public class CollectionPageObject : ListObjectBase
         }
         alignTool.SetAllign();
     }
+
+    public void OnClickReward()
+    {
+        // The row's index is the page's place in CollectTable, which isCompleteCollect takes.
+        if (User.myInfo.isCompleteCollect(index))
+        {
+            User.RequestCollectReward(collectionPageData.CollectionPageItem.groupId, (HttpManager.HttpStatus httpStatus, JSONObject result) => LobbyUIManager.Instance.Refresh());
+        }
+    }
 }

@@ -296,6 +296,7 @@ public class LobbyUIManager : MonoBehaviour
 				{
 					if (result.GetBoolean("success"))
 					{
+						Refresh();
 						lobbyPopupUI.ShowPopup(LobbyPopupUI.PopupType.RecruitPopup, productID, result.GetIntList("unitIds").ToArray());
 					}
 					else
