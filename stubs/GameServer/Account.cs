@@ -55,6 +55,8 @@ namespace GameServer
         public static readonly string[] RecordPeriods = { "total", "weekly", "today" };
         /// <summary>TacticsObjectData.TacticsType's names, the keys of userTactic.</summary>
         public static readonly string[] TacticNames = { "energyCharge", "maxEnergy", "hitPoint", "attack", "leadership", "gatherGold", "gatherExp" };
+        /// <summary>The level a new user starts at (the server's --level option).</summary>
+        public static int StartLevel = 1;
 
         public int Id;
         public string Key;
@@ -67,7 +69,7 @@ namespace GameServer
         public string DeviceToken;
         public string ProfileUrl = string.Empty;
         public string FullName = string.Empty;
-        public int Level = 1;
+        public int Level = StartLevel;
         public int Exp;
         public bool Push = true;
         public int ProfileUnitId = -1;

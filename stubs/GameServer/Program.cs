@@ -1,5 +1,5 @@
-// Stands in for the game's server: the console start. `dotnet run --project stubs/GameServer [-- --port N]`
-// serves on http://127.0.0.1:N/ (default 5080) until the process is ended.
+// Stands in for the game's server: the console start. `dotnet run --project stubs/GameServer [-- --port N] [--level N]`
+// serves on http://127.0.0.1:N/ (default 5080) until the process is ended; new users start at --level (default 1).
 using System;
 using System.Threading;
 
@@ -13,9 +13,10 @@ namespace GameServer
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out port)) i++;
-                else if (args[i] == "--port")
+                else if (args[i] == "--level" && i + 1 < args.Length && int.TryParse(args[i + 1], out Account.StartLevel)) i++;
+                else if (args[i] == "--port" || args[i] == "--level")
                 {
-                    Console.Error.WriteLine("usage: GameServer [--port N]");
+                    Console.Error.WriteLine("usage: GameServer [--port N] [--level N]");
                     return 2;
                 }
             }
