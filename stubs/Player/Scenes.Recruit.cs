@@ -47,10 +47,11 @@ namespace Player
         static partial void FillRecruit(string path, GameObject prefab)
         {
             // A unit's model: the Spine skeleton and its size.
-            if (path.StartsWith("Unit/", StringComparison.Ordinal))
+            string[] parts = path.Split('/');
+            if (parts.Length == 3 && parts[0] == "Unit" && parts[1] == parts[2])
             {
                 if (prefab.GetComponent<SkeletonAnimation>() == null) prefab.AddComponent<SkeletonAnimation>();
-                if (prefab.GetComponent<SkeletonRenderSize>() == null) prefab.AddComponent<SkeletonRenderSize>().modelHalfSize = 1f;
+                if (prefab.GetComponent<SkeletonRenderSize>() == null) prefab.AddComponent<SkeletonRenderSize>();
             }
             switch (path)
             {
