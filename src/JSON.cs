@@ -67,6 +67,7 @@ public class JSON
 			if (httpStatus == HttpManager.HttpStatus.Ok)
 			{
 				User.UpdateMyInfo(data);
+				EFC.UpdateEFCData(data);
 			}
 			if (callBack != null)
 			{

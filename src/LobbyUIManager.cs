@@ -49,6 +49,7 @@ public class LobbyUIManager : MonoBehaviour
 	public FriendListUI friendListUI;
 	public AchievementUI achievementUI;
 	public RankingUI rankingUI;
+	public EFCButton efcButton;
 	public SelectWindow itemSelectWindow;
 	public SelectWindow friendSelectWindow;
 	public LobbyPopupUI lobbyPopupUI;
@@ -124,6 +125,7 @@ public class LobbyUIManager : MonoBehaviour
 
 		ShowScreen(titleUI, lobbyState == LobbyState.Login);
 		ShowScreen(playerInfoUI, lobbyState == LobbyState.Main);
+		efcButton.gameObject.SetActive(lobbyState == LobbyState.Main);
 		ShowScreen(myTeam, lobbyState == LobbyState.MyTeam);
 		ShowScreen(tacticUI, lobbyState == LobbyState.Tatic);
 		ShowScreen(friendListUI, lobbyState == LobbyState.Friends);
@@ -153,6 +155,17 @@ public class LobbyUIManager : MonoBehaviour
 
 		switch (lobbyState)
 		{
+			case LobbyState.Main:
+				efcButton.ShowUI();
+				// The store is connected once ProductTable is loaded, which it builds its products from.
+				BillingManager.LoadStore(null);
+				// The CRM offer, if any, at most once in its showDelayTerm (hours).
+				CRM.CRMData crmData = User.myInfo.crm.GetCRMData();
+				if (crmData != null && Timef.time >= PlayerPrefsManager.GetShowTimeForCRM().AddHours(User.myInfo.crm.showDelayTerm))
+				{
+					NoticePopup.ShowPopup(crmData.productId, LangPack.langType == LangPack.LangType.KOR ? crmData.imgUrl : crmData.imgUrlEng, crmData);
+				}
+				break;
 			case LobbyState.Map:
 				// Called while the Lobby scene may still be loading: the world map is added on top
 				// of it.
@@ -220,6 +233,10 @@ public class LobbyUIManager : MonoBehaviour
 		}
 
 		RefreshScreen(playerInfoUI);
+		if (efcButton.gameObject.activeSelf)
+		{
+			efcButton.RefreshUI();
+		}
 		RefreshScreen(myTeam);
 		RefreshScreen(tacticUI);
 		RefreshScreen(friendListUI);
