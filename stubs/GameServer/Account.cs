@@ -109,6 +109,14 @@ namespace GameServer
         public long MaximumClearTime;
         public int ClearRound = -1;
         public long ClearTime;
+        /// <summary>The challenge (EFC) round started and not yet ended, -1 when none; how often the rounds were reset.</summary>
+        public int EfcRound = -1;
+        public int EfcResetCount;
+        /// <summary>The coupon numbers this user has used.</summary>
+        public List<string> UsedCoupons = new List<string>();
+        /// <summary>The store product offered (CRM) to this user, -1 none; whether it has bought from the store.</summary>
+        public int CrmProductId = -1;
+        public bool StoreBuyer;
 
         public static string MakeKey(string userType, string username, string deviceId)
         {

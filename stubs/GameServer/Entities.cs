@@ -46,7 +46,7 @@ namespace GameServer
                     Account other = server.FindAccount(id);
                     return other == null ? null : User(other, fields);
                 case "efc":
-                    return Efc();
+                    return Efc(me);
                 case "ranking":
                     return Ranking();
                 case "rewards":
@@ -116,7 +116,7 @@ namespace GameServer
                 case "hasMissions": return new JArray(a.Missions.Select(Mission).ToArray());
                 case "messages": return new JArray(a.Messages.Select(Message).ToArray());
                 case "events": return new JArray();
-                case "crm": return new JObject { ["productId"] = -1, ["purchaseStep"] = 0, ["showDelayTerm"] = 48 };
+                case "crm": return new JObject { ["productId"] = a.CrmProductId, ["imgUrl"] = server.BaseUrl + "/static/crm_offer", ["imgUrlEng"] = server.BaseUrl + "/static/crm_offer", ["purchaseStep"] = 0, ["showDelayTerm"] = 48 };
                 case "friends": return Users(a.Friends, fields);
                 case "friendsRequests":
                 case "friendRequests": return Users(a.FriendRequests, fields);
@@ -251,10 +251,11 @@ namespace GameServer
             };
         }
 
-        // The challenge (EFC) season: as many taking part as there are users; no times, so the client keeps its defaults.
-        JObject Efc()
+        // The challenge (EFC) season: as many taking part as there are users, and how often this user reset the rounds;
+        // no times, so the client keeps its defaults.
+        JObject Efc(Account me)
         {
-            return new JObject { ["population"] = server.AccountCount, ["resetCount"] = 0 };
+            return new JObject { ["population"] = server.AccountCount, ["resetCount"] = me.EfcResetCount };
         }
 
         // Every user with a challenge round, best first.

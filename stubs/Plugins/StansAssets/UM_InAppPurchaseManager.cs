@@ -143,6 +143,10 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
         else
         {
             result.message = "Not paid: the stand-in billing service takes no payment";
+            // As the store answers a purchase that was not made on Android: a purchase info without an order.
+            result.Google_PurchaseInfo = new GooglePurchaseTemplate();
+            result.Google_PurchaseInfo.developerPayload = string.Empty;
+            result.Google_PurchaseInfo.token = string.Empty;
         }
         Debug.Log("[billing] purchase " + productId + " " + (paid ? "paid" : "unpaid"));
         if (OnPurchaseFlowFinishedAction != null) OnPurchaseFlowFinishedAction(result);
