@@ -37,6 +37,8 @@ namespace Game.Tests
             // GameConfig copies its server address into Config once a process: a fresh player copies anew.
             typeof(GameConfig).GetField("mInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Config.BASE_URL = null;
+            // PlayerPrefsManager caches the prefs once a process, too: a fresh player reads its own folder's.
+            typeof(PlayerPrefsManager).GetField("isGetData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Host = new Player.Host(Output, serverUrl ?? Server.BaseUrl + "/", prefs ?? NewPrefs());
         }
 
