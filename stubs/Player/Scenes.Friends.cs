@@ -21,8 +21,6 @@ namespace Player
                     inboxButton.messageType = UIMessageID.ShowLobbyPopup;
                     inboxButton.subType = (int)LobbyPopupUI.PopupType.MessagePopup;
                     Tap(inboxButton, inboxButton, "", "SendUIMessage");
-                    EFCButton efc = Child<EFCButton>(lobby.playerInfoUI, "efcButton");
-                    Tap(efc, efc, "", "OnClickBtn");
 
                     FriendListUI friends = lobby.friendListUI;
                     Tap(friends, friends.friendTap, "", "OnClickFriendTap");
