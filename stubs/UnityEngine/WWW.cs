@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: WWW, real HTTP through one shared HttpClient. The request starts in the
 // constructor and EngineHost.TrackRequest makes the next frame wait for it; "file://" URLs read a local file.
+// This machine reaches only itself: a URL on another host fails as an unreachable host does, unless a
+// stand-in answers for that host through OffsiteUrl (the Facebook stand-in serves its users' pictures so).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +19,9 @@ namespace UnityEngine
         byte[] data;
         string failure;
         Texture2D tex;
+
+        /// <summary>For a URL on a host other than this machine: the URL on this machine that answers for it, or null.</summary>
+        public static Func<Uri, string> OffsiteUrl;
 
         public WWW(string url) : this(url, null, null) { }
 
@@ -37,6 +42,13 @@ namespace UnityEngine
                 {
                     data = File.ReadAllBytes(new Uri(url).LocalPath);
                     return;
+                }
+                Uri uri = new Uri(url);
+                if (!uri.IsLoopback)
+                {
+                    string local = OffsiteUrl == null ? null : OffsiteUrl(uri);
+                    if (local == null) throw new HttpRequestException("Could not resolve host: " + uri.Host);
+                    url = local;
                 }
                 using HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
                 if (postData != null)

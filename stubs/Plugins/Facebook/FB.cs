@@ -2,6 +2,8 @@
 // delegates and Facebook.HttpMethod. A local sign-in service: Login signs in the user named by FB_STANDIN_USER
 // ("id:name", default "1000001:Local Player"); FB_STANDIN_PICTURE is the profile picture URL (default empty);
 // FB_STANDIN_FRIENDS lists friends as comma-separated "id:name" (default none). Callbacks are answered at once.
+// A user's picture URL on the social network's host ("/ID/picture?...") is answered from FB_STANDIN_PICTURE
+// (through WWW.OffsiteUrl; with no picture set, that host is not reached).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -35,6 +37,19 @@ public static class FB
     public static string UserId { get; private set; } = string.Empty;
     public static string AccessToken { get; private set; } = string.Empty;
     static string userName = string.Empty;
+
+    static FB()
+    {
+        WWW.OffsiteUrl = Picture;
+    }
+
+    /// <summary>FB_STANDIN_PICTURE for a user's picture URL ("/ID/picture"), else null.</summary>
+    static string Picture(Uri url)
+    {
+        string[] path = url.AbsolutePath.Trim('/').Split('/');
+        string picture = Setting("FB_STANDIN_PICTURE", string.Empty);
+        return path.Length == 2 && path[1] == "picture" && picture.Length > 0 ? picture : null;
+    }
 
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
     {
