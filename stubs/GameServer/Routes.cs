@@ -42,7 +42,8 @@ namespace GameServer
 
         /// <summary>
         /// URL_VERSION_CHECK: the assets to load, each as AssetManager.AssetBundleRef takes it:
-        /// {"versions":[{"name":"table","type":"Table","url":".../static/table","version":MD5 of the file}]}.
+        /// {"versions":[{"name":"table","type":"Table","url":".../static/table","version":MD5 of the file},
+        /// {"name":"prefab_unit","type":"AssetBundle",...} (the unit asset bundle, Routes.Assets.cs)]}.
         /// </summary>
         Reply VersionCheck(Request req)
         {
@@ -53,7 +54,14 @@ namespace GameServer
                 ["url"] = req.Origin + req.Prefix + "/static/" + TableAssetName,
                 ["version"] = Tables.Md5,
             };
-            JObject answer = new JObject { ["success"] = true, ["status"] = 200, ["versions"] = new JArray(table) };
+            JObject units = new JObject
+            {
+                ["name"] = UnitAssetName,
+                ["type"] = "AssetBundle",
+                ["url"] = req.Origin + req.Prefix + "/static/" + UnitAssetName,
+                ["version"] = UnitAssetMd5,
+            };
+            JObject answer = new JObject { ["success"] = true, ["status"] = 200, ["versions"] = new JArray(table, units) };
             return Reply.Json(answer);
         }
 
