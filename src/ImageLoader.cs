@@ -545,7 +545,7 @@ public class ImageLoader : MonoBehaviour
                 FileStream file = File.Open(path, FileMode.OpenOrCreate);
                 new BinaryWriter(file).Write(bytes);
                 file.Close();
-                localFileHashList.Add(path);
+                localFileHashList.Add(fileName);
             }
         }
         return tex;

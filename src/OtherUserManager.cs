@@ -323,7 +323,7 @@ public class OtherUserManager  {
         }
 
         JSON.post(Config.URL_FRIEND_SOCIAL, new Dictionary<string, object> {
-             { "userType", "vk" },
+             { "userType", UserType.facebook.ToString() },
              {"friends", fbIds.ToArray()},
         }, (HttpManager.HttpStatus httpStatus, JSONObject data) =>
         {

@@ -241,6 +241,12 @@ public class TitleUI : LobbyUI
 	{
 		currentLoginState = LoginState.Login;
 
+		// User.Login sends the push device token: the push registration answers first (or gives up).
+		PushManager.init((bool pushRegistered) => SendLogin());
+	}
+
+	void SendLogin()
+	{
 		User.Login((HttpManager.HttpStatus httpStatus, JSONObject result) =>
 		{
 			if (httpStatus != HttpManager.HttpStatus.Ok)
