@@ -30,8 +30,6 @@ namespace GameServer
             Picture = MakePicture();
             Route("/static/" + UnitAssetName, UnitAssetFile);
             Route(PicturePath, PictureFile);
-            // The friends' routes may answer this one already.
-            if (!routes.ContainsKey("/friend/social")) Route("/friend/social", FriendSocial);
         }
 
         /// <summary>The unit asset bundle (GET): a zip of blank "model.unity3d" files, a unit model each.</summary>
@@ -44,25 +42,6 @@ namespace GameServer
         Reply PictureFile(Request req)
         {
             return new Reply { ContentType = "image/png", Body = Picture };
-        }
-
-        /// <summary>
-        /// URL_FRIEND_SOCIAL {userType, friends: [social network ids]}: the users registered with that userType
-        /// under those ids, as "users".
-        /// </summary>
-        Reply FriendSocial(Request req)
-        {
-            if (req.User == null) return NotLoggedIn();
-            string userType = (string)req.Body["userType"];
-            HashSet<string> ids = new HashSet<string>((req.Body["friends"] as JArray ?? new JArray()).Select(id => (string)id));
-            JArray users = new JArray();
-            foreach (Account a in accounts.Values.OrderBy(a => a.Id))
-            {
-                if (a != req.User && a.UserType == userType && ids.Contains(a.Username)) users.Add(Entities.User(a, null));
-            }
-            JObject answer = Ok(req);
-            answer["users"] = users;
-            return Reply.Json(answer);
         }
 
         byte[] MakeUnitAsset()
