@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Drag handle of a unit cell or slot: while the object is dragged, dragTarget shows the item set
-/// here under the finger, and it is hidden again when the drag ends.
+/// here under the finger, and it is hidden again when the drag ends; an item let go on a handle is
+/// handed on as MyTeamDropItem.
 /// </summary>
 public class LobbyDragUI : MonoBehaviour
 {
@@ -37,6 +38,19 @@ public class LobbyDragUI : MonoBehaviour
         if (dragTarget != null)
         {
             dragTarget.HideUI();
+        }
+    }
+
+    /// <summary>
+    /// An item dragged from another handle is let go on this one: the screen that holds this handle
+    /// (the team's slots) takes it.
+    /// </summary>
+    void OnDrop(GameObject go)
+    {
+        LobbyDragUI dragged = go != null ? go.GetComponent<LobbyDragUI>() : null;
+        if (dragged != null && dragged.m_inventoryItem != null)
+        {
+            UIMessageManager.SendUIMessage(UIMessageID.MyTeamDropItem, dragged.m_inventoryItem, this);
         }
     }
 }

@@ -44,6 +44,7 @@ public class LobbyUIManager : MonoBehaviour
 	public TitleUI titleUI;
 	public TopMenuUI topMenuUI;
 	public PlayerInfoUI playerInfoUI;
+	public SpaceShipUnitButtons spaceShipUnitButtons;
 	public MyTeam myTeam;
 	public TacticUI tacticUI;
 	public FriendListUI friendListUI;
@@ -124,6 +125,7 @@ public class LobbyUIManager : MonoBehaviour
 
 		ShowScreen(titleUI, lobbyState == LobbyState.Login);
 		ShowScreen(playerInfoUI, lobbyState == LobbyState.Main);
+		ShowScreen(spaceShipUnitButtons, lobbyState == LobbyState.Main);
 		ShowScreen(myTeam, lobbyState == LobbyState.MyTeam);
 		ShowScreen(tacticUI, lobbyState == LobbyState.Tatic);
 		ShowScreen(friendListUI, lobbyState == LobbyState.Friends);
@@ -220,6 +222,7 @@ public class LobbyUIManager : MonoBehaviour
 		}
 
 		RefreshScreen(playerInfoUI);
+		RefreshScreen(spaceShipUnitButtons);
 		RefreshScreen(myTeam);
 		RefreshScreen(tacticUI);
 		RefreshScreen(friendListUI);
@@ -270,6 +273,8 @@ public class LobbyUIManager : MonoBehaviour
 				lobbyPopupUI.HidePopup();
 				break;
 			case UIMessageID.ShowMyTeamUI:
+				// param: the unit to level up, if any.
+				myTeam.levelUpUnit = param.Length > 0 ? param[0] as Unit : null;
 				SetLobbyState(LobbyState.MyTeam);
 				break;
 			case UIMessageID.StartEFC:

@@ -17,6 +17,7 @@ public enum UIMessageID
 	MyRoomChangeSubSlot,
 	MyTeamAddSellUnit,
 	MyTeamRemoveSellUnit,
+	MyTeamDropItem,
 	BuySlot,
 	BuyChip,
 	ClearItem,

@@ -674,7 +674,7 @@ public class Unit : Entity
         //エンティティ
         var entities = new List<Dictionary<string, object>>();
         entities.Add(Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasUnits",
-            Util.CreateEntityReq("userRecord", -1, new string[] { "reinfoceCount" }) }));
+            Util.CreateEntityReq("userRecord", -1, new string[] { "reinforceCount" }) }));
 
         //リクエストを送る
         JSON.post(Config.URL_UNIT_REINFOCE,

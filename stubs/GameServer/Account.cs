@@ -115,7 +115,7 @@ namespace GameServer
             return (userType ?? string.Empty) + "/" + (string.IsNullOrEmpty(username) ? deviceId ?? string.Empty : username);
         }
 
-        /// <summary>A new user: a few units in the slots, a summon, some items, the tables' achievements, two missions and a welcome gift.</summary>
+        /// <summary>A new user: a few units in the slots and a spare one, a summon, some items, the tables' achievements, two missions and a welcome gift.</summary>
         public static Account Create(int id, string key, Tables tables)
         {
             Account a = new Account();
@@ -137,6 +137,8 @@ namespace GameServer
                 a.Slots[order++] = unit.Id;
                 if (a.ProfileUnitId == -1) a.ProfileUnitId = unitId;
             }
+            // A spare recruit outside the team, to level a unit up with or to sell.
+            if (tables.Row("units", 23) != null) a.AddUnit(23);
             if (tables.Row("units", 4001) != null) a.Summons.Add(new OwnedUnit { Id = a.NextUnitId++, UnitId = 4001 });
 
             foreach (JObject item in tables.Rows("items")) a.Items[(int)item["id"]] = 0;

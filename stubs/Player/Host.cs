@@ -1,5 +1,5 @@
 // Stands in for the Unity player: builds the first scene, runs frames of 1/30 s and carries out the commands
-// read from standard input (frames, tree, click, type, touch, key, quit), printing what the game shows.
+// read from standard input (frames, tree, click, drag, type, touch, key, quit), printing what the game shows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,6 +58,14 @@ namespace Player
                 {
                     GameObject go = Find(line.Trim().Substring(6).Trim());
                     if (go != null && !UICamera.Click(go)) output.WriteLine("(" + go.name + " took no tap)");
+                    Frames(1);
+                    break;
+                }
+                case "drag":
+                {
+                    string[] d = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    GameObject from = d.Length > 2 ? Find(d[1]) : null, to = d.Length > 2 ? Find(d[2]) : null;
+                    if (from != null && to != null && !UICamera.Drag(from, to)) output.WriteLine("(" + from.name + " took no drag)");
                     Frames(1);
                     break;
                 }

@@ -77,6 +77,7 @@ namespace Player
 
         // The prefab values of each part of the game, one file each (Scenes.<Part>.cs).
         static partial void FillTeam(string path, GameObject prefab);
+        static partial void FillTeamPopups(LobbyPopupUI popups);
         static partial void FillRecruit(string path, GameObject prefab);
         static partial void FillFriends(string path, GameObject prefab);
         static partial void FillMissions(string path, GameObject prefab);
@@ -121,8 +122,9 @@ namespace Player
                     lobby.friendSelectWindow.selectGrid.selectWindow = lobby.friendSelectWindow;
                     lobby.friendSelectWindow.selectGrid.itemPrefab = Resources.Load<SelectObject>("SelectObject");
                     LobbyPopupUI popups = lobby.lobbyPopupUI;
-                    // Slots in PopupType order; the setting popup (slot 4) has no class in src/.
-                    popups.popupUIArray = new LobbyUI[] { Child<StatusPopup>(popups, "statusPopup"), Child<LevelUpEffectPopup>(popups, "levelUpEffectPopup"), Child<RecruitPopup>(popups, "recruitPopup"), Child<MessagePopup>(popups, "messagePopup") };
+                    // Slots in PopupType order; the unit popups' values are in Scenes.Team.cs.
+                    popups.popupUIArray = new LobbyUI[] { Child<StatusPopup>(popups, "statusPopup"), Child<LevelUpEffectPopup>(popups, "levelUpEffectPopup"), Child<RecruitPopup>(popups, "recruitPopup"), Child<MessagePopup>(popups, "messagePopup"), Child<SettingPopup>(popups, "settingPopup") };
+                    FillTeamPopups(popups);
                     ((MessagePopup)popups.popupUIArray[3]).messageGrid.itemPrefab = Resources.Load<MessageObject>("MessageObject");
                     break;
                 }

@@ -26,10 +26,12 @@ namespace UnityEngine
         public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }
 
-    // Keys are kept sorted by time. Outside the key range the curve holds the end values.
+    // Keys are kept sorted by time. Outside the key range the curve holds the end values. A script's curve
+    // is serialized, so Instantiate copies it.
+    [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] m_Keys;
+        [SerializeField] private Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 

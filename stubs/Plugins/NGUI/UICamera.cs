@@ -1,5 +1,5 @@
 // Stand-in for NGUI (outside code): UICamera, the UI event camera. It holds the input switches the game
-// turns on and off; the host's Click delivers what a tap on an object does.
+// turns on and off; the host's Click delivers what a tap on an object does, Drag what a drag and drop does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -58,6 +58,23 @@ public class UICamera : MonoBehaviour
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        return true;
+    }
+
+    /// <summary>
+    /// A drag of from let go over to, as NGUI sends it: OnPress(true), OnDragStart and OnDrag to from, then
+    /// OnDragEnd and OnPress(false) to from and OnDrop(from) to to. Returns whether the drag was delivered.
+    /// </summary>
+    public static bool Drag(GameObject from, GameObject to)
+    {
+        if (from == null || to == null || !from.activeInHierarchy || !to.activeInHierarchy) return false;
+        if (!list.Exists(c => c != null && c.isActiveAndEnabled && c.useTouch)) return false;
+        from.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        from.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+        from.SendMessage("OnDrag", Vector2.zero, SendMessageOptions.DontRequireReceiver);
+        from.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+        from.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        to.SendMessage("OnDrop", from, SendMessageOptions.DontRequireReceiver);
         return true;
     }
 }
