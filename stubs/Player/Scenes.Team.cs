@@ -72,7 +72,13 @@ namespace Player
             setting.sfxToggle.onChange.Add(new EventDelegate(setting, "OnChangeSFX"));
             foreach (string method in new[] { "OnClickLanguage", "OnClickNickName", "OnClickCredit", "OnClickService", "OnClickLogout", "OnClickClose" })
                 Tap(EngineHost.PrefabChild(setting.transform, method.Substring(7).ToLowerInvariant() + "Button"), setting, method);
-            foreach (string key in new[] { "WorldMapUI_Gold", "WorldMapUI_Exp" }) Child<UILabel>(setting, key).gameObject.AddComponent<LangPackUI>().key = key;
+            foreach (string key in new[] { "WorldMapUI_Gold", "WorldMapUI_Exp" })
+            {
+                LangPackUI label = Child<UILabel>(setting, key).gameObject.AddComponent<LangPackUI>();
+                label.key = key;
+                Object.DestroyImmediate(label.labelBackGround.gameObject);
+            }
+            Child<SkeletonAnimation>(setting, "titleLogo").gameObject.AddComponent<LangPackSpineUI>().skinNames = new[] { "spa", "eng", "kor", "cha" };
         }
 
         static void StatusPanel(StatusPanel panel)

@@ -34,6 +34,8 @@ namespace Game.Tests
             EngineHost.Reset();
             LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.None);
             typeof(User).GetProperty("myInfo").SetValue(null, null);
+            // PlayerPrefsManager caches the prefs once a process: a fresh player reads its own folder.
+            typeof(PlayerPrefsManager).GetField("isGetData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             // GameConfig copies its server address into Config once a process: a fresh player copies anew.
             typeof(GameConfig).GetField("mInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Config.BASE_URL = null;
