@@ -44,6 +44,7 @@ public class LobbyUIManager : MonoBehaviour
 	public TitleUI titleUI;
 	public TopMenuUI topMenuUI;
 	public PlayerInfoUI playerInfoUI;
+	public SpaceShipUnitButtons spaceShipUnitButtons;
 	public MyTeam myTeam;
 	public TacticUI tacticUI;
 	public FriendListUI friendListUI;
@@ -134,6 +135,7 @@ public class LobbyUIManager : MonoBehaviour
 		ShowScreen(titleUI, lobbyState == LobbyState.Login);
 		ShowScreen(playerInfoUI, lobbyState == LobbyState.Main);
 		efcButton.gameObject.SetActive(lobbyState == LobbyState.Main);
+		ShowScreen(spaceShipUnitButtons, lobbyState == LobbyState.Main);
 		ShowScreen(myTeam, lobbyState == LobbyState.MyTeam);
 		ShowScreen(tacticUI, lobbyState == LobbyState.Tatic);
 		ShowScreen(friendListUI, lobbyState == LobbyState.Friends);
@@ -245,6 +247,7 @@ public class LobbyUIManager : MonoBehaviour
 		{
 			efcButton.RefreshUI();
 		}
+		RefreshScreen(spaceShipUnitButtons);
 		RefreshScreen(myTeam);
 		RefreshScreen(tacticUI);
 		RefreshScreen(friendListUI);
@@ -295,6 +298,8 @@ public class LobbyUIManager : MonoBehaviour
 				lobbyPopupUI.HidePopup();
 				break;
 			case UIMessageID.ShowMyTeamUI:
+				// param: the unit to level up, if any.
+				myTeam.levelUpUnit = param.Length > 0 ? param[0] as Unit : null;
 				SetLobbyState(LobbyState.MyTeam);
 				break;
 			case UIMessageID.StartEFC:
