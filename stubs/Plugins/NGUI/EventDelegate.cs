@@ -1,5 +1,5 @@
 // Stand-in for NGUI (outside code): EventDelegate, a callback stored in a list: a C# delegate, or a target
-// script and a method name (as the inspector sets them).
+// script and a method name with its parameters (as the inspector sets them).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,8 +10,29 @@ public class EventDelegate
 {
     public delegate void Callback();
 
+    /// <summary>A value handed to the target's method: obj's property or field of that name, read when it runs.</summary>
+    [Serializable]
+    public class Parameter
+    {
+        public UnityEngine.Object obj;
+        public string field;
+
+        public Parameter() { }
+        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+
+        public object value
+        {
+            get
+            {
+                PropertyInfo p = obj.GetType().GetProperty(this.field);
+                return p != null ? p.GetValue(obj) : obj.GetType().GetField(this.field).GetValue(obj);
+            }
+        }
+    }
+
     public MonoBehaviour target;
     public string methodName;
+    public Parameter[] parameters;
     public bool oneShot;
 
     Callback mCallback;
@@ -36,7 +57,7 @@ public class EventDelegate
 
     public bool isValid { get { return mCallback != null || (target != null && !string.IsNullOrEmpty(methodName)); } }
 
-    /// <summary>Runs the callback, or the target's method of that name (public or not, no parameters).</summary>
+    /// <summary>Runs the callback, or the target's method of that name (public or not) with the parameters' values.</summary>
     public bool Execute()
     {
         if (mCallback != null)
@@ -45,11 +66,13 @@ public class EventDelegate
             return true;
         }
         if (target == null || string.IsNullOrEmpty(methodName)) return false;
+        object[] args = parameters == null ? new object[0] : Array.ConvertAll(parameters, p => p.value);
+        Type[] types = Array.ConvertAll(args, a => a.GetType());
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
-            MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, types, null);
             if (m == null) continue;
-            try { m.Invoke(target, null); }
+            try { m.Invoke(target, args); }
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             return true;
         }

@@ -21,7 +21,8 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-    string mText = "";
+    // Kept by Instantiate, as the inspector's text is.
+    [SerializeField] string mText = "";
 
     public int fontSize = 16;
     public Font trueTypeFont;
@@ -46,7 +47,7 @@ public class UILabel : UIWidget
 public class UISprite : UIWidget
 {
     UIAtlas mAtlas;
-    string mSpriteName = "";
+    [SerializeField] string mSpriteName = "";
     float mFillAmount = 1f;
 
     public UIAtlas atlas
