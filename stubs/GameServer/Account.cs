@@ -1,4 +1,5 @@
 // Stands in for the game's server: one stored user (kept in memory) and the state a new user starts with.
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -31,6 +32,17 @@ namespace GameServer
         public string TakeType;
         public int TakeValue;
         public bool AcceptReward;
+    }
+
+    /// <summary>A running event (EventData): its type, value and datas (unit or product ids, comma-separated) and its times.</summary>
+    public class EventState
+    {
+        public int Id;
+        public string Type;
+        public int Value;
+        public string Datas = "0";
+        public DateTime Start;
+        public DateTime End;
     }
 
     public class MessageState
@@ -71,7 +83,9 @@ namespace GameServer
         public int Exp;
         public bool Push = true;
         public int ProfileUnitId = -1;
+        /// <summary>Days attended (-1 before the first), and the day of the last check-in.</summary>
         public int Attendance = -1;
+        public DateTime AttendanceDay;
         public int NoticeCount;
 
         public int Star = 5;
@@ -102,6 +116,7 @@ namespace GameServer
         public List<AchievementState> Achievements = new List<AchievementState>();
         public List<MissionState> Missions = new List<MissionState>();
         public List<MessageState> Messages = new List<MessageState>();
+        public List<EventState> Events = new List<EventState>();
         public List<int> Friends = new List<int>();
         public List<int> FriendRequests = new List<int>();
 
@@ -115,7 +130,7 @@ namespace GameServer
             return (userType ?? string.Empty) + "/" + (string.IsNullOrEmpty(username) ? deviceId ?? string.Empty : username);
         }
 
-        /// <summary>A new user: a few units in the slots, a summon, some items, the tables' achievements, two missions and a welcome gift.</summary>
+        /// <summary>A new user: a few units in the slots, a summon, some items, the tables' achievements, three missions, two events and a welcome gift.</summary>
         public static Account Create(int id, string key, Tables tables)
         {
             Account a = new Account();
@@ -149,6 +164,12 @@ namespace GameServer
             }
             a.Missions.Add(new MissionState { Id = 1, Type = "playCount", Term = 1, Target = 3, TakeType = "gold", TakeValue = 300 });
             a.Missions.Add(new MissionState { Id = 2, Type = "winCount", Term = 0, Target = 5, TakeType = "stone", TakeValue = 5 });
+            // Cleared by the first day's attendance reward.
+            a.Missions.Add(new MissionState { Id = 3, Type = "obtainGold", Term = 1, Target = 100, TakeType = "stone", TakeValue = 3 });
+            // Two running events, each with its notice; the bonus stage names the unit it features.
+            a.Events.Add(new EventState { Id = 1, Type = "goldBonus", Value = 2, Start = DateTime.Now.AddDays(-1), End = DateTime.Now.AddDays(7) });
+            a.Events.Add(new EventState { Id = 2, Type = "bonusStage", Value = 1, Datas = "46", Start = DateTime.Now.AddDays(-1), End = DateTime.Now.AddDays(7) });
+            a.NoticeCount = a.Events.Count;
             a.Messages.Add(new MessageState { Id = 1, Text = "Welcome, commander! A gift to start with.", TextEng = "Welcome, commander! A gift to start with.", TakeType = "stone", TakeNumber = 10 });
             return a;
         }

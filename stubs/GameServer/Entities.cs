@@ -74,6 +74,8 @@ namespace GameServer
                 JToken value = Field(a, name, sub != null ? sub["fields"] as JArray : null);
                 if (value != null) o[name] = value;
             }
+            // The attendance check-in may give a reward: the wealth is the one after it.
+            if (o["wealth"] != null) o["wealth"] = Wealth(a);
             return o;
         }
 
@@ -112,17 +114,17 @@ namespace GameServer
                 case "userStage": return Stage(a);
                 case "userTactic": return Tactic(a);
                 case "userRecord": return Record(a, fields);
-                case "userAchievements": return new JArray(a.Achievements.Select(Achievement).ToArray());
+                case "userAchievements": return new JArray(a.Achievements.Select(s => { s.CurrentValue = Server.AchievementProgress(a, s.Type); return Achievement(s); }).ToArray());
                 case "hasMissions": return new JArray(a.Missions.Select(Mission).ToArray());
                 case "messages": return new JArray(a.Messages.Select(Message).ToArray());
-                case "events": return new JArray();
+                case "events": return new JArray(a.Events.Select(Event).ToArray());
                 case "crm": return new JObject { ["productId"] = -1, ["purchaseStep"] = 0, ["showDelayTerm"] = 48 };
                 case "friends": return Users(a.Friends, fields);
                 case "friendsRequests":
                 case "friendRequests": return Users(a.FriendRequests, fields);
                 case "unitCollects": return new JArray(a.UnitCollects.ToArray());
                 case "userCollects": return new JArray(a.UserCollects.ToArray());
-                case "attendance": return a.Attendance;
+                case "attendance": return Server.AttendanceCheckIn(a);
                 case "noticeCount": return a.NoticeCount;
                 default:
                     JToken plain;
@@ -234,6 +236,19 @@ namespace GameServer
                 ["takeType"] = m.TakeType,
                 ["takeValue"] = m.TakeValue,
                 ["acceptReward"] = m.AcceptReward,
+            };
+        }
+
+        public static JObject Event(EventState e)
+        {
+            return new JObject
+            {
+                ["id"] = e.Id,
+                ["type"] = e.Type,
+                ["value"] = e.Value,
+                ["datas"] = e.Datas,
+                ["startTime"] = e.Start.ToString("yyyyMMddHHmmss"),
+                ["endTime"] = e.End.ToString("yyyyMMddHHmmss"),
             };
         }
 
