@@ -38,6 +38,11 @@ public class AchievementUI :LobbyUI
         this.gameObject.SetActive(false);
     }
 
+    public void OnClickStarReward()
+    {
+        EarthKeeperPopupUI.ShowStarRewardPopup(LobbyUIManager.Instance.uiCamera.transform);
+    }
+
     public override void Refresh()
     {
         achievementGridGrid.Refresh();

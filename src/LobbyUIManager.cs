@@ -31,6 +31,8 @@ public class LobbyUIManager : MonoBehaviour
 
 	private static LobbyUIManager s_instance;
 	private static LobbyState s_currentState = LobbyState.None;
+	// Whether this login's main screen has opened its popups (ShowMainPopups); the title clears it.
+	private static bool s_mainPopupsShown;
 
 	/// <summary>
 	/// Set in Awake and cleared in OnDestroy, so it is null outside the Lobby scene.
@@ -153,6 +155,16 @@ public class LobbyUIManager : MonoBehaviour
 
 		switch (lobbyState)
 		{
+			case LobbyState.Login:
+				s_mainPopupsShown = false;
+				break;
+			case LobbyState.Main:
+				if (!s_mainPopupsShown)
+				{
+					s_mainPopupsShown = true;
+					ShowMainPopups();
+				}
+				break;
 			case LobbyState.Map:
 				// Called while the Lobby scene may still be loading: the world map is added on top
 				// of it.
@@ -188,6 +200,39 @@ public class LobbyUIManager : MonoBehaviour
 					}
 				});
 				break;
+		}
+	}
+
+	/// <summary>
+	/// The popups that the main screen opens once a login, from what the server sent: for each running
+	/// event its notice (NoticePopup, unless the player chose not to see it again today) and the unit it
+	/// features (FullScreenPopup), the notice board (MainNoticePopup) while there are notices, and the
+	/// attendance when this login was the day's first.
+	/// </summary>
+	void ShowMainPopups()
+	{
+		foreach (EventData eventData in User.myInfo.events.Values)
+		{
+			if (!eventData.isOnEvent())
+			{
+				continue;
+			}
+			NoticePopup.ShowPopup(eventData.id, string.Format("{0}/notice/event?id={1}", Config.BASE_URL, eventData.id));
+			UnitData unitData = UnitTable.GetUnitData(eventData.datas[0]);
+			if (unitData != null)
+			{
+				FullScreenPopup.ShowUnitInfoPopup(string.Format("title_{0}", eventData.type), "btn_ok", LangPack.Get(string.Format("Event_{0}", eventData.type)), unitData, null, uiCamera.transform);
+			}
+		}
+
+		if (User.myInfo.noticeCount > 0)
+		{
+			EarthKeeperPopupUI.ShowMainNoticePopup(uiCamera.transform);
+		}
+
+		if (User.myInfo.attendance > 0)
+		{
+			EarthKeeperPopupUI.ShowAttendancePopup(User.myInfo.attendance, null, null, uiCamera.transform);
 		}
 	}
 

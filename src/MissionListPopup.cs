@@ -48,8 +48,8 @@ public class MissionListPopup : EarthKeeperPopupUI {
 	private void SetList() {
 		List<Mission> showMissions = new List<Mission>();
 		foreach(var mission in User.myInfo.hasmissions) {
-			// Tab 0 is daily and tab 1 is weekly; missions are matched by equal term.
-			if(mission.Value.term == currentTap) {
+			// Tab 0 lists the daily missions (a term other than 0) and tab 1 the cumulative ones (term 0).
+			if((mission.Value.term != 0) == (currentTap == 0)) {
 				showMissions.Add(mission.Value);
 			}
 		}
@@ -69,7 +69,7 @@ public class MissionListPopup : EarthKeeperPopupUI {
 	protected override void Refresh() {
 		List<ListDataBase> showMissions = new List<ListDataBase>();
 		foreach(var mission in User.myInfo.hasmissions) {
-			if(mission.Value.term == currentTap) {
+			if((mission.Value.term != 0) == (currentTap == 0)) {
 				showMissions.Add(mission.Value);
 			}
 		}

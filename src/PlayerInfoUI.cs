@@ -68,6 +68,14 @@ public class PlayerInfoUI : LobbyUI {
 		HideExpValue();
 	}
 
+	public void OnClickMission() {
+		EarthKeeperPopupUI.ShowMissionListPopup(LobbyUIManager.Instance.uiCamera.transform);
+	}
+
+	public void OnClickAchievement() {
+		LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.Achievement);
+	}
+
 	/// <summary>
 	/// Unlike ShowUI, this leaves the exp popup open.
 	/// </summary>

@@ -2711,6 +2711,7 @@ public class User {
 				switch(lobbyState){
 					case LobbyUIManager.LobbyState.Main:
 						rq.Add("attendance");
+						rq.Add("events");
 						rq.Add("messages");
 						rq.Add(User.EntityName.hasMissions.ToString());
 						rq.Add("noticeCount");
