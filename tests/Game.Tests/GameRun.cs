@@ -37,6 +37,8 @@ namespace Game.Tests
             // GameConfig copies its server address into Config once a process: a fresh player copies anew.
             typeof(GameConfig).GetField("mInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Config.BASE_URL = null;
+            // The game's clock as it starts (a test may have synced it to another time).
+            Timef.timeSyncPrefix = -62135629200000L;
             Host = new Player.Host(Output, serverUrl ?? Server.BaseUrl + "/", prefs ?? NewPrefs());
         }
 
