@@ -1,5 +1,6 @@
-// Stands in for the game's server: the console start. `dotnet run --project stubs/GameServer [-- --port N] [--level N]`
-// serves on http://127.0.0.1:N/ (default 5080) until the process is ended; new users start at --level (default 1).
+// Stands in for the game's server: the console start. `dotnet run --project stubs/GameServer [-- --port N] [--level N] [--notices]`
+// serves on http://127.0.0.1:N/ (default 5080) until the process is ended; new users start at --level (default 1),
+// with two running events and a first day to attend when --notices is given.
 using System;
 using System.Threading;
 
@@ -14,9 +15,10 @@ namespace GameServer
             {
                 if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out port)) i++;
                 else if (args[i] == "--level" && i + 1 < args.Length && int.TryParse(args[i + 1], out Account.StartLevel)) i++;
+                else if (args[i] == "--notices") Account.StartWithNotices = true;
                 else if (args[i] == "--port" || args[i] == "--level")
                 {
-                    Console.Error.WriteLine("usage: GameServer [--port N] [--level N]");
+                    Console.Error.WriteLine("usage: GameServer [--port N] [--level N] [--notices]");
                     return 2;
                 }
             }

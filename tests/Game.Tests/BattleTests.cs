@@ -20,6 +20,12 @@ namespace Game.Tests
         public BattleTests()
         {
             new GameRun().RegisterGuest("Ally");
+            // The battle's dice (Util.Rand) from a fixed seed, so that each run takes the same turns.
+            System.Random seed = new System.Random(7);
+            uint[] dice = new uint[16];
+            for (int i = 0; i < dice.Length; i++) dice[i] = (uint)seed.Next();
+            typeof(Well512).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, dice);
+            typeof(Well512).GetField("index", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0u);
             Stage.SelectStage(StageTable.stageDataList[1]);
             GameObject ingame = new GameObject("Ingame");
             stage = ingame.AddComponent<StageManager>();

@@ -87,14 +87,14 @@ namespace Game.Tests
             run.RegisterGuest("Mireille");
             Account me = Stored("Mireille");
             me.Messages.Add(new MessageState { Id = 2, Text = "Gold", TextEng = "Gold", TakeType = "gold", TakeNumber = 100 });
-            int gold = me.Gold, stone = me.Stone;
+            int gold = me.Gold, stone = me.Stone, obtained = me.Record["total"]["obtainGold"];
             User.myInfo.ResetUpdateTimes(LobbyUIManager.LobbyState.Main);
             LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.Main);
 
             run.Run("frames 30", "click messageButton", "frames 10", "click MessageObject1/acceptButton", "frames 30");
             string one = run.Run("tree messagePopup");
             Assert.Equal(gold + 100, me.Gold);
-            Assert.Equal(100, me.Record["total"]["obtainGold"]);
+            Assert.Equal(obtained + 100, me.Record["total"]["obtainGold"]);
             Assert.Contains("Welcome", one);
             Assert.DoesNotContain("MessageObject1", one);
 

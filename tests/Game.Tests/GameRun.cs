@@ -41,6 +41,8 @@ namespace Game.Tests
             Config.BASE_URL = null;
             // PlayerPrefsManager caches the prefs once a process: a fresh player reads its own folder's.
             typeof(PlayerPrefsManager).GetField("isGetData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            // The game's clock as it starts (a test may have synced it to another time).
+            Timef.timeSyncPrefix = -62135629200000L;
             Host = new Player.Host(Output, serverUrl ?? Server.BaseUrl + "/", prefs ?? NewPrefs());
         }
 

@@ -92,9 +92,9 @@ namespace Game.Tests
             try { run.RegisterGuest("Spender1"); }
             finally { GameServer.Account.StartLevel = 1; }
             GameServer.Account stored = Stored("Spender1");
-            int units = stored.Units.Count;
+            int units = stored.Units.Count, gold = stored.Gold;
             run.Run("click recruitMenu", "frames 30", "click recruitButton1/buyButton", "frames 110", "click closeButton", "frames 90");
-            Assert.Equal(0, stored.Gold);
+            Assert.Equal(gold - 1000, stored.Gold);
 
             string tree = run.Run("click recruitButton1/buyButton", "frames 10", "tree InfoPopup(Clone)");
             Assert.Contains("descLabel \"not enough gold\"", tree);

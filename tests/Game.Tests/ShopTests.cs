@@ -13,13 +13,14 @@ namespace Game.Tests
             string prefs = GameRun.NewPrefs();
             GameRun run = new GameRun(prefs);
             run.RegisterGuest("Goldie");
+            int gold = Stored("Goldie").Gold;
             string shop = run.Run("click goldShopButton", "frames 5", "tree ShopPopup(Clone)/productGrid");
             Assert.Contains("takeLabel \"1000\"\n    priceTypeIcon [frame_top_godstone]\n    priceLabel \"10\"", shop);
             string tree = run.Run("click ProductObject0/buyButton", "frames 5", "click okBtn", "frames 30", "tree LobbyUIManager/topMenuUI");
             GameServer.Account stored = Stored("Goldie");
-            Assert.Equal(2000, stored.Gold);
+            Assert.Equal(gold + 1000, stored.Gold);
             Assert.Equal(20, stored.Stone);
-            Assert.Contains("goldInfo\n    numberText \"2000\"", tree);
+            Assert.Contains("goldInfo\n    numberText \"" + (gold + 1000) + "\"", tree);
 
             // The slot product through the team screen's message: EquipSlot.BuyProduct.
             stored.Stone = 70;
@@ -89,9 +90,10 @@ namespace Game.Tests
         {
             GameRun run = new GameRun();
             run.RegisterGuest("Adam");
+            int gold = Stored("Adam").Gold;
             string tree = run.Run("click adButton", "frames 30", "tree LobbyUIManager/topMenuUI/goldInfo");
-            Assert.Equal(1200, Stored("Adam").Gold);
-            Assert.Contains("numberText \"1200\"", tree);
+            Assert.Equal(gold + 200, Stored("Adam").Gold);
+            Assert.Contains("numberText \"" + (gold + 200) + "\"", tree);
         }
 
         [Fact]

@@ -64,13 +64,14 @@ namespace Game.Tests
             GameRun run = new GameRun();
             run.RegisterGuest("Jo");
             GameServer.Account stored = Stored("Jo");
+            int gold = stored.Gold;
             string status = run.Run("click unitButton0", "frames 10", "tree statusPopup");
             Assert.Contains("unitAttack \"" + new Unit(stored.Units[0].UnitId).GetAttack() + "\"", status);
             Assert.Contains("unitLevelInfo \"1/10\"", status);
             run.Run("click statusPopup/levelBtn", "frames 30", "click " + Grid + "/InventoryObject0/cell0", "frames 2", "click levelUpButton", "frames 150");
             GameServer.OwnedUnit captain = stored.FindUnit(stored.Slots[0]);
             Assert.Equal(new[] { 2, 1000, 1 }, new[] { captain.Level, captain.Exp, captain.Reinforcement });
-            Assert.Equal(900, stored.Gold);
+            Assert.Equal(gold - 100, stored.Gold);
             Assert.Equal(1, stored.Record["total"]["reinforceCount"]);
             string effect = run.Run("tree levelUpEffectPopup");
             Assert.Contains("unitLevelInfo \"[03f302ff]2/15[-]\"", effect);
@@ -102,12 +103,13 @@ namespace Game.Tests
             GameRun run = new GameRun();
             run.RegisterGuest("Lu");
             GameServer.Account stored = Stored("Lu");
+            int gold = stored.Gold, obtained = stored.Record["total"]["obtainGold"];
             run.Run("click myTeamButton", "frames 30", "click sellButton", "frames 2");
             Assert.Contains("no active object", run.Run("click sellUnitsButton", "frames 5", "tree YesNoPopup(Clone)"));
             Assert.Contains("sellGoldText \"100\"", run.Run("click " + Grid + "/InventoryObject0/cell0", "frames 2", "tree sellGoldText"));
             run.Run("click sellUnitsButton", "frames 5", "click YesNoPopup(Clone)/okBtn", "frames 30");
-            Assert.Equal(new[] { 3, 1100, 100 }, new[] { stored.Units.Count, stored.Gold, stored.Record["total"]["obtainGold"] });
-            Assert.Contains("numberText \"1100\"", run.Run("tree goldInfo"));
+            Assert.Equal(new[] { 3, gold + 100, obtained + 100 }, new[] { stored.Units.Count, stored.Gold, stored.Record["total"]["obtainGold"] });
+            Assert.Contains("numberText \"" + (gold + 100) + "\"", run.Run("tree goldInfo"));
             Assert.Equal(3, User.myInfo.hasUnits.Count);
         }
 
