@@ -124,6 +124,12 @@ public class AttackButton : MonoBehaviour {
 		}
 	}
 
+	// The button's tap: the player's base camp attacks; a failed attack comes back as AttackFail.
+	void OnClick()
+	{
+		if ( m_playerBaseCamp ) m_playerBaseCamp.Attack();
+	}
+
 	public void AttackFail()
 	{
 		// A fail image already playing is not restarted.

@@ -94,6 +94,10 @@ namespace GameServer
         public int ClearStageId;
         public List<int> GmSuccessStageIds = new List<int>();
         public List<int> StageScores = new List<int>();
+        /// <summary>The stage started and not yet ended (0 for none); the last won stage and the unit its reward gave.</summary>
+        public int PlayingStageId;
+        public int LastRewardStageId;
+        public int LastRewardUnitId;
         public Dictionary<string, int> Tactics = new Dictionary<string, int>();
         /// <summary>Period ("total", "weekly", "today") -> counter -> value.</summary>
         public Dictionary<string, Dictionary<string, int>> Record = new Dictionary<string, Dictionary<string, int>>();

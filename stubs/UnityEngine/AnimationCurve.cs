@@ -27,9 +27,11 @@ namespace UnityEngine
     }
 
     // Keys are kept sorted by time. Outside the key range the curve holds the end values.
+    // Serialized as Unity does, so Instantiate copies a script's curve with its keys.
+    [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] m_Keys;
+        [SerializeField] private Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
