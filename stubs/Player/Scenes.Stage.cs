@@ -39,6 +39,8 @@ namespace Player
             {
                 case "Ingame":
                 {
+                    // The skeletons' attack animations strike half a second in (a "hit" event), as the units' Spine data has it.
+                    Spine.SkeletonData.AnimationEvents["attack"] = new System.Collections.Generic.List<Spine.Event> { new Spine.Event(0.5f, new Spine.EventData("hit")) { Int = 1 } };
                     GameObject stage = Place("StageManager");
                     stage.AddComponent<ObjectManager>();
                     stage.AddComponent<EffectObjectPool>();
@@ -99,6 +101,9 @@ namespace Player
                 }
                 case "UI/SceneManager":
                     Blinking(prefab.GetComponent<SceneManager>().loadingTipScreen.loadIcon);
+                    break;
+                case string weapon when weapon.StartsWith("Commander/") && weapon.Contains("commander_Weapon"):
+                    Child<BulletObject>(prefab.AddComponent<WeaponObject>(), "bullet");
                     break;
                 case string unit when unit.StartsWith("Unit/") && unit.Split('/')[1] == unit.Split('/')[2] && prefab.GetComponent<SkeletonRenderSize>() == null:
                     prefab.AddComponent<SkeletonRenderSize>();

@@ -64,28 +64,22 @@ namespace Game.Tests
             Stage.SelectStage(User.myInfo.stage.currentStageData);
             Application.LoadLevel("Ingame");
             run.Run("frames 1");
-            // What of the Ingame scene the pause needs: the battle UI with its speed button, and the stage.
-            GameObject uiPrefab = Resources.Load<GameObject>("IngameUIManager");
-            uiPrefab.GetComponent<IngameUIManager>().ManualWidth = 1280;
-            uiPrefab.GetComponent<IngameUIManager>().ManualHeight = 720;
-            IngameUIManager ui = ((GameObject)Object.Instantiate(uiPrefab)).GetComponent<IngameUIManager>();
-            GameObject speed = Resources.Load<GameObject>("TimeScaleButton");
-            speed.AddComponent<UIButton>();
-            ((GameObject)Object.Instantiate(speed)).transform.SetParent(ui.transform, false);
-            StageManager stage = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("StageManager"))).GetComponent<StageManager>();
+            // The Ingame scene's battle UI with its speed button, and the stage.
+            IngameUIManager ui = IngameUIManager.Instance;
+            StageManager stage = StageManager.Instance;
             run.Run("frames 2");
             // Paused as leaving the app pauses it; the pause button resumes, then pauses again.
             stage.ChangeStageState(StageManager.StageState.Pause);
             ui.SetPause(true);
 
             UIMessageManager.SendUIMessage(UIMessageID.OnClickPause);
-            string playing = run.Run("frames 2", "tree IngameUIManager(Clone)");
+            string playing = run.Run("frames 2", "tree IngameUIManager");
             Assert.Equal(StageManager.StageState.Play, stage.currentState);
             Assert.Equal(1f, Time.timeScale);
             Assert.DoesNotContain("pauseScreen", playing);
 
             UIMessageManager.SendUIMessage(UIMessageID.OnClickPause);
-            string paused = run.Run("frames 2", "tree IngameUIManager(Clone)");
+            string paused = run.Run("frames 2", "tree IngameUIManager");
             Assert.Equal(StageManager.StageState.Pause, stage.currentState);
             Assert.Equal(0f, Time.timeScale);
             Assert.Contains("pauseScreen\n    stageNameLabel \"" + string.Format(LangPack.Get("StageTitle_1"), Stage.selectStageData.stageID).ToUpper() + "\"", paused);
