@@ -29,6 +29,7 @@ namespace GameServer
             AddShopRoutes();
             AddStageRoutes();
             AddAssetsRoutes();
+            AddStoryRoutes();
         }
 
         // The routes of each part of the game, one file each (Routes.<Part>.cs).
@@ -39,6 +40,7 @@ namespace GameServer
         partial void AddShopRoutes();
         partial void AddStageRoutes();
         partial void AddAssetsRoutes();
+        partial void AddStoryRoutes();
 
         /// <summary>
         /// URL_VERSION_CHECK: the assets to load, each as AssetManager.AssetBundleRef takes it:

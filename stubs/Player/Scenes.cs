@@ -84,6 +84,8 @@ namespace Player
         static partial void FillShop(string path, GameObject prefab);
         static partial void FillStage(string path, GameObject prefab);
         static partial void FillAssets(string path, GameObject prefab);
+        static partial void FillStory(string path, GameObject prefab);
+        static partial void FillBattle(string path, GameObject prefab);
 
         // The scenes other than the Lobby (Scenes.<Part>.cs).
         static partial void BuildStage(string scene);
@@ -171,6 +173,8 @@ namespace Player
             FillShop(path, prefab);
             FillStage(path, prefab);
             FillAssets(path, prefab);
+            FillStory(path, prefab);
+            FillBattle(path, prefab);
         }
     }
 }
