@@ -116,13 +116,6 @@ namespace Player
                     Tap(popup, popup, "closeButton", "OnClickCancel");
                     break;
                 }
-                case "UI/Popup/YesNoPopup":
-                {
-                    EarthKeeperPopupUI popup = prefab.GetComponent<EarthKeeperPopupUI>() ?? prefab.AddComponent<EarthKeeperPopupUI>();
-                    Tap(popup, popup, "okButton", "OnClickOK");
-                    Tap(popup, popup, "cancelButton", "OnClickCancel");
-                    break;
-                }
             }
 
             // A button on the child at path under parent (made where there is none; "" is parent itself) whose tap calls method on target once.

@@ -46,7 +46,7 @@ namespace Game.Tests
             MessageState gift = fenna.Messages.Single(m => m.SenderId == farid.Id);
             Assert.Equal("friendPoint", gift.TakeType);
 
-            b.Run("click friendGrid/FriendObject0/deleteButton", "frames 10", "click YesNoPopup(Clone)/okButton", "frames 30");
+            b.Run("click friendGrid/FriendObject0/deleteButton", "frames 10", "click YesNoPopup(Clone)/okBtn", "frames 30");
             string left = b.Run("tree friendViewUI");
             Assert.DoesNotContain("FriendObject0", left);
             Assert.Empty(farid.Friends);
