@@ -20,9 +20,9 @@ namespace GameServer
     /// <summary>One request, as a route method sees it.</summary>
     public class Request
     {
-        /// <summary>The URL path, e.g. "/EarthKeeper/user/login".</summary>
+        /// <summary>The URL path, e.g. "/base/user/login".</summary>
         public string Path;
-        /// <summary>The part of Path before the route, e.g. "/EarthKeeper" (the client's BASE_URL path).</summary>
+        /// <summary>The part of Path before the route, e.g. "/base" (the client's BASE_URL path).</summary>
         public string Prefix;
         /// <summary>"http://host:port" as the client addressed it.</summary>
         public string Origin;
