@@ -1,0 +1,52 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The story before the first battle, a PVP battle against another user's team, and the battle's debug components.</summary>
+    public class StoryTests
+    {
+        static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(1 / 30f); }
+
+        /// <summary>Stage 1 loaded as BattleTests loads it, in Play, the enemy's timetable off.</summary>
+        static ObjectManager Battle(string nickname)
+        {
+            new GameRun().RegisterGuest(nickname);
+            Stage.SelectStage(StageTable.stageDataList[1]);
+            GameObject ingame = new GameObject("Ingame");
+            StageManager stage = ingame.AddComponent<StageManager>();
+            ObjectManager objects = ingame.AddComponent<ObjectManager>();
+            ingame.AddComponent<EffectObjectPool>();
+            Object.Instantiate(Resources.Load<GameObject>("IngameUIManager"));
+            Object.Instantiate(Resources.Load<GameObject>("CameraManObject"));
+            objects.StartCoroutine(objects.Init(Stage.selectStageData));
+            Frames(5);
+            objects.enemyBaseCamp.GetComponent<AutoRespawnControler>().enabled = false;
+            stage.ChangeStageState(StageManager.StageState.Ready);
+            stage.StartStageManager();
+            Frames(15);
+            return objects;
+        }
+
+        [Fact]
+        public void DebugComponentsOnAUnitShowItsStateKillItAndTintItsSkeleton()
+        {
+            ObjectManager objects = Battle("Dbg");
+            UnitObject unit = objects.RespawnUnit(objects.playerBaseCamp, 23, 30);
+            DebugUnitStateSetter state = unit.gameObject.AddComponent<DebugUnitStateSetter>();
+            DebugSpineSkeletonColor tint = unit.modelSkeleton.gameObject.AddComponent<DebugSpineSkeletonColor>();
+            tint.r = 0.25f;
+            tint.a = 0.5f;
+            Frames(2);
+            Assert.Equal(30, state.lv);
+            Assert.Equal(unit.unitObjData.currentHitPoint, state.currentHP);
+            Assert.True(state.currentHP > 0 && state.Attack > 0 && state.MoveSpeed > 0);
+            Assert.Equal(0.25f, unit.modelSkeleton.skeleton.R);
+            Assert.Equal(0.5f, unit.modelSkeleton.skeleton.A);
+            state.isDie = true;
+            Frames(2);
+            Assert.False(unit.isLive);
+        }
+    }
+}
