@@ -195,6 +195,13 @@ public class LobbyUIManager : MonoBehaviour
 				lobbyPopupUI.ShowPopup(LobbyPopupUI.PopupType.SettingPopup);
 				break;
 			case LobbyState.GameStart:
+				// A user who has not seen the story sees it before the first battle; its battle is stage 1001.
+				if (!PlayerPrefsManager.IsSeenSynopsys())
+				{
+					PlayerPrefsManager.SetSeenSynopsys();
+					Synopsys.StartSynopsys();
+					break;
+				}
 				User.GameStart((HttpManager.HttpStatus httpStatus, JSONObject result) =>
 				{
 					if (httpStatus == HttpManager.HttpStatus.Ok)

@@ -215,6 +215,15 @@ public class PlayerPrefsManager
 		SetAlreadyLogin();
 	}
 	
+	//Whether the story (Synopsys) was already seen
+	public static bool IsSeenSynopsys(){
+		return PlayerPrefs.GetInt("SeenSynopsys", 0) == 1;
+	}
+
+	public static void SetSeenSynopsys(){
+		PlayerPrefs.SetInt("SeenSynopsys", 1);
+	}
+	
 	public static string GetUniqueID()
 	{
 		return SystemInfo.deviceUniqueIdentifier;

@@ -16,6 +16,8 @@ namespace Game.Tests
         /// <summary>The world map, stage 1 tapped, and the ready screen's start: the Ingame scene loads.</summary>
         static string StartStage1(GameRun run)
         {
+            // The story, shown before a new user's first battle, was seen (StoryTests runs it).
+            PlayerPrefsManager.SetSeenSynopsys();
             return run.Run("click mapButton", "frames 200", "tree WorldMap", "click stage1", "frames 30", "click startButton", "frames 300");
         }
 

@@ -48,5 +48,27 @@ namespace Game.Tests
             Frames(2);
             Assert.False(unit.isLive);
         }
+
+        [Fact]
+        public void NewUserSeesTheStoryAndItsBattleWithTheTutorialBeforeTheFirstStageAndOnlyOnce()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Tale");
+            string start = run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click startButton", "frames 60", "tree Synopsys");
+            Assert.Contains("Synopsys\n", start);
+            Assert.True(Synopsys.showSynopsys);
+            run.Run("frames 500");
+            Assert.Equal(1001, Stage.selectStageData.stageID);
+            Assert.Contains("TutorialScreen(Clone)", run.Run("tree IngameUIManager"));
+            Assert.Equal(0, GameRun.Server.Users.Single(u => u.FullName == "Tale").PlayingStageId);
+            run.Run("click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 1500");
+            Assert.False(Synopsys.showSynopsys);
+            Assert.Equal(LobbyUIManager.LobbyState.Main, LobbyUIManager.Instance.currentState);
+            // Seen: the start now leads into stage 1, without the story or the tutorial.
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click startButton", "frames 300");
+            Assert.Equal(1, Stage.selectStageData.stageID);
+            Assert.NotNull(StageManager.Instance);
+            Assert.DoesNotContain("TutorialScreen", run.Run("tree IngameUIManager"));
+        }
     }
 }
