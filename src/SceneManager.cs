@@ -515,8 +515,8 @@ public class SceneManager : MonoBehaviour
             case SceneType.Ingame:
                 yield return null;
                 // Waits one frame so the scene's objects have run Awake and Start before stage
-                // data loads.
-                yield return StartCoroutine(StageManager.Instance.LoadStageData());
+                // data loads; a DebugPVPSetter on the stage manager sets up a PVP battle instead.
+                yield return StartCoroutine(StageManager.Instance.GetComponent<DebugPVPSetter>() != null ? StageManager.Instance.LoadPvPStageData() : StageManager.Instance.LoadStageData());
                 break;
         }
 
