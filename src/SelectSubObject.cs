@@ -4,7 +4,9 @@ using UnityEngine;
 /// One cell of a SelectObject row: an owned item, a summon, a friend or a computer helper from the
 /// picker list, with its picture, name and a number (count of an item, level of a summon or
 /// friend, price of a computer helper). A null entry hides the cell. Tapping it makes it the
-/// window's choice, which is marked.
+/// window's choice, which is marked, and puts it in the game-ready slots that the start sends: an
+/// item in the first free item slot (unless it is there already), a summon in the summon slot, a
+/// friend or computer helper in the helper slot.
 /// </summary>
 public class SelectSubObject : MonoBehaviour
 {
@@ -66,6 +68,16 @@ public class SelectSubObject : MonoBehaviour
 	public void OnClickButton()
 	{
 		SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
+		EquipSlot equipSlot = User.myInfo.equipSlot;
+		if (m_inventoryItem is Item)
+		{
+			if (!equipSlot.CheckItemEquip((Item)m_inventoryItem))
+				equipSlot.EquipItem(System.Array.IndexOf(equipSlot.itemSlots, null), (Item)m_inventoryItem);
+		}
+		else if (m_inventoryItem is Unit)
+			equipSlot.EquipSummon((Unit)m_inventoryItem);
+		else
+			equipSlot.EquipHelper((Entity)m_inventoryItem);
 		m_selectWindow.SelectInventoryItem(m_inventoryItem);
 	}
 }

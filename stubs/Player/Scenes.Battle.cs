@@ -1,0 +1,35 @@
+// Stands in for the Unity player's prefabs of the battle part: the items that the battle's item
+// buttons throw (fireball, nuclear, windstorm) with their inspector values, and the particle that
+// brings a helper in.
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static partial void FillBattle(string path, GameObject prefab)
+        {
+            switch (path)
+            {
+                case "ParticleSystem/friend_summon":
+                    prefab.AddComponent<ParticleSystem>();
+                    break;
+                case "Item/FireBall":
+                    // Each ball burns the enemies within 2 units of where it falls.
+                    prefab.AddComponent<FireBallItemObject>().range = 2f;
+                    break;
+                case "Item/Nuclear":
+                    prefab.AddComponent<NuclearItemObject>().hitHeight = 0f;
+                    break;
+                case "Item/WindStorm":
+                {
+                    WindStormObject storm = prefab.AddComponent<WindStormObject>();
+                    storm.range = 2f;
+                    storm.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+                    storm.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+                    break;
+                }
+            }
+        }
+    }
+}

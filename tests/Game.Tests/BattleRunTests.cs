@@ -1,0 +1,38 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The battle part through the real scenes: the ready screen's choices carried into the stage start
+    /// and onto the Ingame scene's buttons, and the battle's items, towers and camera.
+    /// </summary>
+    public class BattleRunTests
+    {
+        static GameServer.Account Stored(string name) { return GameRun.Server.Users.Single(u => u.FullName == name); }
+
+        const string Items = "itemSelectWindow/selectGrid/", Helpers = "friendSelectWindow/selectGrid/";
+
+        [Fact]
+        public void ChosenItemsSummonAndHelperArePaidAtTheStartAndShowOnTheBattleButtons()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Picker");
+            // Fire Ball (two held), Wind Storm (none held: 250 gold), the Golem summon, the mercenaries (300 gold).
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
+                "click " + Items + "SelectObject0/cell1", "click " + Items + "SelectObject0/cell2",
+                "click " + Items + "SelectObject2/cell0", "click " + Helpers + "SelectObject0/cell0",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton");
+            GameServer.Account stored = Stored("Picker");
+            Assert.Equal(1000 - 250 - 300, stored.Gold);
+            Assert.Equal(1, stored.Items[2]);
+            Assert.Equal(0, stored.Items[3]);
+            string screen = run.Run("tree IngameUIManager");
+            Assert.Contains("itemButton0 (button)\n    itemIcon [texture item_item_fireball]", screen);
+            Assert.Contains("itemButton1 (button)\n    itemIcon [texture item_item_windstorm]", screen);
+            Assert.DoesNotContain("itemButton2", screen);
+            Assert.Contains("itemButton3 (button)\n    itemIcon [texture item_Golem]", screen);
+        }
+    }
+}
