@@ -34,5 +34,22 @@ namespace Game.Tests
             Assert.DoesNotContain("itemButton2", screen);
             Assert.Contains("itemButton3 (button)\n    itemIcon [texture item_Golem]", screen);
         }
+
+        [Fact]
+        public void TheFireBallButtonBurnsTheEnemysFront()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Burner");
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click " + Items + "SelectObject0/cell1",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 300");
+            ObjectManager objects = ObjectManager.Instance;
+            System.Func<int> enemyHP = () => objects.activeEnemyUnitList.Sum(u => u.objectData.currentHitPoint) + objects.enemyBaseCamp.objectData.currentHitPoint;
+            int before = enemyHP();
+            run.Run("click itemButton0", "frames 60");
+            // Each of the five balls hits (the item's 200 and 13 a level) within 2 units of where it falls
+            // (the enemy's front unit or its camp).
+            Assert.True(enemyHP() < before, before + " " + enemyHP());
+            Assert.Equal(new[] { 2 }, StageManager.Instance.useItemId.ToArray());
+        }
     }
 }
