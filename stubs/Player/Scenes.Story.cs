@@ -13,10 +13,6 @@ namespace Player
         {
             switch (path)
             {
-                // The story battle's lineup carries a fire ball, whose prefab holds the fire ball's script.
-                case "Item/FireBall" when prefab.GetComponent<ItemObject>() == null:
-                    prefab.AddComponent<FireBallItemObject>();
-                    break;
                 case "StageManager":
                     prefab.AddComponent<PVPMatch>();
                     break;

@@ -19,6 +19,7 @@ namespace Game.Tests
         {
             GameRun run = new GameRun();
             run.RegisterGuest("Picker");
+            PlayerPrefsManager.SetSeenSynopsys();
             // Fire Ball (two held), Wind Storm (none held: 250 gold), the Golem summon, the mercenaries (300 gold).
             run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
                 "click " + Items + "SelectObject0/cell1", "click " + Items + "SelectObject0/cell2",
@@ -40,6 +41,7 @@ namespace Game.Tests
         {
             GameRun run = new GameRun();
             run.RegisterGuest("Burner");
+            PlayerPrefsManager.SetSeenSynopsys();
             run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click " + Items + "SelectObject0/cell1",
                 "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 300");
             ObjectManager objects = ObjectManager.Instance;
