@@ -53,5 +53,21 @@ namespace Game.Tests
             Assert.True(enemyHP() < before, before + " " + enemyHP());
             Assert.Equal(new[] { 2 }, StageManager.Instance.useItemId.ToArray());
         }
+
+        [Fact]
+        public void ATouchDragScrollsTheBattleCamera()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Scroller");
+            PlayerPrefsManager.SetSeenSynopsys();
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 30");
+            Transform camera = CameraManObject.Instance.transform;
+            // At the stage's start the camera stands half a view (1136 / 90 / 2) in from x 0.
+            Assert.Equal(6.31f, camera.position.x, 2);
+            // The camera follows the finger's x (a drag to the right scrolls toward the enemy's camp).
+            run.Run("touch 200 400 Began", "touch 400 400 Moved", "touch 600 400 Moved", "touch 600 400 Ended", "frames 60");
+            Assert.True(camera.position.x > 15f, camera.position.x.ToString());
+        }
     }
 }
