@@ -12,6 +12,16 @@ namespace Game.Tests
     {
         static GameServer.Account Stored(string name) { return GameRun.Server.Users.Single(u => u.FullName == name); }
 
+        /// <summary>The battle's dice (Util.Rand) from a fixed seed, as BattleTests has them, so that the enemy's units come the same way each run.</summary>
+        static void SeedDice()
+        {
+            System.Random seed = new System.Random(7);
+            uint[] dice = new uint[16];
+            for (int i = 0; i < dice.Length; i++) dice[i] = (uint)seed.Next();
+            typeof(Well512).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, dice);
+            typeof(Well512).GetField("index", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0u);
+        }
+
         const string Items = "itemSelectWindow/selectGrid/", Helpers = "friendSelectWindow/selectGrid/";
 
         [Fact]
@@ -68,6 +78,30 @@ namespace Game.Tests
             // The camera follows the finger's x (a drag to the right scrolls toward the enemy's camp).
             run.Run("touch 200 400 Began", "touch 400 400 Moved", "touch 600 400 Moved", "touch 600 400 Ended", "frames 60");
             Assert.True(camera.position.x > 15f, camera.position.x.ToString());
+        }
+
+        [Fact]
+        public void TheNuclearFallsOnTheFieldAndFellsFourFifthsOfTheUnits()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Nuker");
+            PlayerPrefsManager.SetSeenSynopsys();
+            SeedDice();
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click " + Items + "SelectObject1/cell0",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 300");
+            Assert.Equal(1000 - 600, Stored("Nuker").Gold);
+            ObjectManager objects = ObjectManager.Instance;
+            // No unit of ours is out: the hit's picks (80% of the field's units, rounded down) are all the enemy's.
+            Assert.Empty(objects.activePlayerUnitList);
+            UnitObject[] field = objects.activeEnemyUnitList.ToArray();
+            int enemies = field.Length, camp = objects.enemyBaseCamp.objectData.currentHitPoint;
+            Assert.True(enemies >= 2, enemies.ToString());
+            // The bomb waits a second, falls for 1.5 seconds, then takes all a picked unit's hit points; the camp is left.
+            run.Run("click itemButton0", "frames 60");
+            Assert.Equal(enemies, field.Count(u => u.objectData.currentHitPoint > 0));
+            run.Run("frames 30");
+            Assert.Equal(enemies - enemies * 4 / 5, field.Count(u => u.objectData.currentHitPoint > 0));
+            Assert.Equal(camp, objects.enemyBaseCamp.objectData.currentHitPoint);
         }
     }
 }
