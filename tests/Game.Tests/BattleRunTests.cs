@@ -103,5 +103,30 @@ namespace Game.Tests
             Assert.Equal(enemies - enemies * 4 / 5, field.Count(u => u.objectData.currentHitPoint > 0));
             Assert.Equal(camp, objects.enemyBaseCamp.objectData.currentHitPoint);
         }
+
+        [Fact]
+        public void TheFlagManCapturesTheTowerAndItsMissilePortAppears()
+        {
+            string prefs = GameRun.NewPrefs();
+            new GameRun(prefs).RegisterGuest("Climber");
+            PlayerPrefsManager.SetSeenSynopsys();
+            GameServer.Account stored = Stored("Climber");
+            stored.Slots[3] = stored.AddUnit(48).Id;
+            GameRun run = new GameRun(prefs);
+            run.Host.Start("Lobby");
+            string root = System.IO.Directory.GetCurrentDirectory();
+            while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
+            string shown = run.Run(System.IO.File.ReadAllLines(System.IO.Path.Combine(root, "examples", "Battle-towers.txt")));
+            Assert.Contains("unitTexture [texture Medic_Medic]", shown);
+            TowerObject tower = Object.FindObjectOfType<TowerObject>();
+            MissilePort port = Object.FindObjectOfType<MissilePort>();
+            Assert.Equal(TObject.CampType.Player, tower.currentCamp);
+            Assert.Equal(48, tower.rider.unitItem.unitData.unitID);
+            Assert.Equal(1, StageManager.Instance.captureCount);
+            // The port takes the rider's special attack (the Medic's heal) and stands ready.
+            Assert.Equal(TObject.CampType.Player, port.currentCamp);
+            Assert.Equal(UnitData.AttackType.Heal, port.attackType);
+            Assert.NotEqual(FSM_STATE.FSM_STATE_ID_HIDE, port.fsm.currStateID);
+        }
     }
 }
