@@ -1,6 +1,6 @@
 // Stands in for the Unity player's prefabs of the battle part: the items that the battle's item
-// buttons throw (fireball, nuclear, windstorm) with their inspector values, and the particle that
-// brings a helper in.
+// buttons throw (fireball, nuclear, windstorm) with their inspector values, the units' models' colliders,
+// and the particle that brings a helper in.
 using UnityEngine;
 
 namespace Player
@@ -25,10 +25,16 @@ namespace Player
                 {
                     WindStormObject storm = prefab.AddComponent<WindStormObject>();
                     storm.range = 2f;
-                    storm.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+                    CircleCollider2D wind = storm.gameObject.AddComponent<CircleCollider2D>();
+                    wind.isTrigger = true;
+                    wind.radius = 2f;
                     storm.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
                     break;
                 }
+                case string unit when unit.StartsWith("Unit/") && unit.Split('/')[1] == unit.Split('/')[2]:
+                    // A unit's model carries its body's circle, which the wind storm's trigger meets.
+                    prefab.AddComponent<CircleCollider2D>();
+                    break;
             }
         }
     }

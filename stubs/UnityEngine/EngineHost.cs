@@ -192,6 +192,7 @@ namespace UnityEngine
                 mb.started = true;
                 Message(mb, "Start");
             }
+            Triggers2D.Step(objects.ToArray());
             foreach (MonoBehaviour mb in Running())
                 if (mb.started && StillRunning(mb)) Message(mb, "Update");
             RunInvokes();

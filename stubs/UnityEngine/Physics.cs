@@ -1,7 +1,49 @@
 // Stand-in for the Unity engine: physics. There is no physics simulation: colliders and bodies hold what is
-// set, and a raycast hits nothing.
+// set, and a raycast hits nothing; 2D triggers are the one check made (Triggers2D, below).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
+    /// <summary>
+    /// Engine stand-in behaviour: the plainest 2D trigger check, once a frame from EngineHost.Frame. Two enabled
+    /// circle colliders on active objects, one of them a trigger and one with a Rigidbody2D (on its object or a
+    /// parent), that start to overlap (their world positions plus offsets nearer than the sum of their radii)
+    /// send OnTriggerEnter2D, with the other collider, once to the scripts of each collider's object.
+    /// </summary>
+    internal static class Triggers2D
+    {
+        static HashSet<(CircleCollider2D, CircleCollider2D)> touching = new HashSet<(CircleCollider2D, CircleCollider2D)>();
+
+        static bool HasBody(Component c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponent<Rigidbody2D>() != null) return true;
+            return false;
+        }
+
+        internal static void Step(IEnumerable<GameObject> objects)
+        {
+            List<CircleCollider2D> live = new List<CircleCollider2D>();
+            foreach (GameObject go in objects)
+                if (go.activeInHierarchy)
+                    foreach (CircleCollider2D c in go.GetComponents<CircleCollider2D>()) if (c.enabled) live.Add(c);
+            HashSet<(CircleCollider2D, CircleCollider2D)> now = new HashSet<(CircleCollider2D, CircleCollider2D)>();
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
+                {
+                    CircleCollider2D a = live[i], b = live[j];
+                    if (!(a.isTrigger || b.isTrigger) || !(HasBody(a) || HasBody(b))) continue;
+                    Vector2 between = (Vector2)a.transform.position + a.offset - ((Vector2)b.transform.position + b.offset);
+                    if (between.magnitude >= a.radius + b.radius) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b)) || touching.Contains((b, a))) continue;
+                    EngineHost.Send(a.gameObject, "OnTriggerEnter2D", b);
+                    EngineHost.Send(b.gameObject, "OnTriggerEnter2D", a);
+                }
+            touching = now;
+        }
+    }
+
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)

@@ -128,5 +128,24 @@ namespace Game.Tests
             Assert.Equal(UnitData.AttackType.Heal, port.attackType);
             Assert.NotEqual(FSM_STATE.FSM_STATE_ID_HIDE, port.fsm.currStateID);
         }
+
+        [Fact]
+        public void TheWindStormKnocksTheEnemysFrontBack()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Blower");
+            PlayerPrefsManager.SetSeenSynopsys();
+            SeedDice();
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click " + Items + "SelectObject0/cell2",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 300");
+            UnitObject front = ObjectManager.Instance.activeEnemyUnitList.OrderBy(u => u.transform.position.x).First();
+            // The storm sets out from our camp after 1.4 seconds and sweeps right; its trigger meets the front unit's circle.
+            run.Run("click itemButton0", "frames 100");
+            float x = front.transform.position.x;
+            Assert.NotEqual(FSM_STATE.FSM_STATE_ID_FLY, front.fsm.currStateID);
+            run.Run("frames 20");
+            Assert.Equal(FSM_STATE.FSM_STATE_ID_FLY, front.fsm.currStateID);
+            Assert.True(front.transform.position.x > x, x + " " + front.transform.position.x);
+        }
     }
 }
