@@ -12,6 +12,16 @@ namespace Game.Tests
     {
         static GameServer.Account Stored(string name) { return GameRun.Server.Users.Single(u => u.FullName == name); }
 
+        /// <summary>The battle's dice (Util.Rand) from a fixed seed, as BattleTests has them, so that the enemy's units come the same way each run.</summary>
+        static void SeedDice()
+        {
+            System.Random seed = new System.Random(7);
+            uint[] dice = new uint[16];
+            for (int i = 0; i < dice.Length; i++) dice[i] = (uint)seed.Next();
+            typeof(Well512).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, dice);
+            typeof(Well512).GetField("index", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0u);
+        }
+
         const string Items = "itemSelectWindow/selectGrid/", Helpers = "friendSelectWindow/selectGrid/";
 
         [Fact]
@@ -52,6 +62,90 @@ namespace Game.Tests
             // (the enemy's front unit or its camp).
             Assert.True(enemyHP() < before, before + " " + enemyHP());
             Assert.Equal(new[] { 2 }, StageManager.Instance.useItemId.ToArray());
+        }
+
+        [Fact]
+        public void ATouchDragScrollsTheBattleCamera()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Scroller");
+            PlayerPrefsManager.SetSeenSynopsys();
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 30");
+            Transform camera = CameraManObject.Instance.transform;
+            // At the stage's start the camera stands half a view (1136 / 90 / 2) in from x 0.
+            Assert.Equal(6.31f, camera.position.x, 2);
+            // The camera follows the finger's x (a drag to the right scrolls toward the enemy's camp).
+            run.Run("touch 200 400 Began", "touch 400 400 Moved", "touch 600 400 Moved", "touch 600 400 Ended", "frames 60");
+            Assert.True(camera.position.x > 15f, camera.position.x.ToString());
+        }
+
+        [Fact]
+        public void TheNuclearFallsOnTheFieldAndFellsFourFifthsOfTheUnits()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Nuker");
+            PlayerPrefsManager.SetSeenSynopsys();
+            SeedDice();
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click " + Items + "SelectObject1/cell0",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 300");
+            Assert.Equal(1000 - 600, Stored("Nuker").Gold);
+            ObjectManager objects = ObjectManager.Instance;
+            // No unit of ours is out: the hit's picks (80% of the field's units, rounded down) are all the enemy's.
+            Assert.Empty(objects.activePlayerUnitList);
+            UnitObject[] field = objects.activeEnemyUnitList.ToArray();
+            int enemies = field.Length, camp = objects.enemyBaseCamp.objectData.currentHitPoint;
+            Assert.True(enemies >= 2, enemies.ToString());
+            // The bomb waits a second, falls for 1.5 seconds, then takes all a picked unit's hit points; the camp is left.
+            run.Run("click itemButton0", "frames 60");
+            Assert.Equal(enemies, field.Count(u => u.objectData.currentHitPoint > 0));
+            run.Run("frames 30");
+            Assert.Equal(enemies - enemies * 4 / 5, field.Count(u => u.objectData.currentHitPoint > 0));
+            Assert.Equal(camp, objects.enemyBaseCamp.objectData.currentHitPoint);
+        }
+
+        [Fact]
+        public void TheFlagManCapturesTheTowerAndItsMissilePortAppears()
+        {
+            string prefs = GameRun.NewPrefs();
+            new GameRun(prefs).RegisterGuest("Climber");
+            PlayerPrefsManager.SetSeenSynopsys();
+            GameServer.Account stored = Stored("Climber");
+            stored.Slots[3] = stored.AddUnit(48).Id;
+            GameRun run = new GameRun(prefs);
+            run.Host.Start("Lobby");
+            string root = System.IO.Directory.GetCurrentDirectory();
+            while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
+            string shown = run.Run(System.IO.File.ReadAllLines(System.IO.Path.Combine(root, "examples", "Battle-towers.txt")));
+            Assert.Contains("unitTexture [texture Medic_Medic]", shown);
+            TowerObject tower = Object.FindObjectOfType<TowerObject>();
+            MissilePort port = Object.FindObjectOfType<MissilePort>();
+            Assert.Equal(TObject.CampType.Player, tower.currentCamp);
+            Assert.Equal(48, tower.rider.unitItem.unitData.unitID);
+            Assert.Equal(1, StageManager.Instance.captureCount);
+            // The port takes the rider's special attack (the Medic's heal) and stands ready.
+            Assert.Equal(TObject.CampType.Player, port.currentCamp);
+            Assert.Equal(UnitData.AttackType.Heal, port.attackType);
+            Assert.NotEqual(FSM_STATE.FSM_STATE_ID_HIDE, port.fsm.currStateID);
+        }
+
+        [Fact]
+        public void TheWindStormKnocksTheEnemysFrontBack()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Blower");
+            PlayerPrefsManager.SetSeenSynopsys();
+            SeedDice();
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "click " + Items + "SelectObject0/cell2",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "frames 300");
+            UnitObject front = ObjectManager.Instance.activeEnemyUnitList.OrderBy(u => u.transform.position.x).First();
+            // The storm sets out from our camp after 1.4 seconds and sweeps right; its trigger meets the front unit's circle.
+            run.Run("click itemButton0", "frames 100");
+            float x = front.transform.position.x;
+            Assert.NotEqual(FSM_STATE.FSM_STATE_ID_FLY, front.fsm.currStateID);
+            run.Run("frames 20");
+            Assert.Equal(FSM_STATE.FSM_STATE_ID_FLY, front.fsm.currStateID);
+            Assert.True(front.transform.position.x > x, x + " " + front.transform.position.x);
         }
     }
 }
