@@ -46,6 +46,13 @@ public class GoldInfoUI : LobbyUI {
 	override public void HideUI() {
 	}
 
+	/// <summary>
+	/// Its shop button: the shop of gold.
+	/// </summary>
+	public void OnClickShop() {
+		EarthKeeperPopupUI.ShowProductPopup(LobbyUIManager.Instance.uiCamera.transform, ProductData.ProductType.GameMoney);
+	}
+
 	override public void Refresh() {
 		LobbyUIManager.LobbyState currentState = LobbyUIManager.Instance.currentState;
 		if(currentState != LobbyUIManager.LobbyState.Ready) {

@@ -37,6 +37,13 @@ public class JwelInfoUI : LobbyUI {
 	override public void HideUI() {
 	}
 
+	/// <summary>
+	/// Its shop button: the shop of stones.
+	/// </summary>
+	public void OnClickShop() {
+		EarthKeeperPopupUI.ShowProductPopup(LobbyUIManager.Instance.uiCamera.transform, ProductData.ProductType.Cash);
+	}
+
 	override public void Refresh() {
 		numberText.SetValue(User.myInfo.wealth.stone);
 	}

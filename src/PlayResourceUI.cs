@@ -59,6 +59,13 @@ public class PlayResourceUI : LobbyUI {
 		gameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// Its shop button: the shop of stars.
+	/// </summary>
+	public void OnClickShop() {
+		EarthKeeperPopupUI.ShowProductPopup(LobbyUIManager.Instance.uiCamera.transform, ProductData.ProductType.Star);
+	}
+
 	override public void Refresh() {
 		currentStar = User.myInfo.wealth.star;
 		for(int i=0; i<StarIcons.Length; ++i) {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Advertisements;
 
 /// <summary>
 /// 플레이어 정보표시 UI
@@ -74,6 +75,23 @@ public class PlayerInfoUI : LobbyUI {
 
 	public void OnClickAchievement() {
 		LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.Achievement);
+	}
+
+	public void OnClickCoupon() {
+		InputPopup.ShowInputPopup(InputPopup.InputType.Coupon, null);
+	}
+
+	/// <summary>
+	/// Shows a rewarded video; its reward is asked for only when the video was watched to the end.
+	/// </summary>
+	public void OnClickAD() {
+		Advertisement.Show("rewardedVideo", new ShowOptions { resultCallback = (ShowResult result) => {
+			if(result == ShowResult.Finished) {
+				User.RequestADReward("rewardedVideo", (HttpManager.HttpStatus httpStatus, JSONObject json) => {
+					LobbyUIManager.Instance.Refresh();
+				});
+			}
+		}});
 	}
 
 	/// <summary>

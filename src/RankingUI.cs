@@ -49,6 +49,23 @@ public class RankingUI : LobbyUI
 		this.SetFilterType(FilterType.Friend);
 	}
 
+	/// <summary>
+	/// Starts the next round: its stage is selected and the ready screen shown, as after a round.
+	/// </summary>
+	public void OnClickStartBtn()
+	{
+		Stage.SelectStage(User.myInfo.stage.currentEFCStageData);
+		LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.Ready);
+	}
+	public void OnClickInfoBtn()
+	{
+		EarthKeeperPopupUI.ShowEFCInfoPopup(LobbyUIManager.Instance.uiCamera.transform);
+	}
+	public void OnClickRewardBtn()
+	{
+		EarthKeeperPopupUI.ShowEFCInfoRewardPopup(LobbyUIManager.Instance.uiCamera.transform);
+	}
+
 	public void OnClickResetBtn()
 	{
 		SoundManager.instance.PlayUISound( SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString() );
@@ -59,7 +76,7 @@ public class RankingUI : LobbyUI
 		{
 			if (3 > User.myInfo.wealth.stone)
 			{
-				InfoPopup.ShowWarningPopup(LangPack.Get("Shortagegold"), true);
+				InfoPopup.ShowWarningPopup(LangPack.Get("Shortagestone"), true);
 			}
 			else
 			{

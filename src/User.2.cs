@@ -126,7 +126,7 @@ public class Wealth : Entity
 				bool success = data.GetBoolean("success");
 				int status = data.GetInt("status");
 
-				// The purchase is logged on any Ok response, whether or not success is true.
+				// The purchase is logged only when success is true.
 				ProductData datav = ProductTable.GetProductData(productId);
 				int logType = (int)SendLog.LogType.BuyProduct;
 				Dictionary<string, string> extraData = new Dictionary<string, string>()
@@ -137,7 +137,7 @@ public class Wealth : Entity
 					{ "priceType", datav.priceType.ToString() },
 					{ "price", datav.price.ToString() },
 				};
-				SendLog.Send((SendLog.LogType)logType, extraData);
+				if (success) SendLog.Send((SendLog.LogType)logType, extraData);
 				
 				if (callBack != null) callBack(httpStatus, data);
 			}

@@ -10,19 +10,6 @@ namespace Player
     {
         static class Recruit
         {
-            /// <summary>A lobby menu button of the scene: a tap sets the lobby state it names (LobbyUIManager.SetLobbyState with that state).</summary>
-            public class MenuButton : MonoBehaviour
-            {
-                public LobbyUIManager.LobbyState state;
-
-                void OnClick() { LobbyUIManager.SetLobbyState(state); }
-            }
-
-            public static void Menu(Component parent, string name, LobbyUIManager.LobbyState state)
-            {
-                Child<MenuButton>(parent, name).state = state;
-            }
-
             /// <summary>A button at path under the target's object whose tap calls method on target.</summary>
             public static void Button(MonoBehaviour target, string path, string method)
             {
@@ -58,9 +45,9 @@ namespace Player
                 case "LobbyUIManager":
                 {
                     LobbyUIManager lobby = prefab.GetComponent<LobbyUIManager>();
-                    Recruit.Menu(lobby.playerInfoUI, "recruitMenu", LobbyUIManager.LobbyState.Recruit);
-                    Recruit.Menu(lobby.playerInfoUI, "collectMenu", LobbyUIManager.LobbyState.Collect);
-                    Recruit.Menu(lobby.playerInfoUI, "tacticMenu", LobbyUIManager.LobbyState.Tatic);
+                    StateButton(lobby.playerInfoUI, "recruitMenu", LobbyUIManager.LobbyState.Recruit);
+                    StateButton(lobby.playerInfoUI, "collectMenu", LobbyUIManager.LobbyState.Collect);
+                    StateButton(lobby.playerInfoUI, "tacticMenu", LobbyUIManager.LobbyState.Tatic);
                     // The lobby popups by PopupType; the recruit popup is slot RecruitPopup, the others stand empty until their part sets them.
                     LobbyPopupUI popups = lobby.lobbyPopupUI;
                     LobbyUI[] slots = popups.popupUIArray;

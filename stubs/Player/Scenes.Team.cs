@@ -4,14 +4,6 @@ using UnityEngine;
 
 namespace Player
 {
-    /// <summary>A scene button that puts the lobby in a state, as the scene's buttons set it in the inspector.</summary>
-    public class LobbyStateButton : MonoBehaviour
-    {
-        public LobbyUIManager.LobbyState state;
-
-        void OnClick() { LobbyUIManager.SetLobbyState(state); }
-    }
-
     public static partial class Scenes
     {
         /// <summary>A button on go whose tap calls method on target.</summary>

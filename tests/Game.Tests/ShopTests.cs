@@ -86,7 +86,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WatchedAdGivesTheGoldTheServerAnswers()
+        public void EachWatchedAdGivesTheGoldTheServerAnswers()
         {
             GameRun run = new GameRun();
             run.RegisterGuest("Adam");
@@ -94,6 +94,9 @@ namespace Game.Tests
             string tree = run.Run("click adButton", "frames 30", "tree LobbyUIManager/topMenuUI/goldInfo");
             Assert.Equal(gold + 200, Stored("Adam").Gold);
             Assert.Contains("numberText \"" + (gold + 200) + "\"", tree);
+            tree = run.Run("click adButton", "frames 30", "tree LobbyUIManager/topMenuUI/goldInfo");
+            Assert.Equal(gold + 400, Stored("Adam").Gold);
+            Assert.Contains("numberText \"" + (gold + 400) + "\"", tree);
         }
 
         [Fact]
@@ -111,16 +114,17 @@ namespace Game.Tests
             Assert.Contains("remainTime \"" + string.Format(LangPack.Get("remainTimeText2"), 6, 59) + "\"", screen);
             Assert.Contains("resetBtn (button, disabled)", screen);
 
-            Stage.SelectStage(User.myInfo.stage.currentEFCStageData);
-            User.GameStart();
-            run.Run("frames 5");
+            // The screen's start: round one on the ready screen, its battle won, and back on the screen.
+            PlayerPrefsManager.SetSeenSynopsys();
+            run.Run("click rankingUI/startButton", "frames 30");
+            Assert.Equal(2001, Stage.selectStageData.stageID);
+            run.Run("click startButton", "frames 300");
             Assert.Equal(1, stored.EfcRound);
-            User.GameEnd(true, 0, new int[0], false, 65000);
-            run.Run("frames 5");
+            for (int i = 0; i < 200 && !StageManager.Instance.isEnd; i++) run.Run("click createButton" + i % 3, "click attackButton", "frames 15");
+            Assert.True(StageManager.Instance.isWin);
+            screen = run.Run("frames 150", "click resuleScreen/exitButton", "frames 300", "tree LobbyUIManager/rankingUI");
             Assert.Equal(new[] { 1, 1, -1 }, new[] { stored.ClearRound, stored.MaximumClearRound, stored.EfcRound });
-            LobbyUIManager.Instance.Refresh();
-            screen = run.Run("frames 1", "tree LobbyUIManager/rankingUI");
-            Assert.Contains("clearRound \"1\"\n  clearTime \"00 : 01 : 05\"", screen);
+            Assert.Contains("clearRound \"1\"\n  clearTime \"" + LobbyUIManager.Instance.rankingUI.ConvertSecondToTime(stored.ClearTime) + "\"", screen);
 
             screen = run.Run("click resetBtn", "frames 5", "click okBtn", "frames 10", "tree LobbyUIManager/rankingUI");
             Assert.Equal(new[] { -1, 1, 1 }, new[] { stored.ClearRound, stored.MaximumClearRound, stored.EfcResetCount });
