@@ -1,6 +1,6 @@
-// Stands in for the game's server: the console start. `dotnet run --project stubs/GameServer [-- --port N] [--level N] [--notices]`
+// Stands in for the game's server: the console start. `dotnet run --project stubs/GameServer [-- --port N] [--level N] [--notices] [--start FILE]`
 // serves on http://127.0.0.1:N/ (default 5080) until the process is ended; new users start at --level (default 1),
-// with two running events and a first day to attend when --notices is given.
+// with two running events and a first day to attend when --notices is given, and with what FILE names (StartState.cs).
 using System;
 using System.Threading;
 
@@ -11,19 +11,22 @@ namespace GameServer
         public static int Main(string[] args)
         {
             int port = Server.DefaultPort;
+            string start = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out port)) i++;
                 else if (args[i] == "--level" && i + 1 < args.Length && int.TryParse(args[i + 1], out Account.StartLevel)) i++;
                 else if (args[i] == "--notices") Account.StartWithNotices = true;
-                else if (args[i] == "--port" || args[i] == "--level")
+                else if (args[i] == "--start" && i + 1 < args.Length) start = args[++i];
+                else if (args[i] == "--port" || args[i] == "--level" || args[i] == "--start")
                 {
-                    Console.Error.WriteLine("usage: GameServer [--port N] [--level N] [--notices]");
+                    Console.Error.WriteLine("usage: GameServer [--port N] [--level N] [--notices] [--start FILE]");
                     return 2;
                 }
             }
 
             Server server = new Server(port);
+            if (start != null) server.StartState = StartState.Load(start);
             server.Start();
             Console.WriteLine("GameServer listening on " + server.BaseUrl + "/");
 

@@ -84,6 +84,7 @@ namespace GameServer
             if (accounts.ContainsKey(key)) return Reply.Json(Error(409, "already registered"));
 
             Account a = Account.Create(nextAccountId++, key, Tables);
+            if (StartState != null) StartState.ApplyTo(a, Tables);
             a.UserType = (string)req.Body["userType"] ?? "guest";
             a.Username = (string)req.Body["username"] ?? string.Empty;
             a.DeviceId = (string)req.Body["deviceId"];

@@ -66,6 +66,8 @@ namespace GameServer
         public string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
         public Tables Tables { get; private set; }
         public Entities Entities { get; private set; }
+        /// <summary>What a new user's stored account begins with (--start FILE); null for the built-in start.</summary>
+        public StartState StartState { get; set; }
 
         /// <summary>dataDir defaults to the data folder beside the program.</summary>
         public Server(int port = DefaultPort, string dataDir = null)

@@ -107,16 +107,17 @@ namespace Game.Tests
         [Fact]
         public void TheFlagManCapturesTheTowerAndItsMissilePortAppears()
         {
+            // The veteran's fourth team slot holds the Medic (the server's starting-state setting).
+            GameServer.Server server = GameRun.StartVeteranServer();
             string prefs = GameRun.NewPrefs();
-            new GameRun(prefs).RegisterGuest("Climber");
+            new GameRun(prefs, server.BaseUrl + "/").RegisterGuest("Climber");
             PlayerPrefsManager.SetSeenSynopsys();
-            GameServer.Account stored = Stored("Climber");
-            stored.Slots[3] = stored.AddUnit(48).Id;
-            GameRun run = new GameRun(prefs);
+            GameRun run = new GameRun(prefs, server.BaseUrl + "/");
             run.Host.Start("Lobby");
             string root = System.IO.Directory.GetCurrentDirectory();
             while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
             string shown = run.Run(System.IO.File.ReadAllLines(System.IO.Path.Combine(root, "examples", "Battle-towers.txt")));
+            server.Stop();
             Assert.Contains("unitTexture [texture Medic_Medic]", shown);
             TowerObject tower = Object.FindObjectOfType<TowerObject>();
             MissilePort port = Object.FindObjectOfType<MissilePort>();

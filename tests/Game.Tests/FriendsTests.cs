@@ -56,24 +56,21 @@ namespace Game.Tests
         [Fact]
         public void RankingListsUsersByScoreWithTheOwnRank()
         {
-            string prefs = GameRun.NewPrefs();
-            new GameRun().RegisterGuest("Rolf");
-            new GameRun(prefs).RegisterGuest("Rhea");
-            // Challenge results, as the stage routes record them; 25 cleared stages open the challenge.
-            Account rolf = Stored("Rolf"), rhea = Stored("Rhea");
-            rolf.MaximumClearRound = 98;
-            rhea.MaximumClearRound = 97;
-            rhea.MaximumClearTime = 3725000;
-            rhea.ClearStageId = 25;
+            // Both start past stage 25 (which opens the challenge) with a best round of 5 in 01:02:05; Rolf's is 6.
+            Server server = GameRun.StartVeteranServer();
+            string prefs = GameRun.NewPrefs(), url = server.BaseUrl + "/";
+            new GameRun(prefs, url).RegisterGuest("Rhea");
+            server.StartState.MaximumClearRound = 6;
+            new GameRun(null, url).RegisterGuest("Rolf");
 
             string root = Directory.GetCurrentDirectory();
             while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-            GameRun run = new GameRun(prefs);
+            GameRun run = new GameRun(prefs, url);
             run.Host.Start("Lobby");
             string shown = run.Run(File.ReadAllLines(Path.Combine(root, "examples", "Friends-ranking.txt")));
+            server.Stop();
 
-            int rank = GameRun.Server.Users.Count(u => u.MaximumClearRound > rhea.MaximumClearRound) + 1;
-            Assert.Contains("ranking \"" + rank + "\"", shown);
+            Assert.Contains("ranking \"2\"", shown);
             Assert.Contains("maximumClearTime \"[1ee81e]01 : 02 : 05[-]\"", shown);
             int rolfRow = shown.IndexOf("name \"Rolf\""), rheaRow = shown.IndexOf("name \"Rhea\"");
             Assert.True(rolfRow >= 0 && rolfRow < rheaRow);

@@ -26,6 +26,14 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>A server of its own, whose new users start as start/veteran.json gives them (the --start setting).</summary>
+        public static GameServer.Server StartVeteranServer()
+        {
+            GameServer.Server veteran = new GameServer.Server(GameServer.Server.FreePort()) { StartState = GameServer.StartState.Load(GameServer.StartState.Veteran) };
+            veteran.Start();
+            return veteran;
+        }
+
         public readonly Player.Host Host;
         public readonly StringWriter Output = new StringWriter();
 
