@@ -100,37 +100,50 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EfcRunAndResetChangeTheStoredRoundsAndTheRankingScreen()
+        public void EfcRoundFromTheScreenIsWonThenResetFreeThenRefusedForWantOfStones()
         {
-            string prefs = GameRun.NewPrefs();
-            GameRun first = new GameRun(prefs);
-            Assert.Contains("  efcButton (button)\n    lockIcon", first.RegisterGuest("Eve") + first.Run("tree LobbyUIManager"));
-            GameServer.Account stored = Stored("Eve");
-            stored.ClearStageId = 25;
-            GameRun run = new GameRun(prefs);
-            run.Host.Start("Lobby");
-            string screen = run.Run("frames 150", "click efcButton", "frames 10", "tree LobbyUIManager/rankingUI");
-            Assert.Contains("population \"" + string.Format(LangPack.Get("EFC_All_Participants"), GameRun.Server.Users.Count) + "\"", screen);
+            GameRun locked = new GameRun();
+            Assert.Contains("  efcButton (button)\n    lockIcon", locked.RegisterGuest("Eve") + locked.Run("tree LobbyUIManager"));
+
+            // Past stage 25 (the --start setting), with two stones.
+            GameServer.Server server = GameRun.StartVeteranServer();
+            server.StartState.Wealth.Stone = 2;
+            GameRun run = new GameRun(null, server.BaseUrl + "/");
+            run.RegisterGuest("Eve");
+            GameServer.Account stored = server.Users.Single();
+            string screen = run.Run("click efcButton", "frames 10", "tree LobbyUIManager/rankingUI");
+            Assert.Contains("population \"" + string.Format(LangPack.Get("EFC_All_Participants"), 1) + "\"", screen);
             Assert.Contains("remainTime \"" + string.Format(LangPack.Get("remainTimeText2"), 6, 59) + "\"", screen);
             Assert.Contains("resetBtn (button, disabled)", screen);
 
-            // The screen's start: round one on the ready screen, its battle won, and back on the screen.
+            // The screen's start: the next round on the ready screen, its battle won, and back on the screen.
             PlayerPrefsManager.SetSeenSynopsys();
-            run.Run("click rankingUI/startButton", "frames 30");
-            Assert.Equal(2001, Stage.selectStageData.stageID);
-            run.Run("click startButton", "frames 300");
-            Assert.Equal(1, stored.EfcRound);
-            for (int i = 0; i < 200 && !StageManager.Instance.isEnd; i++) run.Run("click createButton" + i % 3, "click attackButton", "frames 15");
-            Assert.True(StageManager.Instance.isWin);
-            screen = run.Run("frames 150", "click resuleScreen/exitButton", "frames 300", "tree LobbyUIManager/rankingUI");
-            Assert.Equal(new[] { 1, 1, -1 }, new[] { stored.ClearRound, stored.MaximumClearRound, stored.EfcRound });
+            System.Func<string> winRound = () =>
+            {
+                run.Run("click rankingUI/startButton", "frames 30");
+                Assert.Equal(2001, Stage.selectStageData.stageID);
+                run.Run("click startButton", "frames 300");
+                Assert.Equal(1, stored.EfcRound);
+                for (int i = 0; i < 200 && !StageManager.Instance.isEnd; i++) run.Run("click createButton" + i % 3, "click attackButton", "frames 15");
+                Assert.True(StageManager.Instance.isWin);
+                return run.Run("frames 150", "click resuleScreen/exitButton", "frames 300", "tree LobbyUIManager/rankingUI");
+            };
+            screen = winRound();
+            Assert.Equal(new[] { 1, 5, -1 }, new[] { stored.ClearRound, stored.MaximumClearRound, stored.EfcRound });
             Assert.Contains("clearRound \"1\"\n  clearTime \"" + LobbyUIManager.Instance.rankingUI.ConvertSecondToTime(stored.ClearTime) + "\"", screen);
 
             screen = run.Run("click resetBtn", "frames 5", "click okBtn", "frames 10", "tree LobbyUIManager/rankingUI");
-            Assert.Equal(new[] { -1, 1, 1 }, new[] { stored.ClearRound, stored.MaximumClearRound, stored.EfcResetCount });
+            Assert.Equal(new[] { -1, 1 }, new[] { stored.ClearRound, stored.EfcResetCount });
             Assert.Contains("clearRound \"-\"", screen);
             Assert.Contains("resetBtnImg [btn_round_reset_more]", screen);
             Assert.Contains("RankingObject0", screen);
+
+            // A reset after that costs three stones: with two, the stone message.
+            winRound();
+            string refused = run.Run("click resetBtn", "frames 5", "tree InfoPopup(Clone)/descLabel");
+            server.Stop();
+            Assert.Contains("descLabel \"" + LangPack.Get("Shortagestone") + "\"", refused);
+            Assert.Equal(new[] { 1, 1, 2 }, new[] { stored.ClearRound, stored.EfcResetCount, stored.Stone });
         }
     }
 }
