@@ -12,7 +12,8 @@ using Newtonsoft.Json;
 /// - Encrypted request (post with encrypt = true): body = base64 text of the query's JSON text (UTF-8
 ///   bytes) encrypted with Aes.Encrypt of the given Aes.Type, header "Content-Type: text/plain" and a header
 ///   "X-Encrypted: Default" (or "X-Encrypted: Simple"), naming the Aes.Type.
-/// - Answer: plain JSON text, one object (e.g. {"success":true,"status":200,...}), never encrypted.
+/// - Answer: plain JSON text, one object (e.g. {"success":true,"status":200,"timestamp":ms,...}), never encrypted;
+///   its "timestamp" (the server's time, milliseconds since 1970) syncs Timef.
 /// - The session is a cookie that the server sets in its answers (Set-Cookie); the client's HTTP
 ///   connection sends it back with each later request.
 ///
@@ -64,6 +65,10 @@ public class JSON
 				data = new JSONObject("{}");
 			}
 			// Every answer's entities are applied before the caller reads them (User.Login reads myInfo).
+			if (data.Get("timestamp") != null)
+			{
+				Timef.timestamp = data.GetLong("timestamp");
+			}
 			if (httpStatus == HttpManager.HttpStatus.Ok)
 			{
 				User.UpdateMyInfo(data);

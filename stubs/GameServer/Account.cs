@@ -98,6 +98,10 @@ namespace GameServer
         public int FriendPoint = 200;
         /// <summary>Minutes for one star to refill.</summary>
         public int ChargeTime = 15;
+        /// <summary>When the last star came (UTC); while the stars are full, the last time they were looked at.</summary>
+        public DateTime StarChargedAt = DateTime.UtcNow;
+        /// <summary>The last register or login (UTC), sent as lastUpdated.</summary>
+        public DateTime LastLogin = DateTime.UtcNow;
 
         public int NextUnitId = 1;
         public List<OwnedUnit> Units = new List<OwnedUnit>();
@@ -189,8 +193,8 @@ namespace GameServer
             if (StartWithNotices)
             {
                 // Two running events, each with its notice; the bonus stage names the unit it features.
-                a.Events.Add(new EventState { Id = 1, Type = "goldBonus", Value = 2, Start = DateTime.Now.AddDays(-1), End = DateTime.Now.AddDays(7) });
-                a.Events.Add(new EventState { Id = 2, Type = "bonusStage", Value = 1, Datas = "46", Start = DateTime.Now.AddDays(-1), End = DateTime.Now.AddDays(7) });
+                a.Events.Add(new EventState { Id = 1, Type = "goldBonus", Value = 2, Start = DateTime.UtcNow.AddDays(-1), End = DateTime.UtcNow.AddDays(7) });
+                a.Events.Add(new EventState { Id = 2, Type = "bonusStage", Value = 1, Datas = "46", Start = DateTime.UtcNow.AddDays(-1), End = DateTime.UtcNow.AddDays(7) });
                 a.NoticeCount = a.Events.Count;
             }
             else
@@ -201,6 +205,28 @@ namespace GameServer
             }
             a.Messages.Add(new MessageState { Id = 1, Text = "Welcome, commander! A gift to start with.", TextEng = "Welcome, commander! A gift to start with.", TakeType = "stone", TakeNumber = 10 });
             return a;
+        }
+
+        /// <summary>The stars refill up to: the client's Wealth stops its countdown at 5.</summary>
+        public const int MaxStar = 5;
+
+        /// <summary>Adds a star for each ChargeTime minutes since the last one came, up to MaxStar; full stars restart the clock.</summary>
+        public void ChargeStars(DateTime now)
+        {
+            if (Star >= MaxStar)
+            {
+                StarChargedAt = now;
+                return;
+            }
+            int charged = (int)((now - StarChargedAt).TotalMinutes / ChargeTime);
+            Star = Math.Min(MaxStar, Star + charged);
+            StarChargedAt = Star >= MaxStar ? now : StarChargedAt.AddMinutes(charged * ChargeTime);
+        }
+
+        /// <summary>Milliseconds to the next star (a whole charge time while the stars are full).</summary>
+        public long StarRemainTime(DateTime now)
+        {
+            return Star >= MaxStar ? ChargeTime * 60000L : (long)(StarChargedAt.AddMinutes(ChargeTime) - now).TotalMilliseconds;
         }
 
         /// <summary>Adds an owned unit (and marks it collected).</summary>

@@ -98,6 +98,7 @@ namespace GameServer
                 ["maximumClearTime"] = a.MaximumClearTime,
                 ["clearRound"] = a.ClearRound,
                 ["clearTime"] = a.ClearTime,
+                ["lastUpdated"] = a.LastLogin.ToString("yyyyMMddHHmmss"),
             };
         }
 
@@ -163,7 +164,7 @@ namespace GameServer
                 ["stone"] = a.Stone,
                 ["friendPoint"] = a.FriendPoint,
                 ["chargeTime"] = a.ChargeTime,
-                ["remainTimeStar"] = a.ChargeTime * 60 * 1000,
+                ["remainTimeStar"] = a.StarRemainTime(System.DateTime.UtcNow),
             };
         }
 
@@ -277,11 +278,17 @@ namespace GameServer
             };
         }
 
-        // The challenge (EFC) season: as many taking part as there are users, and how often this user reset the rounds;
-        // no times, so the client keeps its defaults.
+        // The challenge (EFC) season: its start and end (UTC), the users who played it (those with a round, as the
+        // ranking lists them) and how often this user reset the rounds.
         JObject Efc(Account me)
         {
-            return new JObject { ["population"] = server.AccountCount, ["resetCount"] = me.EfcResetCount };
+            return new JObject
+            {
+                ["population"] = server.AllAccounts().Count(x => x.MaximumClearRound >= 0),
+                ["resetCount"] = me.EfcResetCount,
+                ["startTime"] = server.SeasonStart.ToString("yyyyMMddHHmmss"),
+                ["endTime"] = server.SeasonEnd.ToString("yyyyMMddHHmmss"),
+            };
         }
 
         // Every user with a challenge round, best first.

@@ -1,7 +1,9 @@
 // Stands in for the game's server: the routes of missions and achievements (star rewards are the Star
-// achievement's grades), the daily attendance check-in, the rewards they give, and the events' notice pictures.
+// achievement's grades), the daily attendance check-in, the rewards they give, the events' notice pictures and the notice board.
 using System;
 using System.Linq;
+using System.Net;
+using System.Text;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -17,6 +19,24 @@ namespace GameServer
             Route("/user/mission", MissionAccept);
             Route("/user/achievement", AchievementAccept);
             Route("/notice/event", NoticeImage);
+            Route("/notice/listForApp", NoticeBoard);
+        }
+
+        /// <summary>
+        /// The notice board (GET ?lang=), as MainNoticePopup's web view loads it: a plain HTML page listing the running
+        /// events, one a line (the session's user's, or every user's when the view brings no session).
+        /// </summary>
+        Reply NoticeBoard(Request req)
+        {
+            DateTime now = DateTime.UtcNow;
+            StringBuilder page = new StringBuilder("<!DOCTYPE html>\n<html><head><meta charset=\"utf-8\"><title>Notices</title></head><body>\n<h1>Notices</h1>\n<ul>\n");
+            foreach (EventState e in (req.User != null ? new[] { req.User } : accounts.Values.ToArray()).SelectMany(a => a.Events)
+                .Where(e => e.Start <= now && now < e.End).GroupBy(e => e.Id).Select(g => g.First()).OrderBy(e => e.Id))
+            {
+                page.Append("<li>" + WebUtility.HtmlEncode(e.Type + " " + e.Value + " (" + e.Datas + "), " + e.Start.ToString("yyyy-MM-dd HH:mm") + " to " + e.End.ToString("yyyy-MM-dd HH:mm") + " UTC") + "</li>\n");
+            }
+            page.Append("</ul>\n</body></html>\n");
+            return new Reply { ContentType = "text/html; charset=utf-8", Body = Encoding.UTF8.GetBytes(page.ToString()) };
         }
 
         /// <summary>An event's notice picture (GET ?id=N), as the notice popup loads it: a blank 1x1 PNG.</summary>

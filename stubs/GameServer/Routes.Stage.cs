@@ -12,6 +12,10 @@ namespace GameServer
         public const int StageStarCost = 1;
         /// <summary>Stones a reward redraw costs.</summary>
         public const int RedrawStoneCost = 5;
+        /// <summary>The top user level: the client's PlayerInfoUI shows MAX from it.</summary>
+        public const int MaxUserLevel = 99;
+        // The game's own level table: GetDemandingExp(L) is the cumulative exp that finishes level L.
+        static readonly global::User.FriendInfo UserLevels = new global::User.FriendInfo();
 
         partial void AddStageRoutes()
         {
@@ -61,7 +65,8 @@ namespace GameServer
 
         /// <summary>
         /// URL_STAGE_END {stageId, clearSecond, success, captureCount, usedItems, gmSuccess, entities}: ends
-        /// the stage started last (400 otherwise). A win pays the stage's gold and exp, clears it, gives
+        /// the stage started last (400 otherwise). A win pays the stage's gold and exp (raising the level as
+        /// far as the exp, kept cumulative, reaches in the game's level table), clears it, gives
         /// its first reward unit and scores it: a star for the win, one for taking every tower, one for
         /// a clear within the time limit (the best score is kept).
         /// </summary>
@@ -84,6 +89,7 @@ namespace GameServer
                 int gold = (int)stage["rewardMoney"];
                 a.Gold += gold;
                 a.Exp += (int)stage["rewardExp"];
+                while (a.Level < MaxUserLevel && a.Exp >= UserLevels.GetDemandingExp(a.Level)) a.Level++;
                 Count(a, "obtainGold", gold);
                 if (stageId <= 1000)
                 {

@@ -118,6 +118,8 @@ namespace GameServer
             if (!string.IsNullOrEmpty((string)req.Body["profileURL"])) a.ProfileUrl = (string)req.Body["profileURL"];
 
             if (req.Session != null) sessions.Remove(req.Session);
+            a.LastLogin = DateTime.UtcNow;
+            a.ChargeStars(a.LastLogin);
             req.User = a;
             req.NewSession = OpenSession(a);
             return Reply.Json(Ok(req));

@@ -1,7 +1,7 @@
 // Stands in for the game's server: an HTTP server on 127.0.0.1 only. Each request is a POST whose body
 // is the query as JSON text, or (header "X-Encrypted: Default|Simple") the base64 text of that JSON
 // encrypted with the game's Aes (see src/JSON.cs). Each answer is one JSON object:
-// {"success":bool,"status":int,"error":{"message"}?, <entities>...}. The session is a cookie set by register and login.
+// {"success":bool,"status":int,"error":{"message"}?,"timestamp":ms, <entities>...}. The session is a cookie set by register and login.
 // A test starts it in-process: var s = new Server(Server.FreePort()); s.Start(); ... s.Users ...; s.Stop();
 using System;
 using System.Collections.Generic;
@@ -42,8 +42,10 @@ namespace GameServer
         public string ContentType = "application/json; charset=utf-8";
         public byte[] Body;
 
+        /// <summary>Each answer carries the server's time, "timestamp" (milliseconds since 1970, UTC), which the client's clock follows.</summary>
         public static Reply Json(JObject answer, int httpStatus = 200)
         {
+            answer["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             return new Reply { HttpStatus = httpStatus, Body = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None)) };
         }
     }
@@ -68,6 +70,9 @@ namespace GameServer
         public Entities Entities { get; private set; }
         /// <summary>What a new user's stored account begins with (--start FILE); null for the built-in start.</summary>
         public StartState StartState { get; set; }
+        /// <summary>The challenge (EFC) season, UTC (--season FROM TO); by default this week's, from Monday 00:00.</summary>
+        public DateTime SeasonStart { get; set; }
+        public DateTime SeasonEnd { get; set; }
 
         /// <summary>dataDir defaults to the data folder beside the program.</summary>
         public Server(int port = DefaultPort, string dataDir = null)
@@ -75,6 +80,9 @@ namespace GameServer
             Port = port;
             Tables = new Tables(dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"));
             Entities = new Entities(this);
+            DateTime today = DateTime.UtcNow.Date;
+            SeasonStart = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+            SeasonEnd = SeasonStart.AddDays(7);
             AddRoutes();
         }
 
@@ -192,6 +200,7 @@ namespace GameServer
                             {
                                 req.Session = cookie.Value;
                                 req.User = FindAccount(id);
+                                if (req.User != null) req.User.ChargeStars(DateTime.UtcNow);
                             }
                             reply = routes[route](req);
                         }

@@ -104,10 +104,11 @@ namespace Game.Tests
             Assert.Contains("  efcButton (button)\n    lockIcon", first.RegisterGuest("Eve") + first.Run("tree LobbyUIManager"));
             GameServer.Account stored = Stored("Eve");
             stored.ClearStageId = 25;
+            GameRun.Server.SeasonEnd = System.DateTime.UtcNow.AddHours(7).AddSeconds(-30);
             GameRun run = new GameRun(prefs);
             run.Host.Start("Lobby");
             string screen = run.Run("frames 150", "click efcButton", "frames 10", "tree LobbyUIManager/rankingUI");
-            Assert.Contains("population \"" + string.Format(LangPack.Get("EFC_All_Participants"), GameRun.Server.Users.Count) + "\"", screen);
+            Assert.Contains("population \"" + string.Format(LangPack.Get("EFC_All_Participants"), GameRun.Server.Users.Count(u => u.MaximumClearRound >= 0)) + "\"", screen);
             Assert.Contains("remainTime \"" + string.Format(LangPack.Get("remainTimeText2"), 6, 59) + "\"", screen);
             Assert.Contains("resetBtn (button, disabled)", screen);
 

@@ -19,7 +19,9 @@ namespace Game.Tests
             string prefs = GameRun.NewPrefs();
             new GameRun(prefs).RegisterGuest("Hana");
             GameServer.Account stored = Stored("Hana");
-            stored.Star = 2;
+            // One star 20 minutes ago: a second came 5 minutes ago, and the third comes in 10.
+            stored.Star = 1;
+            stored.StarChargedAt = System.DateTime.UtcNow.AddMinutes(-20);
             GameRun run = new GameRun(prefs);
             run.Host.Start("Lobby");
             string tree = run.Run("frames 150", "tree LobbyUIManager");
@@ -29,7 +31,7 @@ namespace Game.Tests
             Assert.Equal(2, tree.Split("[frame_top_star_front]").Length - 1);
             Assert.Equal(stored.Slots.Count(s => s != 0), tree.Split("levelText").Length - 1);
             string before = run.Run("tree resourceLabel");
-            Assert.Matches("\"14 : [0-5][0-9]\"", before);
+            Assert.Matches("\"09 : [0-5][0-9]\"", before);
             Thread.Sleep(1100);
             Assert.NotEqual(before, run.Run("frames 1", "tree resourceLabel"));
         }
