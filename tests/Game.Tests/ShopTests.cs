@@ -108,6 +108,7 @@ namespace Game.Tests
             // Past stage 25 (the --start setting), with two stones.
             GameServer.Server server = GameRun.StartVeteranServer();
             server.StartState.Wealth.Stone = 2;
+            server.SeasonEnd = System.DateTime.UtcNow.AddHours(7).AddSeconds(-30);
             GameRun run = new GameRun(null, server.BaseUrl + "/");
             run.RegisterGuest("Eve");
             GameServer.Account stored = server.Users.Single();
