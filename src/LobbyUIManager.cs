@@ -165,6 +165,12 @@ public class LobbyUIManager : MonoBehaviour
 			CollectUI.instance.HideUI();
 		}
 
+		// The world map is added over the lobby for the Map state and removed when another is shown.
+		if (lobbyState != LobbyState.Map && WorldMapScript.Instance != null)
+		{
+			Destroy(WorldMapScript.Instance.gameObject);
+		}
+
 		switch (lobbyState)
 		{
 			case LobbyState.Login:

@@ -81,10 +81,11 @@ namespace Player
                     map.stagePoints = new Transform[3];
                     for (int i = 0; i < map.stagePoints.Length; i++)
                     {
-                        int stageId = i + 1;
-                        map.stagePoints[i] = EngineHost.PrefabChild(prefab.transform, "stage" + stageId).transform;
-                        map.stagePoints[i].gameObject.AddComponent<StageButton>().stageId = stageId;
-                        map.stagePoints[i].gameObject.AddComponent<UIButton>();
+                        WorldMapStagePoint point = Child<WorldMapStagePoint>(map, "stage" + (i + 1));
+                        point.stageId = i + 1;
+                        point.stars = Children<UISprite>(point, "star", 3);
+                        Tap(point, "OnClickStage");
+                        map.stagePoints[i] = point.transform;
                         map.stagePoints[i].localPosition = new Vector3(200f * i, 0f, 0f);
                     }
                     map.mapIcons = new WorldMapMapIcon[] { Child<WorldMapMapIcon>(map, "nextMapIcon") };
@@ -135,6 +136,7 @@ namespace Player
                     Tap(ui.pauseScreen, "ONClickExit", EngineHost.PrefabChild(ui.pauseScreen.transform, "exitButton"));
                     Tap(ui.pauseScreen, "OnClickHelp", EngineHost.PrefabChild(ui.pauseScreen.transform, "helpButton"));
                     Tap(ui.resuleScreen, "OnClickExit", EngineHost.PrefabChild(ui.resuleScreen.transform, "exitButton"));
+                    Tap(ui.resuleScreen, "OnClickRedraw", ui.resuleScreen.redrawButton);
                     ui.resuleScreen.resultStar.stars = Children<SkeletonAnimation>(ui.resuleScreen.resultStar, "star", 3);
                     TimeScaleButton speed = Child<TimeScaleButton>(ui, "timeScaleButton");
                     Tap(speed, "OnClickButton");
@@ -161,19 +163,6 @@ namespace Player
                     break;
                 }
             }
-        }
-    }
-
-    /// <summary>Stands in for a world map stage point's On Click set in the scene: the stage is shown on the map, chosen when open, and readied.</summary>
-    public class StageButton : MonoBehaviour
-    {
-        public int stageId;
-
-        void OnClick()
-        {
-            User.myInfo.stage.SelectWorldMapStage(stageId);
-            Stage.SelectStage(User.myInfo.stage.currentStageData);
-            LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.Ready);
         }
     }
 }
