@@ -79,5 +79,7 @@ public class SelectSubObject : MonoBehaviour
 		else
 			equipSlot.EquipHelper((Entity)m_inventoryItem);
 		m_selectWindow.SelectInventoryItem(m_inventoryItem);
+		// The gold shown on the ready screen is what is left after the picks (a pick it can't pay is dropped).
+		LobbyUIManager.Instance.Refresh();
 	}
 }
