@@ -258,9 +258,9 @@ public class IngameUIManager : MonoBehaviour {
 			}
 			case UIMessageID.SendResult:
 				// The bonus NPC counts as a success when it is still alive at the win; the clear time
-				// is the player's base camp's active time in milliseconds.
+				// is the player's base camp's active time in milliseconds. The answer names the reward unit.
 				User.GameEnd(StageManager.Instance.isWin, StageManager.Instance.captureCount, StageManager.Instance.useItemId.ToArray(),
-					StageManager.Instance.isWin && ObjectManager.Instance.isNpcLive, (long)(ObjectManager.Instance.playerBaseCamp.activeTimer * 1000));
+					StageManager.Instance.isWin && ObjectManager.Instance.isNpcLive, (long)(ObjectManager.Instance.playerBaseCamp.activeTimer * 1000), resuleScreen.ShowRewardUnit);
 				break;
 		}
 	}

@@ -12,6 +12,9 @@ public class ResultScreen : MonoBehaviour
 	public UILabel rewardGoldLabel;
 	public UILabel rewardExpLabel;
 	public ResultStar resultStar;
+	public AppearUnitIcon rewardUnitIcon;
+	public UILabel rewardUnitLabel;
+	public GameObject redrawButton;
 
 	private bool m_isShowStar = false;
 
@@ -29,6 +32,9 @@ public class ResultScreen : MonoBehaviour
 		// Stars belong to the numbered stages; the others (above 1000) have no score.
 		m_isShowStar = Stage.selectStageData.stageID <= 1000;
 		resultStar.gameObject.SetActive(m_isShowStar);
+		rewardUnitIcon.HideUI();
+		rewardUnitLabel.gameObject.SetActive(false);
+		redrawButton.SetActive(false);
 		if (m_isShowStar)
 		{
 			resultStar.SetPrevScore(User.myInfo.stage.GetScore(Stage.selectStageData.stageID));
@@ -49,6 +55,40 @@ public class ResultScreen : MonoBehaviour
 		{
 			resultStar.Calc();
 		}
+	}
+
+	/// <summary>
+	/// The stage result's (or a redraw's) answer: its "rewardUnitId", the unit that the won stage
+	/// gave, is shown with the redraw button; an answer without one changes nothing.
+	/// </summary>
+	public void ShowRewardUnit(HttpManager.HttpStatus httpStatus, JSONObject result)
+	{
+		if (httpStatus != HttpManager.HttpStatus.Ok || !result.GetBoolean("success") || result.GetInt("rewardUnitId", 0) == 0)
+		{
+			return;
+		}
+		Unit unit = new Unit(result.GetInt("rewardUnitId"));
+		rewardUnitIcon.ShowUI(unit.unitID);
+		rewardUnitLabel.gameObject.SetActive(true);
+		rewardUnitLabel.text = unit.GetUnitName();
+		redrawButton.SetActive(true);
+	}
+
+	/// <summary>
+	/// The redraw button's click: the server trades the reward unit for another of the stage's, for
+	/// stones; a refusal is shown as a warning.
+	/// </summary>
+	public void OnClickRedraw()
+	{
+		SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
+		User.RetryResult((HttpManager.HttpStatus httpStatus, JSONObject result) =>
+		{
+			if (httpStatus == HttpManager.HttpStatus.Ok && !result.GetBoolean("success"))
+			{
+				InfoPopup.ShowWarningPopup(LobbyUIManager.GetErrorMessage(result));
+			}
+			ShowRewardUnit(httpStatus, result);
+		});
 	}
 
 	/// <summary>

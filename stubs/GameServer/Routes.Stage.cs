@@ -63,7 +63,7 @@ namespace GameServer
         /// URL_STAGE_END {stageId, clearSecond, success, captureCount, usedItems, gmSuccess, entities}: ends
         /// the stage started last (400 otherwise). A win pays the stage's gold and exp, clears it, gives
         /// its first reward unit and scores it: a star for the win, one for taking every tower, one for
-        /// a clear within the time limit (the best score is kept).
+        /// a clear within the time limit (the best score is kept). The answer's "rewardUnitId" is the unit given.
         /// </summary>
         Reply StageEnd(Request req)
         {
@@ -102,12 +102,12 @@ namespace GameServer
                     a.LastRewardUnitId = a.AddUnit(int.Parse(rewards[0])).Id;
                 }
             }
-            return Reply.Json(Ok(req));
+            return RewardAnswer(req, a);
         }
 
         /// <summary>
         /// URL_STAGE_REDRAW {stageId, entities}: for stones, trades the unit the last won stage gave for
-        /// the next of that stage's reward units. 400 without such a reward, 402 without the stones.
+        /// the next of that stage's reward units, answered as "rewardUnitId". 400 without such a reward, 402 without the stones.
         /// </summary>
         Reply StageRedraw(Request req)
         {
@@ -124,7 +124,16 @@ namespace GameServer
             a.Stone -= RedrawStoneCost;
             a.Units.Remove(last);
             a.LastRewardUnitId = a.AddUnit(next).Id;
-            return Reply.Json(Ok(req));
+            return RewardAnswer(req, a);
+        }
+
+        /// <summary>The answer, with "rewardUnitId": the table id of the unit that the last won stage gave, if any.</summary>
+        Reply RewardAnswer(Request req, Account a)
+        {
+            JObject answer = Ok(req);
+            OwnedUnit reward = a.FindUnit(a.LastRewardUnitId);
+            if (reward != null) answer["rewardUnitId"] = reward.UnitId;
+            return Reply.Json(answer);
         }
 
         static void Count(Account a, string counter, int value)

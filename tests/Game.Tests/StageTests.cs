@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -13,12 +14,14 @@ namespace Game.Tests
     {
         static GameServer.Account Stored(string name) { return GameRun.Server.Users.Single(u => u.FullName == name); }
 
-        /// <summary>The world map, stage 1 tapped, and the ready screen's start: the Ingame scene loads.</summary>
+        static string UnitName(int unitId) { return (string)GameRun.Server.Tables.Row("units", unitId)["name"]; }
+
+        /// <summary>The world map, stage 3 (locked) and stage 1 tapped, and the ready screen's start: the Ingame scene loads.</summary>
         static string StartStage1(GameRun run)
         {
             // The story, shown before a new user's first battle, was seen (StoryTests runs it).
             PlayerPrefsManager.SetSeenSynopsys();
-            return run.Run("click mapButton", "frames 200", "tree WorldMap", "click stage1", "frames 30", "click startButton", "frames 300");
+            return run.Run("click mapButton", "frames 200", "click stage3", "frames 30", "tree WorldMap", "click stage1", "frames 30", "click startButton", "frames 300");
         }
 
         /// <summary>Summons units and strikes with the camp until the stage ends (at most max rounds).</summary>
@@ -32,8 +35,10 @@ namespace Game.Tests
         {
             GameRun run = new GameRun();
             run.RegisterGuest("Vic");
+            // The map, left with the back button and opened again, is there once; the locked stage's tap leaves it shown.
+            run.Run("click mapButton", "frames 200", "click backButtonObj", "frames 60");
             string map = StartStage1(run);
-            Assert.Contains("stage1 (button)", map);
+            Assert.Contains("WorldMap\n  stageMarker\n  stage1 (button)\n  stage2 (button)\n    lockObject\n  stage3 (button)\n    lockObject\n", map);
             Assert.Equal(Stage.selectStageData.stageID, 1);
             Assert.Equal(4, Stored("Vic").Star);
 
@@ -56,18 +61,38 @@ namespace Game.Tests
             Assert.Equal(1, stored.Record["total"]["winCount"]);
             Assert.InRange(stored.StageScores[0], 1, 3);
             Assert.Contains(stored.Units, u => u.UnitId == 23 && u.Id == stored.LastRewardUnitId);
+            Assert.Contains("rewardUnitLabel \"" + UnitName(23) + "\"", result);
 
             // The redraw trades the reward unit for the stage's next one, for stones.
-            User.RetryResult(null);
-            run.Run("frames 10");
+            Assert.Contains("rewardUnitLabel \"" + UnitName(24) + "\"", run.Run("click resuleScreen/redrawButton", "frames 10", "tree resuleScreen"));
             Assert.Contains(stored.Units, u => u.UnitId == 24 && u.Id == stored.LastRewardUnitId);
             Assert.Equal(30 - GameServer.Server.RedrawStoneCost, stored.Stone);
 
             // The exit goes back to the lobby's world map; the tutorial, once seen, stays away.
             Assert.Contains("star4 [frame_top_star_back]", run.Run("click resuleScreen/exitButton", "frames 300", "tree topMenuUI"));
+            // The map shows stage 1's stars, and stage 2 open.
+            string cleared = run.Run("tree WorldMap");
+            Assert.Equal(stored.StageScores[0], Regex.Matches(cleared, @"\n    star\d").Count);
+            Assert.Contains("stage2 (button)\n  stage3", cleared);
             run.Run("click stage2", "frames 30", "click startButton", "frames 300");
             Assert.Equal(2, Stage.selectStageData.stageID);
             Assert.DoesNotContain("TutorialScreen", run.Run("tree IngameUIManager"));
+        }
+
+        [Fact]
+        public void ReadyScreenGoldFallsWithEachPickAndAPickItCantPayIsDropped()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Picky");
+            PlayerPrefsManager.SetSeenSynopsys();
+            // The Wind Storm (250 gold) and the Nuclear (600 gold), none held, then the mercenaries (300 gold), which the 150 left can't pay.
+            string shown = run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
+                "click itemSelectWindow/selectGrid/SelectObject0/cell2", "frames 30", "tree goldInfo", "click itemSelectWindow/selectGrid/SelectObject1/cell0",
+                "click friendSelectWindow/selectGrid/SelectObject0/cell0", "frames 30", "tree goldInfo");
+            Assert.Equal(new[] { "750", "150" }, Regex.Matches(shown, "numberText \"(\\d+)\"").Select(m => m.Groups[1].Value));
+            run.Run("click startButton", "frames 30");
+            Assert.Equal(1, Stored("Picky").PlayingStageId);
+            Assert.Equal(150, Stored("Picky").Gold);
         }
 
         [Fact]
