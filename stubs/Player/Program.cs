@@ -1,4 +1,4 @@
-// Stands in for the Unity player's start: `dotnet run --project stubs/Player [-- --server URL] [--prefs DIR]`,
+// Stands in for the Unity player's start: `dotnet run --project stubs/Player [-- --server URL] [--prefs DIR] [--pvp NICKNAME]`,
 // then commands on standard input, one a line, until `quit` or the end of input.
 using System;
 
@@ -14,6 +14,7 @@ namespace Player
                 if (args[i] == "--server") server = args[++i];
                 else if (args[i] == "--prefs") prefs = args[++i];
                 else if (args[i] == "--scene") scene = args[++i];
+                else if (args[i] == "--pvp") Scenes.pvpOpponentName = args[++i];
             }
             Host host = new Host(Console.Out, server, prefs);
             host.Start(scene);

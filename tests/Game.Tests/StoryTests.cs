@@ -72,35 +72,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PvpBattleInTheIngameSceneRunsAgainstAnotherRegisteredUsersTeamFromTheServer()
+        public void PvpBattleStartedFromThePlayerRunsAgainstAnotherRegisteredUsersTeamToItsEnd()
         {
             new GameRun().RegisterGuest("Rival");
             GameRun run = new GameRun();
+            Player.Scenes.pvpOpponentName = "Rival";
             run.RegisterGuest("Champ");
-            User.FriendInfo rival = null;
-            OtherUserManager.GetSearchUser("Rival", () => rival = OtherUserManager.findUsers.Values.Single(u => u.fullname == "Rival"));
-            run.Run("frames 10");
-            bool fetched = false;
-            rival.UpdateDetailInfo(ok => fetched = ok, true);
-            run.Run("frames 10");
-            Assert.True(fetched);
+            run.Run("frames 400");
+            Assert.True(StageManager.Instance.isPVP);
+            Assert.Equal(StageManager.StageState.Play, StageManager.Instance.currentState);
             // The rival's unit slots, as the server keeps them, came to this player through the userInfo entity.
             GameServer.Account stored = GameRun.Server.Users.Single(u => u.FullName == "Rival");
             int[] rivalTeam = stored.Slots.Where(id => id != 0).Select(id => stored.Units.Single(u => u.Id == id).UnitId).ToArray();
-            Assert.Equal(rivalTeam, rival.equipSlot.unitSlots.Where(u => u != null).Select(u => u.unitID));
-            try
-            {
-                Player.Scenes.pvpOpponent = rival;
-                SceneManager.LoadIngameScene();
-                run.Run("frames 400");
-            }
-            finally { Player.Scenes.pvpOpponent = null; }
-            Assert.True(StageManager.Instance.isPVP);
-            Assert.Equal(StageManager.StageState.Play, StageManager.Instance.currentState);
             PVPRespawnController enemy = ObjectManager.Instance.enemyBaseCamp.GetComponent<PVPRespawnController>();
             Assert.Equal(rivalTeam.OrderBy(i => i), enemy.appearEntityInfoList.Select(a => ((Unit)a.appearEntity).unitID).OrderBy(i => i));
             Assert.True(enemy.appearIndex > 0);
             Assert.Contains(Object.FindObjectsOfType<UnitObject>(), u => u.isLive && u.currentCamp == TObject.CampType.Enemy);
+            // Both camps' teams come on their own until a camp falls; the result is shown.
+            for (int i = 0; i < 20 && !StageManager.Instance.isEnd; i++) run.Run("frames 300");
+            Assert.Matches("(win|lose)Object", run.Run("frames 150", "tree IngameUIManager/resuleScreen"));
         }
     }
 }
