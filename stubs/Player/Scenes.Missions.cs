@@ -62,6 +62,9 @@ namespace Player
                 case "UI/FullScreenPopup":
                     Button(prefab, "buttonTexture", "HideUI");
                     break;
+                case "UI/UnitInfo":
+                    prefab.AddComponent<UnitInfoUI>();
+                    break;
             }
         }
     }

@@ -46,13 +46,6 @@ namespace Player
 
         static partial void FillRecruit(string path, GameObject prefab)
         {
-            // A unit's model: the Spine skeleton and its size.
-            string[] parts = path.Split('/');
-            if (parts.Length == 3 && parts[0] == "Unit" && parts[1] == parts[2])
-            {
-                if (prefab.GetComponent<SkeletonAnimation>() == null) prefab.AddComponent<SkeletonAnimation>();
-                if (prefab.GetComponent<SkeletonRenderSize>() == null) prefab.AddComponent<SkeletonRenderSize>();
-            }
             switch (path)
             {
                 case "LobbyUIManager":

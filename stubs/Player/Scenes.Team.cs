@@ -143,10 +143,6 @@ namespace Player
                     }
                     break;
                 }
-                case string unit when unit.StartsWith("Unit/") && unit.Split('/').Length == 3 && unit.Split('/')[1] == unit.Split('/')[2]:
-                    if (prefab.GetComponent<SkeletonAnimation>() == null) prefab.AddComponent<SkeletonAnimation>();
-                    if (prefab.GetComponent<SkeletonRenderSize>() == null) prefab.AddComponent<SkeletonRenderSize>();
-                    break;
                 case "UI/Popup/YesNoPopup":
                     if (prefab.GetComponent<EarthKeeperPopupUI>() == null)
                     {

@@ -152,8 +152,12 @@ namespace Player
                 case "Tower/neutral_tower/neutral_tower":
                 case "Tower/lift/lift":
                 case "Tower/missile/missile":
-                case string unit when unit.StartsWith("Unit/") && unit.Split('/')[1] == unit.Split('/')[2]:
                     prefab.AddComponent<SkeletonAnimation>();
+                    break;
+                // A unit's model and its grey one (X/X_gray): the Spine skeleton and its size.
+                case string unit when unit.StartsWith("Unit/") && unit.Split('/')[2].Replace("_gray", "") == unit.Split('/')[1]:
+                    prefab.AddComponent<SkeletonAnimation>();
+                    prefab.AddComponent<SkeletonRenderSize>();
                     break;
                 case "Unit/Rookie/Rookie_Weapon":
                     Child<BulletObject>(prefab.AddComponent<WeaponObject>(), "bullet");

@@ -119,7 +119,9 @@ namespace Game.Tests
             Assert.True(PlayerPrefs.HasKey("NoticePopup1_day"));
             Assert.False(PlayerPrefs.HasKey("NoticePopup2_day"));
 
-            Assert.Contains("titleTextureUI [title_bonusStage]", run.Run("tree FullScreenPopup(Clone)"));
+            string popup = run.Run("tree FullScreenPopup(Clone)");
+            Assert.Contains("titleTextureUI [title_bonusStage]", popup);
+            Assert.Matches("UnitInfo\\(Clone\\)\n      starAlignTool\n      modelParent\n        (\\w+)\\(Clone\\)\n      unitName \"\\1\"", popup);
             WebViewObject page = run.Host.Find("webViewTop").GetComponent<WebViewObject>();
             Assert.Equal(Config.BASE_URL + "/notice/listForApp?lang=" + LangPack.langCode, page.Url);
             Assert.True(page.Visible);

@@ -43,7 +43,9 @@ namespace Game.Tests
             int stone = stored.Stone;
             // Page 0 (23/24) is collected, page 1 (41/46) lacks 46.
             Assert.Contains("CollectionPageObject1\n      alignTool\n      unitInfo0\n        starAlignTool\n        modelParent\n          Archer(Clone)", tree);
-            Assert.Contains("Runner_gray(Clone)", tree);
+            // A unit not collected shows its grey model, and the pages after it follow.
+            Assert.Contains("Runner_gray(Clone)\n        unitName \"Runner\"", tree);
+            Assert.Contains("CollectionPageObject" + (CollectTable.itemDataList.Count - 1), tree);
             Assert.Contains("\n  newIcon", tree);
 
             tree = run.Run("click CollectionPageObject0/rewardButton", "frames 30", "click CollectionPageObject1/rewardButton", "frames 30", "tree CollectUI", "tree jwelInfo");
