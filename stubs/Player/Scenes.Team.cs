@@ -107,6 +107,9 @@ namespace Player
                     StateButton(lobby.playerInfoUI, "myTeamButton", LobbyUIManager.LobbyState.MyTeam);
                     StateButton(lobby.playerInfoUI, "optionButton", LobbyUIManager.LobbyState.Option);
                     lobby.topMenuUI.backButtonObj.AddComponent<LobbyStateButton>().state = LobbyUIManager.LobbyState.Main;
+                    // The exp bar: a tap shows or hides the exp text on its panel.
+                    lobby.playerInfoUI.expLabel.transform.SetParent(lobby.playerInfoUI.expPanel.transform, false);
+                    Tap(lobby.playerInfoUI.userExpGauge.gameObject, lobby.playerInfoUI, "ToggleExpValue");
 
                     // My team: six slots, the unit list, the sell window.
                     MyTeam myTeam = lobby.myTeam;
@@ -161,12 +164,21 @@ namespace Player
                 }
                 case "UI/Popup/CreditPopup":
                     Tap(EngineHost.PrefabChild(prefab.transform, "closeBtn"), prefab.GetComponent<CreditPopup>(), "OnClickCancel");
+                    Button(prefab, "homePageBtn", "OnClickHomePageBtn");
+                    Button(prefab, "faceBookBtn", "OnClickFaceBookBtn");
                     break;
                 case "UI/Popup/ServicePopup_ENG":
                 case "UI/Popup/ServicePopup_RUS":
                 {
+                    // The OK is off until both terms are ticked.
                     ServicePopup popup = prefab.AddComponent<ServicePopup>();
                     Tap(popup.okBtn.gameObject, popup, "OnClickOK");
+                    popup.okBtn.isEnabled = false;
+                    for (int i = 1; i <= 2; i++)
+                    {
+                        UIToggle box = Child<UIToggle>(popup, "checkBox" + i);
+                        box.onChange.Add(new EventDelegate(popup, "OnChangeCheckBox" + i) { parameters = new[] { new EventDelegate.Parameter(box, "value") } });
+                    }
                     break;
                 }
             }

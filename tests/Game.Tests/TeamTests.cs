@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -28,6 +30,8 @@ namespace Game.Tests
             Assert.Contains("friendPointInfo\n      numberText \"" + stored.FriendPoint + "\"", tree);
             Assert.Equal(2, tree.Split("[frame_top_star_front]").Length - 1);
             Assert.Equal(stored.Slots.Count(s => s != 0), tree.Split("levelText").Length - 1);
+            Assert.Contains("expLabel \"EXP : [00ff36]" + stored.Exp + "[-] / ", run.Run("click userExpGauge", "tree expPanel"));
+            Assert.Contains("no active object", run.Run("click userExpGauge", "tree expPanel"));
             string before = run.Run("tree resourceLabel");
             Assert.Matches("\"14 : [0-5][0-9]\"", before);
             Thread.Sleep(1100);
@@ -136,9 +140,16 @@ namespace Game.Tests
                 Assert.Equal("Captain", stored.FullName);
                 Assert.Contains("nameLabel \"Captain\"", run.Run("tree settingPopup"));
 
-                run.Run("click creditButton", "frames 5", "click CreditPopup(Clone)/closeBtn", "frames 30", "click serviceButton", "frames 5");
-                Assert.Contains("okBtn", run.Run("tree settingPopup"));
-                Assert.DoesNotContain("Popup(Clone)", run.Run("click okBtn", "frames 30", "tree settingPopup"));
+                StringWriter log = new StringWriter();
+                TextWriter console = Console.Out;
+                Console.SetOut(log);
+                try { run.Run("click creditButton", "frames 5", "click homePageBtn", "click faceBookBtn"); }
+                finally { Console.SetOut(console); }
+                Assert.Equal(new[] { "http://", "mailto:" }, log.ToString().Split("Application.OpenURL: ").Skip(1).Select(url => url.Substring(0, 7)));
+                run.Run("click CreditPopup(Clone)/closeBtn", "frames 30", "click serviceButton", "frames 5");
+                // The terms' OK takes no tap until both boxes are ticked.
+                Assert.Equal(2, run.Run("click okBtn", "click checkBox1", "click okBtn").Split("okBtn took no tap").Length - 1);
+                Assert.DoesNotContain("Popup(Clone)", run.Run("click checkBox2", "click okBtn", "frames 30", "tree settingPopup"));
             }
             finally
             {

@@ -9,7 +9,7 @@ public class UIButton : MonoBehaviour
 
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
-    bool mEnabled = true;
+    [SerializeField] bool mEnabled = true;
     string mNormalSprite;
 
     /// <summary>Whether the button takes taps (in NGUI, whether its collider is on).</summary>
