@@ -70,6 +70,10 @@ public class GameConfig : MonoBehaviour
 	{
 		if(!mInited)
 		{
+			// The tamper notice is registered before any secure value is set, so that each value
+			// keeps its check bytes from its first Set.
+			SGuard.NotifyEvent.SetCallback(OnFalsification);
+
 			// The analytics controller is added to a new object, and its Awake is called by hand
 			// so the plugin is ready before the SDK calls at the end of Init.
 			GameObject game_analytics = new GameObject("GameAnalytics");
@@ -174,5 +178,14 @@ public class GameConfig : MonoBehaviour
 			GameAnalytics.initializeSdk("GAME_ANALYTICS_APP_KEY", "GAME_ANALYTICS_SECRET", "1.0", false);
 			GameAnalytics.traceActivation();
 		}
+	}
+
+	/// <summary>
+	/// A secure value was changed from outside: a warning, and the game quits once it is closed.
+	/// </summary>
+	static void OnFalsification()
+	{
+		InfoPopup.callBack = Application.Quit;
+		InfoPopup.ShowWarningPopup(LangPack.Get("FalsificationWarning"));
 	}
 }

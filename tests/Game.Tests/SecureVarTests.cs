@@ -1,5 +1,6 @@
 using System;
 using SGuard;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -36,17 +37,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChangedStorageRaisesTheFalsificationCallback()
+        public void AFlippedStorageByteShowsTheWarningAndTheGameQuitsOnceItIsClosed()
         {
-            int calls = 0;
-            NotifyEvent.SetCallback(() => calls++);
+            GameRun run = new GameRun();
+            run.Host.Start("Lobby");
+            run.Run("frames 2");
             TamperableInt v = new TamperableInt();
             v.Set(1234);
             Assert.Equal(1234, v.Get());
-            Assert.Equal(0, calls);
+            Assert.DoesNotContain("InfoPopup", run.Run("tree"));
             v.FlipStoredByte();
             v.Get();
-            Assert.Equal(1, calls);
+            try
+            {
+                Assert.Contains(LangPack.Get("FalsificationWarning"), run.Run("frames 2", "tree InfoPopup(Clone)"));
+                Assert.False(Application.quitRequested);
+                run.Run("click InfoPopup(Clone)/closeBtn", "frames 60");
+                Assert.True(Application.quitRequested);
+            }
+            finally { Application.quitRequested = false; }
         }
     }
 }
