@@ -709,7 +709,7 @@ public class Unit : Entity
     {
         // エンティティ
         var entities = new List<Dictionary<string, object>>();
-        entities.Add(Util.CreateEntityReq("user", -1, new string[] { "id", "wealth", "hasUnits", "unitCollects" }));
+        entities.Add(Util.CreateEntityReq("user", -1, new string[] { "id", "wealth", "hasUnits", "unitCollects", "unitSlot" }));
 
         //リクエストを送る
         JSON.post(Config.URL_UNIT_COMBINE,

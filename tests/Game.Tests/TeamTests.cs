@@ -84,21 +84,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TwoUnitsAtTheirMaximumLevelFuseIntoAUnitOfTheNextGrade()
+        public void TwoUnitsAtTheirMaximumLevelFuseIntoAUnitOfTheNextGradeThatTakesTheTeamSlot()
         {
-            GameRun run = new GameRun();
-            run.RegisterGuest("Kai");
-            GameServer.Account stored = Stored("Kai");
-            foreach (GameServer.OwnedUnit u in stored.Units.Where(u => !stored.Slots.Contains(u.Id)).Concat(new[] { stored.AddUnit(24) })) { u.Level = 30; u.Reinforcement = 4; }
-            LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.MyTeam);
-            run.Run("frames 30");
-            Unit rookie = User.myInfo.hasUnits.Values.First(u => u.isMaxLevel && u.unitID == 23);
-            UIMessageManager.SendUIMessage(UIMessageID.ShowMyTeamUI, rookie);
-            string list = run.Run("frames 30", "tree " + Grid);
-            Assert.Contains("maxLevelInfo [maxlevel_04]", list);
-            run.Run("click " + Grid + "/InventoryObject0/cell0", "frames 2", "click levelUpButton", "frames 150");
-            Assert.Equal(new[] { 23, 24, 41, 41 }, stored.Units.Select(u => u.UnitId).OrderBy(i => i));
-            Assert.Contains("unitName \"Archer\"", run.Run("tree levelUpEffectPopup/statusPanel"));
+            // The veteran (the server's starting-state setting) has a maxed Rookie as captain and another outside the team.
+            GameServer.Server server = GameRun.StartVeteranServer();
+            string root = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+            GameRun run = new GameRun(null, server.BaseUrl + "/");
+            run.Host.Start("Lobby");
+            string shown = run.Run(File.ReadAllLines(Path.Combine(root, "examples", "Team-fusion.txt")));
+            GameServer.Account stored = server.Users.Single(u => u.FullName == "Fuser");
+            server.Stop();
+            Assert.Contains("maxLevelInfo [maxlevel_04]", shown);
+            Assert.Equal(new[] { 23, 24, 41, 41, 48 }, stored.Units.Select(u => u.UnitId).OrderBy(i => i));
+            Assert.Equal(41, stored.FindUnit(stored.Slots[0]).UnitId);
+            shown = shown.Substring(shown.IndexOf("> tree lobbyPopupUI"));
+            Assert.Contains("unitName \"Archer\"", shown);
+            Assert.Contains("unitIcon [texture Archer_Archer]\n    unitLv \"1\"", shown);
+            Assert.Contains("unitButton0 (button)\n  levelText \"1\"\n  infoIcon [icon_unittype_r]", shown);
         }
 
         [Fact]
