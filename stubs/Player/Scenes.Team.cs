@@ -107,9 +107,6 @@ namespace Player
                     StateButton(lobby.playerInfoUI, "myTeamButton", LobbyUIManager.LobbyState.MyTeam);
                     StateButton(lobby.playerInfoUI, "optionButton", LobbyUIManager.LobbyState.Option);
                     lobby.topMenuUI.backButtonObj.AddComponent<LobbyStateButton>().state = LobbyUIManager.LobbyState.Main;
-                    // The exp bar: a tap shows or hides the exp text on its panel.
-                    lobby.playerInfoUI.expLabel.transform.SetParent(lobby.playerInfoUI.expPanel.transform, false);
-                    Tap(lobby.playerInfoUI.userExpGauge.gameObject, lobby.playerInfoUI, "ToggleExpValue");
 
                     // My team: six slots, the unit list, the sell window.
                     MyTeam myTeam = lobby.myTeam;
@@ -129,6 +126,10 @@ namespace Player
                     Tap(EngineHost.PrefabChild(myTeam.transform, "levelUpButton"), myTeam, "OnClickLevelUp");
                     Tap(EngineHost.PrefabChild(myTeam.transform, "sellButton"), myTeam, "OnClickSell");
                     Tap(EngineHost.PrefabChild(myTeam.unitSellWindow.transform, "sellUnitsButton"), myTeam.unitSellWindow, "SellUnits");
+
+                    // The exp bar: a tap shows or hides the exp text on its panel.
+                    lobby.playerInfoUI.expLabel.transform.SetParent(lobby.playerInfoUI.expPanel.transform, false);
+                    Tap(lobby.playerInfoUI.userExpGauge.gameObject, lobby.playerInfoUI, "ToggleExpValue");
 
                     break;
                 }
