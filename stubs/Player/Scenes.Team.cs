@@ -119,6 +119,10 @@ namespace Player
                     Tap(EngineHost.PrefabChild(myTeam.transform, "sellButton"), myTeam, "OnClickSell");
                     Tap(EngineHost.PrefabChild(myTeam.unitSellWindow.transform, "sellUnitsButton"), myTeam.unitSellWindow, "SellUnits");
 
+                    // The exp bar: a tap shows or hides the exp text on its panel.
+                    lobby.playerInfoUI.expLabel.transform.SetParent(lobby.playerInfoUI.expPanel.transform, false);
+                    Tap(lobby.playerInfoUI.userExpGauge.gameObject, lobby.playerInfoUI, "ToggleExpValue");
+
                     break;
                 }
                 case "InventoryObject":
@@ -135,10 +139,6 @@ namespace Player
                     }
                     break;
                 }
-                case string unit when unit.StartsWith("Unit/") && unit.Split('/').Length == 3 && unit.Split('/')[1] == unit.Split('/')[2]:
-                    if (prefab.GetComponent<SkeletonAnimation>() == null) prefab.AddComponent<SkeletonAnimation>();
-                    if (prefab.GetComponent<SkeletonRenderSize>() == null) prefab.AddComponent<SkeletonRenderSize>();
-                    break;
                 case "UI/Popup/YesNoPopup":
                     if (prefab.GetComponent<EarthKeeperPopupUI>() == null)
                     {
@@ -157,12 +157,21 @@ namespace Player
                 }
                 case "UI/Popup/CreditPopup":
                     Tap(EngineHost.PrefabChild(prefab.transform, "closeBtn"), prefab.GetComponent<CreditPopup>(), "OnClickCancel");
+                    Button(prefab, "homePageBtn", "OnClickHomePageBtn");
+                    Button(prefab, "faceBookBtn", "OnClickFaceBookBtn");
                     break;
                 case "UI/Popup/ServicePopup_ENG":
                 case "UI/Popup/ServicePopup_RUS":
                 {
+                    // The OK is off until both terms are ticked.
                     ServicePopup popup = prefab.AddComponent<ServicePopup>();
                     Tap(popup.okBtn.gameObject, popup, "OnClickOK");
+                    popup.okBtn.isEnabled = false;
+                    for (int i = 1; i <= 2; i++)
+                    {
+                        UIToggle box = Child<UIToggle>(popup, "checkBox" + i);
+                        box.onChange.Add(new EventDelegate(popup, "OnChangeCheckBox" + i) { parameters = new[] { new EventDelegate.Parameter(box, "value") } });
+                    }
                     break;
                 }
             }

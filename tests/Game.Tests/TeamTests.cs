@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -30,6 +32,8 @@ namespace Game.Tests
             Assert.Contains("friendPointInfo\n      numberText \"" + stored.FriendPoint + "\"", tree);
             Assert.Equal(2, tree.Split("[frame_top_star_front]").Length - 1);
             Assert.Equal(stored.Slots.Count(s => s != 0), tree.Split("levelText").Length - 1);
+            Assert.Contains("expLabel \"EXP : [00ff36]" + stored.Exp + "[-] / ", run.Run("click userExpGauge", "tree expPanel"));
+            Assert.Contains("no active object", run.Run("click userExpGauge", "tree expPanel"));
             string before = run.Run("tree resourceLabel");
             Assert.Matches("\"09 : [0-5][0-9]\"", before);
             Thread.Sleep(1100);
@@ -82,21 +86,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TwoUnitsAtTheirMaximumLevelFuseIntoAUnitOfTheNextGrade()
+        public void TwoUnitsAtTheirMaximumLevelFuseIntoAUnitOfTheNextGradeThatTakesTheTeamSlot()
         {
-            GameRun run = new GameRun();
-            run.RegisterGuest("Kai");
-            GameServer.Account stored = Stored("Kai");
-            foreach (GameServer.OwnedUnit u in stored.Units.Where(u => !stored.Slots.Contains(u.Id)).Concat(new[] { stored.AddUnit(24) })) { u.Level = 30; u.Reinforcement = 4; }
-            LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.MyTeam);
-            run.Run("frames 30");
-            Unit rookie = User.myInfo.hasUnits.Values.First(u => u.isMaxLevel && u.unitID == 23);
-            UIMessageManager.SendUIMessage(UIMessageID.ShowMyTeamUI, rookie);
-            string list = run.Run("frames 30", "tree " + Grid);
-            Assert.Contains("maxLevelInfo [maxlevel_04]", list);
-            run.Run("click " + Grid + "/InventoryObject0/cell0", "frames 2", "click levelUpButton", "frames 150");
-            Assert.Equal(new[] { 23, 24, 41, 41 }, stored.Units.Select(u => u.UnitId).OrderBy(i => i));
-            Assert.Contains("unitName \"Archer\"", run.Run("tree levelUpEffectPopup/statusPanel"));
+            // The veteran (the server's starting-state setting) has a maxed Rookie as captain and another outside the team.
+            GameServer.Server server = GameRun.StartVeteranServer();
+            string root = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+            GameRun run = new GameRun(null, server.BaseUrl + "/");
+            run.Host.Start("Lobby");
+            string shown = run.Run(File.ReadAllLines(Path.Combine(root, "examples", "Team-fusion.txt")));
+            GameServer.Account stored = server.Users.Single(u => u.FullName == "Fuser");
+            server.Stop();
+            Assert.Contains("maxLevelInfo [maxlevel_04]", shown);
+            Assert.Equal(new[] { 23, 24, 41, 41, 48 }, stored.Units.Select(u => u.UnitId).OrderBy(i => i));
+            Assert.Equal(41, stored.FindUnit(stored.Slots[0]).UnitId);
+            shown = shown.Substring(shown.IndexOf("> tree lobbyPopupUI"));
+            Assert.Contains("unitName \"Archer\"", shown);
+            Assert.Contains("unitIcon [texture Archer_Archer]\n    unitLv \"1\"", shown);
+            Assert.Contains("unitButton0 (button)\n  levelText \"1\"\n  infoIcon [icon_unittype_r]", shown);
         }
 
         [Fact]
@@ -138,9 +145,16 @@ namespace Game.Tests
                 Assert.Equal("Captain", stored.FullName);
                 Assert.Contains("nameLabel \"Captain\"", run.Run("tree settingPopup"));
 
-                run.Run("click creditButton", "frames 5", "click CreditPopup(Clone)/closeBtn", "frames 30", "click serviceButton", "frames 5");
-                Assert.Contains("okBtn", run.Run("tree settingPopup"));
-                Assert.DoesNotContain("Popup(Clone)", run.Run("click okBtn", "frames 30", "tree settingPopup"));
+                StringWriter log = new StringWriter();
+                TextWriter console = Console.Out;
+                Console.SetOut(log);
+                try { run.Run("click creditButton", "frames 5", "click homePageBtn", "click faceBookBtn"); }
+                finally { Console.SetOut(console); }
+                Assert.Equal(new[] { "http://", "mailto:" }, log.ToString().Split("Application.OpenURL: ").Skip(1).Select(url => url.Substring(0, 7)));
+                run.Run("click CreditPopup(Clone)/closeBtn", "frames 30", "click serviceButton", "frames 5");
+                // The terms' OK takes no tap until both boxes are ticked.
+                Assert.Equal(2, run.Run("click okBtn", "click checkBox1", "click okBtn").Split("okBtn took no tap").Length - 1);
+                Assert.DoesNotContain("Popup(Clone)", run.Run("click checkBox2", "click okBtn", "frames 30", "tree settingPopup"));
             }
             finally
             {
