@@ -597,11 +597,11 @@ public class UnitObject : TObject
 	}
 
 	/// <summary>
-	/// The nuclear item: a powerful hit of all the unit's remaining hit points.
+	/// The nuclear item: a powerful hit of all the unit's remaining hit points (none on a unit already at or below 0).
 	/// </summary>
 	public void HitNuclear()
 	{
-		OnDamage(unitObjData.currentHitPoint, true);
+		OnDamage(Mathf.Max(unitObjData.currentHitPoint, 0), true);
 	}
 
 	/// <summary>

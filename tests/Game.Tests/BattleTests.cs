@@ -98,6 +98,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NuclearOnAUnitAlreadyBelowZeroTakesNothingMore()
+        {
+            UnitObject raider = objects.RespawnUnit(objects.enemyBaseCamp, 1001, 1);
+            Frames(45);
+            raider.OnDamage(raider.objectData.currentHitPoint + 13);
+            raider.HitNuclear();
+            Assert.Equal(-13, raider.objectData.currentHitPoint);
+        }
+
+        [Fact]
         public void FlagManCapturesTheTowerWhichStrikesEnemiesInRangeUntilAnEnemyFlagManEmptiesIt()
         {
             TowerObject tower = objects.towerObjects[0];
