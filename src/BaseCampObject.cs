@@ -412,9 +412,15 @@ public class BaseCampObject : TObject
 	{
 		SetCurrentWeapon(0);
 
+		// Short of a strike's charge, the attack button shows the fail and nothing is spent.
+		if (!baseCampObjectData.CheckPossibleToAttack())
+		{
+			IngameUIManager.Instance.AttackFail();
+			return;
+		}
+
         if (GetCurrentWeapon().AvailableAttack())
         {
-			// Charge is spent without checking that it is high enough, so it can go below zero.
 			_SpendAttackCharge(baseCampObjectData.spendAttackGauge);
 
         	CFSM.SendFSMMessage(this, FSM_INPUT.FSM_INPUT_ID_ATTACK, 0);

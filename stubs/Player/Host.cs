@@ -148,7 +148,7 @@ namespace Player
                 if (child.gameObject.activeSelf) Tree(child, depth + 1);
         }
 
-        /// <summary>What a person would see on the object: a label's text, a sprite's or texture's name, a button's state, an input's value.</summary>
+        /// <summary>What a person would see on the object: a label's text, a sprite's or texture's name, a button's state, an input's value, a slider's or a unit's gauge's fill.</summary>
         static string Shows(GameObject go)
         {
             StringBuilder sb = new StringBuilder();
@@ -164,6 +164,8 @@ namespace Player
             if (input != null) sb.Append(" (input \"" + input.value + "\")");
             UISlider slider = go.GetComponent<UISlider>();
             if (slider != null) sb.Append(" (slider " + slider.value.ToString("0.##") + ")");
+            UIMeshSlider gauge = go.GetComponent<UIMeshSlider>();
+            if (gauge != null) sb.Append(" (slider " + gauge.value.ToString("0.##") + ")");
             UIToggle toggle = go.GetComponent<UIToggle>();
             if (toggle != null) sb.Append(toggle.value ? " (on)" : " (off)");
             return sb.ToString();

@@ -39,8 +39,8 @@ namespace Player
             {
                 case "Ingame":
                 {
-                    // The skeletons' attack animations strike half a second in (a "hit" event), as the units' Spine data has it.
-                    Spine.SkeletonData.AnimationEvents["attack"] = new System.Collections.Generic.List<Spine.Event> { new Spine.Event(0.5f, new Spine.EventData("hit")) { Int = 1 } };
+                    // The skeletons' attacks and heals, plain and special, throw and strike half a second in ("throw" and "hit" events), as the units' and camps' Spine data has it.
+                    foreach (string swing in new[] { "attack", "attack_special", "heal", "heal_special" }) Spine.SkeletonData.AnimationEvents[swing] = new System.Collections.Generic.List<Spine.Event> { new Spine.Event(0.5f, new Spine.EventData("throw")), new Spine.Event(0.5f, new Spine.EventData("hit")) { Int = 1 } };
                     GameObject stage = Place("StageManager");
                     stage.AddComponent<ObjectManager>();
                     stage.AddComponent<EffectObjectPool>();

@@ -104,6 +104,99 @@ namespace Game.Tests
             Assert.Equal(camp, objects.enemyBaseCamp.objectData.currentHitPoint);
         }
 
+        /// <summary>A new guest in stage 1 past the tutorial (the story seen); with medic, logged in again with the Medic (unit 48) in the fourth team slot.</summary>
+        static GameRun InStage(string nickname, bool medic = false)
+        {
+            string prefs = GameRun.NewPrefs();
+            GameRun run = new GameRun(prefs);
+            run.RegisterGuest(nickname);
+            PlayerPrefsManager.SetSeenSynopsys();
+            if (medic)
+            {
+                GameServer.Account stored = Stored(nickname);
+                stored.Slots[3] = stored.AddUnit(48).Id;
+                run = new GameRun(prefs);
+                run.Host.Start("Lobby");
+                run.Run("frames 200");
+            }
+            SeedDice();
+            run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
+                "click startButton", "frames 210", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton");
+            return run;
+        }
+
+        [Fact]
+        public void TheCampsStrikeFailsShortOfChargeAndAFullGaugeThrowsItAtTheEnemysFront()
+        {
+            GameRun run = InStage("Striker");
+            ObjectManager objects = ObjectManager.Instance;
+            BaseCampObject camp = objects.playerBaseCamp;
+            BaseCampObjectData charge = camp.baseCampObjectData;
+            // Short of a strike's charge (a tenth of the gauge), the tap shows the fail and spends nothing.
+            Assert.True(charge.currentAttackCharge < charge.spendAttackGauge);
+            Assert.Contains("attackFailImg", run.Run("click attackButton", "frames 1", "tree IngameUIManager/attackButton"));
+            Assert.True(charge.currentAttackCharge > 0);
+            Assert.NotEqual(FSM_STATE.FSM_STATE_ID_ATTACK, camp.fsm.currStateID);
+            // The gauge fills in 20 seconds; the strike's bullet meets the enemy's front and hits all within 2 units of it.
+            run.Run("frames 600");
+            UnitObject[] field = objects.activeEnemyUnitList.ToArray();
+            System.Func<int> enemyHP = () => field.Sum(u => u.objectData.currentHitPoint) + objects.enemyBaseCamp.objectData.currentHitPoint;
+            int before = enemyHP();
+            run.Run("click attackButton", "frames 60");
+            Assert.DoesNotContain("attackFailImg", run.Run("tree IngameUIManager/attackButton"));
+            int lost = before - enemyHP();
+            Assert.True(lost > 0 && lost % camp.objectData.attack == 0, lost.ToString());
+        }
+
+        [Fact]
+        public void ARookiesSpecialAttackLandsWithItsSpecialDamage()
+        {
+            GameRun run = InStage("Special");
+            // The enemy's timetable stops after its first raider: the rookie fells it and goes on to the enemy's camp.
+            ObjectManager.Instance.enemyBaseCamp.GetComponent<AutoRespawnControler>().enabled = false;
+            run.Run("click createButton0");
+            UnitObject rookie = ObjectManager.Instance.activePlayerUnitList.Single();
+            Assert.Equal(23, rookie.unitItem.unitData.unitID);
+            for (int i = 0; i < 1800 && rookie.fsm.currStateID != FSM_STATE.FSM_STATE_ID_SPECIAL_ATTACK; i++) run.Run("frames 1");
+            // Only the rookie fights for us: its target, the enemy's camp, loses the special attack's damage half a second in.
+            BaseCampObject camp = ObjectManager.Instance.enemyBaseCamp;
+            Assert.Same(camp, rookie.targetObject);
+            int hp = camp.objectData.currentHitPoint;
+            run.Run("frames 20");
+            Assert.Equal(hp - rookie.unitObjData.specialAttack, camp.objectData.currentHitPoint);
+        }
+
+        [Fact]
+        public void TheLevelUpButtonSpendsHalfTheFullEnergyForTheNextLevel()
+        {
+            GameRun run = InStage("Leveller");
+            string shown = run.Run("frames 300", "tree IngameUIManager/statusUI", "click statusUI/levelUpButton", "tree IngameUIManager/statusUI");
+            Assert.Contains("resourceLabel \"400/400\"\n  resourceGauge\n  levelLabel \"Lv.1\"\n  levelUpButton (button)\n", shown);
+            Assert.Contains("resourceLabel \"200/480\"\n  resourceGauge\n  levelLabel \"Lv.2\"\n  levelUpButton (button, disabled)\n", shown);
+        }
+
+        [Fact]
+        public void TheMedicsMissilePortHealsOurUnitsAroundTheTower()
+        {
+            GameRun run = InStage("Healer", true);
+            run.Run("click createButton3");
+            // Rookies fight by the tower while the Medic rides it; the port's first missile heals 60% of a hurt unit's hit points around the tower.
+            ObjectManager objects = ObjectManager.Instance;
+            System.Collections.Generic.Dictionary<UnitObject, int> hp = new System.Collections.Generic.Dictionary<UnitObject, int>();
+            bool healed = false;
+            for (int i = 0; i < 600 && !healed; i++)
+            {
+                if (i % 90 == 0) run.Run("click createButton0");
+                run.Run("frames 1");
+                foreach (UnitObject u in objects.activePlayerUnitList)
+                {
+                    healed |= hp.TryGetValue(u, out int was) && u.objectData.currentHitPoint > was;
+                    hp[u] = u.objectData.currentHitPoint;
+                }
+            }
+            Assert.True(healed);
+        }
+
         [Fact]
         public void TheFlagManCapturesTheTowerAndItsMissilePortAppears()
         {
