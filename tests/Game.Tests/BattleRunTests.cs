@@ -180,7 +180,7 @@ namespace Game.Tests
         {
             GameRun run = InStage("Healer", true);
             run.Run("click createButton3");
-            // Rookies fight by the tower while the Medic rides it; the port's first missile heals 60% of a hurt unit's hit points around the tower.
+            // Rookies fight by the tower while the Medic rides it; the port's first missile heals a hurt one within a unit of the tower by 60% of its hit points.
             ObjectManager objects = ObjectManager.Instance;
             System.Collections.Generic.Dictionary<UnitObject, int> hp = new System.Collections.Generic.Dictionary<UnitObject, int>();
             bool healed = false;
