@@ -104,21 +104,12 @@ namespace Game.Tests
             Assert.Equal(camp, objects.enemyBaseCamp.objectData.currentHitPoint);
         }
 
-        /// <summary>A new guest in stage 1 past the tutorial (the story seen); with medic, logged in again with the Medic (unit 48) in the fourth team slot.</summary>
-        static GameRun InStage(string nickname, bool medic = false)
+        /// <summary>A new guest (of the given server, else the shared one) in stage 1 past the tutorial (the story seen).</summary>
+        static GameRun InStage(string nickname, GameServer.Server server = null)
         {
-            string prefs = GameRun.NewPrefs();
-            GameRun run = new GameRun(prefs);
+            GameRun run = new GameRun(null, server == null ? null : server.BaseUrl + "/");
             run.RegisterGuest(nickname);
             PlayerPrefsManager.SetSeenSynopsys();
-            if (medic)
-            {
-                GameServer.Account stored = Stored(nickname);
-                stored.Slots[3] = stored.AddUnit(48).Id;
-                run = new GameRun(prefs);
-                run.Host.Start("Lobby");
-                run.Run("frames 200");
-            }
             SeedDice();
             run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
                 "click startButton", "frames 210", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton");
@@ -178,7 +169,9 @@ namespace Game.Tests
         [Fact]
         public void TheMedicsMissilePortHealsOurUnitsAroundTheTower()
         {
-            GameRun run = InStage("Healer", true);
+            // The start file start/medic.json (--start) puts the Medic (unit 48) in the fourth team slot.
+            GameServer.Server server = GameRun.StartVeteranServer("medic.json");
+            GameRun run = InStage("Healer", server);
             run.Run("click createButton3");
             // Rookies fight by the tower while the Medic rides it; the port's first missile heals a hurt one within a unit of the tower by 60% of its hit points.
             ObjectManager objects = ObjectManager.Instance;
@@ -194,6 +187,7 @@ namespace Game.Tests
                     hp[u] = u.objectData.currentHitPoint;
                 }
             }
+            server.Stop();
             Assert.True(healed);
         }
 

@@ -26,10 +26,11 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>A server of its own, whose new users start as start/veteran.json gives them (the --start setting).</summary>
-        public static GameServer.Server StartVeteranServer()
+        /// <summary>A server of its own, whose new users start as start/veteran.json (or another start file) gives them (the --start setting).</summary>
+        public static GameServer.Server StartVeteranServer(string start = "veteran.json")
         {
-            GameServer.Server veteran = new GameServer.Server(GameServer.Server.FreePort()) { StartState = GameServer.StartState.Load(GameServer.StartState.Veteran) };
+            string file = Path.Combine(Path.GetDirectoryName(GameServer.StartState.Veteran), start);
+            GameServer.Server veteran = new GameServer.Server(GameServer.Server.FreePort()) { StartState = GameServer.StartState.Load(file) };
             veteran.Start();
             return veteran;
         }
