@@ -47,6 +47,7 @@ public class MyTeam : LobbyUI
             unitSlots[i].Refresh();
         }
         inventoryScrollWindow.Refresh();
+        unitSellWindow.Refresh();
     }
 
     /// <summary>

@@ -61,6 +61,20 @@ namespace Player
                     Frames(1);
                     break;
                 }
+                case "press":
+                case "release":
+                {
+                    GameObject go = Find(line.Trim().Substring(words[0].Length).Trim());
+                    if (go != null && !UICamera.Press(go, words[0] == "press")) output.WriteLine("(" + go.name + " took no " + words[0] + ")");
+                    Frames(1);
+                    break;
+                }
+                case "where":
+                {
+                    GameObject go = Find(line.Trim().Substring(5).Trim());
+                    if (go != null) output.WriteLine(go.name + " at " + go.transform.localPosition);
+                    break;
+                }
                 case "drag":
                 {
                     string[] d = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -156,10 +156,17 @@ namespace Player
                     break;
                 }
                 case "UI/Popup/CreditPopup":
-                    Tap(EngineHost.PrefabChild(prefab.transform, "closeBtn"), prefab.GetComponent<CreditPopup>(), "OnClickCancel");
+                {
+                    CreditPopup credits = prefab.GetComponent<CreditPopup>();
+                    Tap(EngineHost.PrefabChild(prefab.transform, "closeBtn"), credits, "OnClickCancel");
                     Button(prefab, "homePageBtn", "OnClickHomePageBtn");
                     Button(prefab, "faceBookBtn", "OnClickFaceBookBtn");
+                    // Holding the text area speeds the scroll.
+                    UIEventTrigger area = EngineHost.PrefabChild(prefab.transform, "textArea").AddComponent<UIEventTrigger>();
+                    area.onPress.Add(new EventDelegate(credits, "OnPressTextArea"));
+                    area.onRelease.Add(new EventDelegate(credits, "OnReleaseTextArea"));
                     break;
+                }
                 case "UI/Popup/ServicePopup_ENG":
                 case "UI/Popup/ServicePopup_RUS":
                 {

@@ -120,6 +120,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 3, gold + 100, obtained + 100 }, new[] { stored.Units.Count, stored.Gold, stored.Record["total"]["obtainGold"] });
             Assert.Contains("numberText \"" + (gold + 100) + "\"", run.Run("tree goldInfo"));
             Assert.Equal(3, User.myInfo.hasUnits.Count);
+            Assert.Contains("countLabel \"[1ee81e]3[-] / 99\"", run.Run("tree myTeam/unitSellWindow/countLabel"));
         }
 
         [Fact]
@@ -151,6 +152,11 @@ namespace Game.Tests
                 try { run.Run("click creditButton", "frames 5", "click homePageBtn", "click faceBookBtn"); }
                 finally { Console.SetOut(console); }
                 Assert.Equal(new[] { "http://", "mailto:" }, log.ToString().Split("Application.OpenURL: ").Skip(1).Select(url => url.Substring(0, 7)));
+                // The credits scroll five times faster while the text area is held.
+                UnityEngine.Transform text = run.Host.Find("CreditPopup(Clone)/text").transform;
+                float y = text.localPosition.y;
+                run.Run("press CreditPopup(Clone)/textArea", "frames 29", "release CreditPopup(Clone)/textArea", "frames 29");
+                Assert.Equal(y + 60f, text.localPosition.y, 1);
                 run.Run("click CreditPopup(Clone)/closeBtn", "frames 30", "click serviceButton", "frames 5");
                 // The terms' OK takes no tap until both boxes are ticked.
                 Assert.Equal(2, run.Run("click okBtn", "click checkBox1", "click okBtn").Split("okBtn took no tap").Length - 1);

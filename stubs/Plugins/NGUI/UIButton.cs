@@ -1,5 +1,6 @@
-// Stand-in for NGUI (outside code): UIButton, UIInput, UISlider and UIToggle. They hold their state and run
-// their EventDelegate lists; the host clicks a button through UICamera.Click and submits an input with Submit.
+// Stand-in for NGUI (outside code): UIButton, UIInput, UISlider, UIToggle and UIEventTrigger. They hold their
+// state and run their EventDelegate lists; the host clicks a button through UICamera.Click, holds and lets go
+// a press through UICamera.Press and submits an input with Submit.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,6 +50,15 @@ public class UIButton : MonoBehaviour
         try { EventDelegate.Execute(onClick); }
         finally { current = null; }
     }
+}
+
+/// <summary>Runs its lists on the object's press and release, as the inspector wires them.</summary>
+public class UIEventTrigger : MonoBehaviour
+{
+    public List<EventDelegate> onPress = new List<EventDelegate>();
+    public List<EventDelegate> onRelease = new List<EventDelegate>();
+
+    void OnPress(bool pressed) { EventDelegate.Execute(pressed ? onPress : onRelease); }
 }
 
 public class UIInput : MonoBehaviour

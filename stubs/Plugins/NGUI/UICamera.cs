@@ -44,6 +44,23 @@ public class UICamera : MonoBehaviour
     /// </summary>
     public static bool Click(GameObject go)
     {
+        if (!Reaches(go)) return false;
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        return true;
+    }
+
+    /// <summary>A press on go held down (pressed) or let go: OnPress sent to its scripts where a tap would be delivered. Returns whether it was.</summary>
+    public static bool Press(GameObject go, bool pressed)
+    {
+        if (!Reaches(go)) return false;
+        go.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
+        return true;
+    }
+
+    static bool Reaches(GameObject go)
+    {
         if (go == null || !go.activeInHierarchy) return false;
         UIButton button = go.GetComponent<UIButton>();
         if (button != null && !button.takesTaps) return false;
@@ -55,9 +72,6 @@ public class UICamera : MonoBehaviour
         }
         if (handler == null && list.Exists(c => c != null && c.isActiveAndEnabled)) return false;
         if (handler != null) currentCamera = handler.cachedCamera;
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         return true;
     }
 
