@@ -1,6 +1,7 @@
 // Stands in for the Unity player's scenes and prefabs of the recruit, collection and tactics screens:
 // the lobby's menu buttons that open them, the recruit buttons and slot machine popup, the collection
-// grids and pages, the tactics rows, and the unit models and price popup that they show.
+// grids and pages, the tactics rows, the unit models and price popup that they show, a unit's status
+// popup and a recruit's info popup with the units of its grades.
 using System;
 using UnityEngine;
 
@@ -67,7 +68,9 @@ namespace Player
                     for (int i = 0; i < ui.recruitButtonUIs.Length; i++)
                     {
                         ui.recruitButtonUIs[i].productID = i + 1;
+                        ui.recruitButtonUIs[i].productName = new[] { "Friend Recruit", "Gold Recruit", "Stone Recruit" }[i];
                         Recruit.Button(ui.recruitButtonUIs[i], "buyButton", "OnClickBuyButton");
+                        Recruit.Button(ui.recruitButtonUIs[i], "infoButton", "OnClickInfoButton");
                     }
                     break;
                 }
@@ -76,6 +79,10 @@ namespace Player
                     CollectUI ui = prefab.GetComponent<CollectUI>();
                     CollectUnitScrollWindow window = ui.collectUnitScrollWindow;
                     window.filterIcons = Children<UISprite>(window, "filterIcon", 2);
+                    Recruit.Button(window, "filterIcon0", "OnClickEarthKeeperTap");
+                    Recruit.Button(window, "filterIcon1", "OnClickEnemyTap");
+                    Stars(window.unitInfoUI.starAlignTool, 6);
+                    Recruit.Button(ui, "statusButton", "ShowStatusPopup");
                     window.CollectUnitGrid.CollectUnitScrollWindow = window;
                     window.CollectUnitGrid.itemPrefab = Recruit.Row<CollectUnitObject>("CollectUnitObject");
                     ui.collectionPageGrid.itemPrefab = Recruit.Row<CollectionPageObject>("CollectionPageObject");
@@ -85,6 +92,14 @@ namespace Player
                 {
                     CollectUnitObject row = prefab.GetComponent<CollectUnitObject>();
                     row.CollectUnitItemObject = Children<CollectUnitItemObject>(row, "unit", 6);
+                    foreach (CollectUnitItemObject cell in row.CollectUnitItemObject)
+                    {
+                        Stars(cell.starAlignTool, 6);
+                        Tap(cell.gameObject, cell, "OnClickItem");
+                        // The selection mark is the window's, shown on the selected cell only.
+                        UnityEngine.Object.DestroyImmediate(cell.selectUI.selectObject.gameObject);
+                        cell.selectUI.gameObject.SetActive(false);
+                    }
                     break;
                 }
                 case "UI/Lobby/CollectionPageObject":
@@ -92,7 +107,30 @@ namespace Player
                     CollectionPageObject row = prefab.GetComponent<CollectionPageObject>();
                     row.unitInfoUIs = Children<UnitInfoUI>(row, "unitInfo", 2);
                     row.lockIcon = Children<UISprite>(row, "lockIcon", 2);
+                    foreach (UnitInfoUI info in row.unitInfoUIs) Stars(info.starAlignTool, 6);
                     Recruit.Button(row, "rewardButton", "OnClickReward");
+                    break;
+                }
+                case "UI/Popup/StatusPopup":
+                {
+                    // A popup (EarthKeeperPopupUI), not the lobby's StatusPopup screen whose name the blank prefab took.
+                    UnityEngine.Object.DestroyImmediate(prefab.GetComponent<StatusPopup>());
+                    while (prefab.transform.childCount > 0) UnityEngine.Object.DestroyImmediate(prefab.transform.GetChild(0).gameObject);
+                    EarthKeeperPopupUI popup = prefab.AddComponent<EarthKeeperPopupUI>();
+                    StatusPanel(popup.statusPanel);
+                    Recruit.Button(popup, "okBtn", "OnClickOK");
+                    break;
+                }
+                case "UI/Popup/RecuInfoPopup":
+                {
+                    UnitThumbScrollViewPopup popup = prefab.AddComponent<UnitThumbScrollViewPopup>();
+                    CollectUnitGrid grid = popup.CollectUnitGrid;
+                    // The popup's grid lists units with no collection window to select them in.
+                    UnityEngine.Object.DestroyImmediate(grid.CollectUnitScrollWindow.gameObject);
+                    grid.CollectUnitScrollWindow = null;
+                    grid.itemPrefab = Recruit.Row<CollectUnitObject>("CollectUnitObject");
+                    Recruit.Button(popup, "closeBtn", "OnClickCancel");
+                    popup.statusPanel.gameObject.SetActive(false);
                     break;
                 }
                 case "UI/Popup/YesNoPopup":

@@ -41,8 +41,8 @@ namespace Game.Tests
             string tree = run.Run("click collectMenu", "frames 30", "tree CollectUI");
             GameServer.Account stored = Stored("Collector1");
             int stone = stored.Stone;
-            // Page 0 (23/24) is collected, page 1 (41/46) lacks 46.
-            Assert.Contains("CollectionPageObject1\n      alignTool\n      unitInfo0\n        starAlignTool\n        modelParent\n          Archer(Clone)", tree);
+            // Page 0 (23/24) is collected, page 1 (41/46) lacks 46; a unit shows its grade's stars.
+            Assert.Contains("CollectionPageObject1\n      alignTool\n      unitInfo0\n        starAlignTool\n          star0 [star_medium]\n          star1 [star_medium]\n        modelParent\n          Archer(Clone)", tree);
             // A unit not collected shows its grey model, and the pages after it follow.
             Assert.Contains("Runner_gray(Clone)\n        unitName \"Runner\"", tree);
             Assert.Contains("CollectionPageObject" + (CollectTable.itemDataList.Count - 1), tree);
@@ -61,6 +61,54 @@ namespace Game.Tests
             run.Run("frames 3");
             Assert.Equal(new bool?[] { false, false }, success);
             Assert.Equal(new[] { 0 }, stored.UserCollects);
+        }
+
+        [Fact]
+        public void ATappedUnitIsSelectedWithItsStarsAndItsStatusShowsAtMaxLevel()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Browser1");
+            string tree = run.Run("click collectMenu", "frames 30", "click CollectUnitObject0/unit2", "frames 5", "tree CollectUI");
+            // Archer (41, grade 2): its cell selected, its info shown.
+            Assert.Contains("unit2 (button)\n          starAlignTool\n            star0 [star_medium]\n            star1 [star_medium]\n          unitTexture [texture Archer_Archer]\n          frontPanel\n          backPanel [collect_cha_123]\n          selectUI\n            selectObject", tree);
+            Assert.Equal(2, tree.Split("selectUI").Length);
+            Assert.Contains("unitInfoUI\n      starAlignTool\n        star0 [star_medium]\n        star1 [star_medium]\n      modelParent\n        Archer(Clone)", tree);
+
+            tree = run.Run("click statusButton", "frames 30", "tree StatusPopup(Clone)");
+            Unit max = new Unit(41);
+            max.SetMaxLevel();
+            Assert.Contains("unitName \"Archer\"", tree);
+            Assert.Contains("unitLevelInfo \"" + max.level + "/" + max.GetMaxLevel() + "\"", tree);
+            Assert.Contains("unitAttack \"" + max.GetAttack() + "\"", tree);
+            run.Run("click okBtn", "frames 30");
+            Assert.Null(run.Host.Find("StatusPopup(Clone)"));
+        }
+
+        [Fact]
+        public void TheEnemyTabListsTheEnemiesButSummonsWithRedStars()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Browser2");
+            string tree = run.Run("click collectMenu", "frames 30", "click filterIcon1", "frames 5", "tree collectUnitScrollWindow");
+            Assert.Contains("filterIcon0 [btn_earthkeeper_off] (button)\n  filterIcon1 [btn_enemy_on] (button)", tree);
+            // Raider and Slinger (grade 1), Warlord (grade 3); the Golem is a Summon.
+            Assert.Contains("unit1 (button)\n        starAlignTool\n          star0 [star_medium_red]\n        unitTexture [texture Slinger_Slinger]", tree);
+            Assert.Contains("star2 [star_medium_red]\n        unitTexture [texture Warlord_Warlord]", tree);
+            Assert.DoesNotContain("Golem", tree);
+            Assert.DoesNotContain("Rookie", tree);
+        }
+
+        [Fact]
+        public void ARecruitsInfoPopupListsThePlayerUnitsOfItsGrades()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Scout1");
+            string tree = run.Run("click recruitMenu", "frames 30", "click recruitButton2/infoButton", "frames 30", "tree RecuInfoPopup(Clone)");
+            // The stone recruit, grades 2 to 3.
+            Assert.Equal(new[] { "Archer", "Runner", "Knight", "Medic" }, System.Text.RegularExpressions.Regex.Matches(tree, @"texture (\w+)_\1\]").Select(m => m.Groups[1].Value));
+            Assert.Contains("titleLabel \"Stone Recruit\"", tree);
+            run.Run("click closeBtn", "frames 30");
+            Assert.Null(run.Host.Find("RecuInfoPopup(Clone)"));
         }
 
         [Fact]
