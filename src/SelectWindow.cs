@@ -62,6 +62,10 @@ public class SelectWindow : LobbyUI
 
         if (appearUnitIconListUI != null)
             appearUnitIconListUI.ShowUI();
+
+        // The game-ready item and summon slots under the window show what is equipped now.
+        foreach (ItemButton itemButton in GetComponentsInChildren<ItemButton>(true))
+            itemButton.ShowButton();
 		
 		if (selectObject && selectObject.transform.parent == transform) 
 		{
@@ -187,6 +191,9 @@ public class SelectWindow : LobbyUI
 
         if (appearUnitIconListUI != null)
             appearUnitIconListUI.Refresh();
+
+        foreach (ItemButton itemButton in GetComponentsInChildren<ItemButton>(true))
+            itemButton.ShowButton();
 
         selectGrid.Refresh();
     } 

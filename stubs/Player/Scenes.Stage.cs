@@ -1,6 +1,6 @@
 // Stands in for the Unity player's scenes and prefabs of the stage part: the scenes Ingame, WorldMap,
 // Loading and Synopsys0-3, the scene manager's screens, the battle screen, the tutorial, and the
-// lobby's buttons that lead to the world map, the stage and the start.
+// lobby's buttons that lead to the world map, the stage and the start, and the ready screen's slots and enemies.
 using UnityEngine;
 
 namespace Player
@@ -73,6 +73,15 @@ namespace Player
                     LobbyUIManager lobby = prefab.GetComponent<LobbyUIManager>();
                     Tap(lobby.playerInfoUI, "mapButton", LobbyUIManager.LobbyState.Map);
                     Tap(lobby.friendSelectWindow, "startButton", LobbyUIManager.LobbyState.GameStart);
+                    // The ready screen's game-ready slots: three items and the summon (3); a tap takes one off.
+                    ItemButton[] slots = Children<ItemButton>(lobby.itemSelectWindow, "itemSlot", 4);
+                    for (int i = 0; i < slots.Length; i++)
+                    {
+                        slots[i].equipSlotId = i;
+                        Tap(slots[i], "OnClickClearItem");
+                    }
+                    // The stage's appearing enemies.
+                    lobby.itemSelectWindow.appearUnitIconListUI.unitIcons = Children<AppearUnitIcon>(lobby.itemSelectWindow.appearUnitIconListUI, "unitIcon", 4);
                     break;
                 }
                 case "WorldMap/WorldMap":

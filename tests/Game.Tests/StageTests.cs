@@ -96,6 +96,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReadySlotsShowThePicksAndATapTakesOneOffSoTheNextBattleComesWithout()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Slots");
+            PlayerPrefsManager.SetSeenSynopsys();
+            // The Wind Storm (none held: 250 gold) and the Golem into slots 0 and 3, into the battle, and back by the pause's exit.
+            string first = run.Run("click mapButton", "frames 200", "click stage1", "frames 30",
+                "click itemSelectWindow/selectGrid/SelectObject0/cell2", "click itemSelectWindow/selectGrid/SelectObject2/cell0", "frames 30", "tree itemSlot0", "tree itemSlot3",
+                "click startButton", "frames 300", "click TutorialScreen(Clone)/nextButton", "click TutorialScreen(Clone)/nextButton", "tree IngameUIManager/itemButton0");
+            Assert.Equal(3, Regex.Matches(first, @"itemIcon \[texture item_(item_windstorm|Golem)\]").Count);
+            // They come back on the ready screen, the Wind Storm counted again; taken off, the gold shown is what is held (nothing paid back).
+            string back = run.Run("click pauseButton", "click pauseScreen/exitButton", "frames 300", "click stage1", "frames 30", "tree goldInfo", "click itemSlot0", "click itemSlot3", "frames 30", "tree itemSlot0", "tree itemSlot3", "tree goldInfo");
+            Assert.Equal(new[] { "500", "750" }, Regex.Matches(back, "numberText \"(\\d+)\"").Select(m => m.Groups[1].Value));
+            Assert.Contains("itemSlot0 (button, disabled)\n  itemColorPanel\n> tree itemSlot3\nitemSlot3 (button, disabled)\n  itemColorPanel\n", back);
+            Assert.DoesNotContain("itemButton", run.Run("click startButton", "frames 300", "tree IngameUIManager"));
+            Assert.Equal(750, Stored("Slots").Gold);
+        }
+
+        [Fact]
+        public void ReadyScreenShowsTheStagesAppearingEnemies()
+        {
+            GameRun run = new GameRun();
+            run.RegisterGuest("Scout");
+            string shown = run.Run("click mapButton", "frames 200", "click stage1", "frames 30", "tree itemSelectWindow/appearUnitIconListUI");
+            Assert.Equal(new[] { "unitIcon0", "unitIcon1" }, Regex.Matches(shown, @"unitIcon\d").Select(m => m.Value));
+            Assert.Contains("[texture " + UnitName(1001) + "_" + UnitName(1001) + "]\n  unitIcon1\n    unitTexture [texture " + UnitName(1002) + "_", shown);
+        }
+
+        [Fact]
         public void LosingTheCampEndsTheStageAsALoss()
         {
             GameRun run = new GameRun();
