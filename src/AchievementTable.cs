@@ -159,8 +159,8 @@ public class AchievementTable : CSVParser
 	}
 	
 	/// <summary>
-	/// Fills local values only and adds nothing to s_itemDataList; rows shorter than the header are
-	/// skipped.
+	/// Adds one entry to s_itemDataList per row, keeping the first row for a duplicate type; rows
+	/// shorter than the header are skipped.
 	/// </summary>
 	public override void Parse( string[] inputData )
 	{
@@ -226,6 +226,16 @@ public class AchievementTable : CSVParser
 				_desc_eng = inputData[i];
 				break;
 			}
+		}
+
+		string[] _description = new string[4];
+		_description[(int)LangPack.LangType.KOR] = _desc_default;
+		_description[(int)LangPack.LangType.ENG] = _desc_eng;
+
+		if (!s_itemDataList.ContainsKey(_achievementType ) )
+		{
+			AchievementData achievementData = new AchievementData(_achievementType, _name, _description, _achievementGoals, _achievementRewards, _rewardTypes);
+			s_itemDataList.Add(_achievementType, achievementData);
 		}
 	}
 
