@@ -372,9 +372,15 @@ public class AssetManager : MonoBehaviour
 							if (useEncrypt)
 							{
 								byte[] decryptResult; 
-								if (Aes.Decrypt(System.Convert.FromBase64String(www.text), Aes.Type.Simple, out decryptResult))
+								try
 								{
-									stringData = System.Text.Encoding.UTF8.GetString(decryptResult);
+									if (Aes.Decrypt(System.Convert.FromBase64String(www.text), Aes.Type.Simple, out decryptResult))
+									{
+										stringData = System.Text.Encoding.UTF8.GetString(decryptResult);
+									}
+								}
+								catch (System.FormatException)
+								{
 								}
 							}
 							else
