@@ -161,7 +161,10 @@ public class AutoRespawnControler : MonoBehaviour
 			}
 			else
 			{
-				startIndex++;
+				while (startIndex < appearUnitPoolInfos.Length && appearUnitPoolInfos[startIndex].unitCount <= 0)
+					startIndex++;
+				if (startIndex >= appearUnitPoolInfos.Length)
+					break;
                 appearPattern.appearUnitInfos[i] = new AppearUnitInfo(-1, 0, 0);
                 appearPattern.appearUnitInfos[i].unitId = appearUnitPoolInfos[startIndex].unitId;
                 appearPattern.appearUnitInfos[i].unitLv = appearUnitPoolInfos[startIndex].unitLv;
@@ -349,7 +352,7 @@ public class AutoRespawnControler : MonoBehaviour
 
 		// Handles at most one mini-boss entry per frame. Setting the array to null after the last
 		// entry is what stops the checks.
-		if (m_isShowSemiBoss != null && !m_isShowSemiBoss[m_semiBossIndex])
+		if (m_isShowSemiBoss != null && m_semiBossIndex < m_isShowSemiBoss.Length && !m_isShowSemiBoss[m_semiBossIndex])
 		{			
 			// An id of 0 or less means there is no mini-boss, so the entry is marked done without
 			// spawning anything.
@@ -382,7 +385,7 @@ public class AutoRespawnControler : MonoBehaviour
 			}
 		}
 
-		if (m_isShowBoss != null && !m_isShowBoss[m_bossIndex])
+		if (m_isShowBoss != null && m_bossIndex < m_isShowBoss.Length && !m_isShowBoss[m_bossIndex])
 		{			
 			if(m_stageData.GetBoss(m_bossIndex) > 0)
 			{
