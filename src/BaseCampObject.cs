@@ -134,6 +134,15 @@ public class BaseCampObject : TObject
 		modelSkeleton.initialSkinName = currentCamp == CampType.Player ? "low_lv" : "e_commander";
 		modelSkeleton.Reset();
         shadowTransform.localPosition = new Vector3(0.0f, 0.2f, 1.0f);
+		// Weapons from an earlier call are removed so the new ones take slots 0 to 2.
+		for (int i = 0; i < weapons.Count; i++)
+		{
+		    if (weapons[i] != null)
+		    {
+		        Destroy(weapons[i].gameObject);
+		    }
+		}
+		weapons.Clear();
 		// Weapon slot 0 is the normal attack and slots 1 and 2 are special attacks. A null is
 		// added for a missing prefab so that weapons[i] still lines up with its slot.
 		for (int i = 0; i < 3; i++)
