@@ -145,10 +145,9 @@ public class CollectTable : CSVParser  //수집 물품 테이블
 				descript_ENG = inputData[i];
 				break;
 			case "UnitList":
-				// Unlike the JSON path there is no empty-string check, so an empty UnitList cell
-				// makes int.Parse throw.
+				// As in the JSON path, an empty UnitList cell leaves units null.
 				string[] units_temp = inputData[i].Split('/');
-				if (units_temp != null)
+				if (units_temp != null && inputData[i] != string.Empty)
 				{
 					units = new int[units_temp.Length];
 					for (int k = 0; k < units.Length; ++k)
