@@ -228,9 +228,9 @@ public class EarthKeeperPopupUI : MonoBehaviour {
     }
 
     public static void ShowRecuInfoPopup(string titleText, string descText, int minGrade, int maxGrade, Transform parent, Vector3 localPosition) {
-        // Unlike the casting helpers, this path dereferences ui before any null check, so a
-        // missing prefab throws here.
+        // Like the casting helpers, this path skips the popup when the prefab is missing.
         EarthKeeperPopupUI ui = CreateUI(PopupType.RecuInfoPopup, parent, localPosition);
+        if (ui == null) return;
         UnitThumbScrollViewPopup scrollPopup = ui.GetComponent<UnitThumbScrollViewPopup>();
         if (scrollPopup != null) {
             scrollPopup.SetPopupInfo(PopupType.RecuInfoPopup, titleText, descText, minGrade, maxGrade);
@@ -249,6 +249,7 @@ public class EarthKeeperPopupUI : MonoBehaviour {
 
     public static void ShowProductPopup(Transform parent, ProductData.ProductType productType) {
         EarthKeeperPopupUI ui = CreateUI(PopupType.ShopPopup, parent, Vector3.zero);
+        if (ui == null) return;
         ProductPopup productPopup = ui.GetComponent<ProductPopup>();
         if (productPopup != null) {
             productPopup.SetPopupInfo(PopupType.ShopPopup, productType);
@@ -265,6 +266,7 @@ public class EarthKeeperPopupUI : MonoBehaviour {
 
     public static void ShowMainNoticePopup(Transform parent) {
         EarthKeeperPopupUI ui = CreateUI(PopupType.MainNoticePopup, parent, Vector3.zero);
+        if (ui == null) return;
         MainNoticePopup noticeUI = ui.GetComponent<MainNoticePopup>();
         if (noticeUI != null) {
             noticeUI.SetPopupInfo(PopupType.MainNoticePopup, string.Empty, string.Empty, string.Empty, string.Empty, null, null);
@@ -281,6 +283,7 @@ public class EarthKeeperPopupUI : MonoBehaviour {
 
     public static void ShowCreditPopup(Transform parent) {
         EarthKeeperPopupUI ui = CreateUI(PopupType.CreditPopup, parent, Vector3.zero);
+        if (ui == null) return;
         CreditPopup creditePopup = ui.GetComponent<CreditPopup>();
         if (creditePopup != null) {
             creditePopup.SetPopupInfo(PopupType.CreditPopup, string.Empty, string.Empty, string.Empty, string.Empty, null, null);
@@ -303,6 +306,7 @@ public class EarthKeeperPopupUI : MonoBehaviour {
         }
 
         EarthKeeperPopupUI ui = CreateUI(popupType, parent, Vector3.zero);
+        if (ui == null) return;
         ServicePopup servicePopup = ui.GetComponent<ServicePopup>();
         if (servicePopup != null) {
             servicePopup.SetPopupInfo(popupType, string.Empty, string.Empty, string.Empty, string.Empty, okAction, null);
