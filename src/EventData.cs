@@ -64,9 +64,9 @@ public class EventData : Entity {
         this.value = data.GetInt( "value", 0 );
 
         // "datas" must be a comma-separated list of integers; int.Parse throws on any other text,
-        // an empty entry included.
-        string tempString = data.GetString( "datas" );
-        string[] strArray = tempString.Split( new char[] { ',' } );
+        // while empty entries are skipped.
+        string tempString = data.GetString( "datas", "" );
+        string[] strArray = tempString.Split( new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries );
         this.datas = new List<int>();
         for( int i = 0; i < strArray.Length; i++ ) {
             this.datas.Add( int.Parse( strArray[i] ) );
@@ -93,7 +93,7 @@ public class EventData : Entity {
 
         if( data.Get( "datas" ) != null ) {
             string tempString = data.GetString( "datas" );
-            string[] strArray = tempString.Split( new char[] { ',' } );
+            string[] strArray = tempString.Split( new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries );
             this.datas = new List<int>();
             for( int i = 0; i < strArray.Length; i++ ) {
                 this.datas.Add( int.Parse( strArray[i] ) );
