@@ -131,14 +131,14 @@ public class FBManager {
     }
 
     /// <summary>
-    /// Appends to the shared friends list on every successful call and never clears it, so repeated
-    /// calls add duplicate entries.
+    /// Replaces the contents of the shared friends list on every successful call.
     /// </summary>
     public static void GettaggableFriends(Action<FBResult> Callback) {
         GetFaceBookAPI("me/taggable_friends", (result) => {
             if (result.Error == null) {
                 JSONObject resultJson = new JSONObject(result.Text);
                 List<JSONObject> friendsDataList = resultJson.GetJSONList("data");
+                friends.Clear();
                 
                 for (int i = 0; i < friendsDataList.Count; i++) {
                     Dictionary<string, object> data = new Dictionary<string, object>();
