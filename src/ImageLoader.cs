@@ -332,13 +332,18 @@ public class ImageLoader : MonoBehaviour
         else
         {
             m_cacheImageCallback = callback;
-            // Stopping by name only affects coroutines started with the string overload, and these
-            // coroutines are started from IEnumerator instances.
+            // Stopping by name only affects coroutines started with the string overload. The
+            // workers are started by name below, so an earlier batch's workers stop here, while
+            // _display is started from an IEnumerator instance and keeps running.
             Instance.StopCoroutine("_display");
             Instance.StopCoroutine("_cacheImages");
             int threadCount = Instance.m_cacheThreadFinish.Length;
             for (int k = 0; k < threadCount; k++)
             {
+                if ((Instance.m_cacheImageUrls != null) && !Instance.m_cacheThreadFinish[k])
+                {
+                    Loading.Disable("[" + k + "] ImageLoaderCacheing");
+                }
                 Instance.m_cacheThreadFinish[k] = false;
             }
             Instance.m_cacheImageUrls = new Queue<string>[threadCount];
@@ -352,7 +357,7 @@ public class ImageLoader : MonoBehaviour
             }
             for (int i = 0; i < threadCount; i++)
             {
-                Instance.StartCoroutine(Instance._cacheImages(i));
+                Instance.StartCoroutine("_cacheImages", i);
             }
         }
     }
@@ -522,10 +527,12 @@ public class ImageLoader : MonoBehaviour
     public Texture2D loadLocalFile(string url)
     {
         Texture2D tex = new Texture2D(100, 100, TextureFormat.ARGB32, false, false);
-        FileStream fs = File.OpenRead(getPath() + getName(url));
-        byte[] buffer = new byte[fs.Length];
-        fs.Read(buffer, 0, (int) fs.Length);
-        tex.LoadImage(buffer);
+        using (FileStream fs = File.OpenRead(getPath() + getName(url)))
+        {
+            byte[] buffer = new byte[fs.Length];
+            fs.Read(buffer, 0, (int) fs.Length);
+            tex.LoadImage(buffer);
+        }
         return tex;
     }
 
