@@ -256,6 +256,8 @@ public class IngameScreenEffect  : MonoBehaviour
     {
         for (int i = 0; i < screenParticleEffect.Length; i++)
         {
+            if (screenParticleEffect[i] == null)
+                continue;
             screenParticleEffect[i].Stop();
             screenParticleEffect[i].Clear();
             // The return value is ignored.
