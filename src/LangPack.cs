@@ -265,7 +265,7 @@ public static class LangPack
 		{
 			// Assigning null marks the table unloaded, so the next read reloads it from file.
 			isLoadTable = (value != null);
-			mDictionary = value;
+			mDictionary = value ?? new Dictionary<string, string>();
 		}
 	}
 
