@@ -22,7 +22,8 @@ public class LangPackUI : MonoBehaviour
         {
             return fonts[(int)LangPack.langType];
         }
-        return isChangeUpper ? LangPack.fonts["Title"] : LangPack.GetFont();
+        Font titleFont;
+        return isChangeUpper ? (LangPack.fonts.TryGetValue("Title", out titleFont) ? titleFont : null) : LangPack.GetFont();
     }
 
     public string value
