@@ -231,12 +231,12 @@ public class LevelUpEffectPopup : LobbyUI
 
 	/// <summary>
 	/// Any Spine event on the background track triggers this. During fusion it swaps from the base
-	/// unit to the result model at that event. Level-up only ever shows slot 0, so the swap isn't
-	/// visible there.
+	/// unit to the result model at that event. Level-up only ever shows slot 0, so no swap happens
+	/// there.
 	/// </summary>
 	public void CompleteFusion(Spine.AnimationState state, int trackIndex, Spine.Event e)
 	{
-		if (IsShow)
+		if (IsShow && m_mixType == MixType.Fusion)
 		{
 			fusionAnimation.Stop();
 			modelParent[0].gameObject.SetActive(false);
