@@ -40,7 +40,9 @@ public class MainNoticePopup : EarthKeeperPopupUI
     {
         // The native web view draws above the Unity UI, so it has to be hidden explicitly when the
         // popup closes.
-        webViewObject.SetVisibility(false);
+        EventDelegate.Remove(movePosition.onFinished, WebViewInit);
+        if (webViewObject != null)
+            webViewObject.SetVisibility(false);
         base.HideUI();
     }
 }
