@@ -204,7 +204,7 @@ public class Manager4Game : SA_Singleton<Manager4Game>
 
     public void OnLoadInterstitial(string result)
     {
-        isLoadInterstitial = false;
+        isLoadInterstitial = true;
     }
 
     public void OnOpenInterstitial(string result)
