@@ -507,7 +507,7 @@ public class Mission : Entity
     public static void AsseptReward(Mission mission, JSON.CallbackJSON callBack = null)
     {
         var entities = new List<Dictionary<string, object>>();
-        entities.Add(Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasMissions", "hasUnit" }));
+        entities.Add(Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasMissions", "hasUnits" }));
 
         JSON.post(Config.URL_MISSION_ACCEPT, new Dictionary<string, object> {
              { "missionId", mission.id },
