@@ -157,9 +157,9 @@ public class RecruitButtonUI : LobbyUI
 		{
 			if(isEventOn)
 			{
-				// A rate event is expected to carry at least two datas entries. If one is not set,
+				// Missing datas entries of a rate event are shown as 0. If one is not set,
 				// the mark shows the special slot's remaining time.
-				eventMark.ShowUI(rateEvent != null ? rateEvent.datas[0] : 0, rateEvent != null ? rateEvent.datas[1] : 0, rateEvent != null ? rateEvent.RemainTime() : (specialSlotEvent != null ? specialSlotEvent.RemainTime() : 0));
+				eventMark.ShowUI(rateEvent != null && rateEvent.datas.Count > 0 ? rateEvent.datas[0] : 0, rateEvent != null && rateEvent.datas.Count > 1 ? rateEvent.datas[1] : 0, rateEvent != null ? rateEvent.RemainTime() : (specialSlotEvent != null ? specialSlotEvent.RemainTime() : 0));
 			}
 			else
 			{
