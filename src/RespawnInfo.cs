@@ -29,6 +29,7 @@ public class RespawnInfo
         this.unitID = other.unitID;
         this.respawnTime = other.respawnTime;
         this.respawnTimer = 0.0f;
+        this.price = other.price;
         this.isDelay = false;
     }
 
