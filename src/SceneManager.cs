@@ -369,8 +369,10 @@ public class SceneManager : MonoBehaviour
 
         // Flags reset only at the very end. If a step above throws, the coroutine stops and the
         // flags stay set, so every later load is refused.
-        process = false;
-        m_isLoadLevel = false;
+        if (screenEffect != ScreenEffectType.None) {
+            process = false;
+            m_isLoadLevel = false;
+        }
         m_isLoadAdditiveLevel = false;
     }
 
