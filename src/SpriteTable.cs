@@ -165,8 +165,8 @@ public class SpriteTable : MonoBehaviour {
 			break;
 			
 		case Align.Left:
-			// lastItem is null when n is 0, so Left alignment needs at least one item placed.
-			posTmpX = lastItem.Width/2f;
+			// lastItem is null when n is 0, and then no half width is taken off.
+			posTmpX = lastItem != null ? lastItem.Width/2f : 0f;
 			transform.localPosition = new Vector3( ( m_totalWidth-posTmpX)*xScale + defaultLocalPosition.x, transform.localPosition.y, transform.localPosition.z );
 			break;
 		}
