@@ -120,13 +120,14 @@ public StageTable(){}
     }
     
     /// <summary>
-    /// Builds stages from JSON records. Only the normal store is cleared, so endless stages from an
-    /// earlier load stay, and this call adds more to them. The list is not sorted afterwards,
+    /// Builds stages from JSON records. Both stores are cleared first, so data from an earlier
+    /// load is replaced. The endless list is not sorted afterwards,
     /// unlike in LoadTable.
     /// </summary>
     static public void InitTable(System.Collections.Generic.List<JSONObject> datas)
     {
         s_stageDataList.Clear();   
+        s_infinityStageDatas.Clear();
 
 		foreach( JSONObject data in datas )
 		{			
