@@ -306,9 +306,10 @@ public class TObject : baseObject
 		// A prefab with no SkeletonAnimation is destroyed at once and leaves the current model
 		// untouched.
 		GameObject clone = Instantiate(prefab) as GameObject;
-		modelSkeleton = clone.GetComponent<SkeletonAnimation>();
-		if (modelSkeleton != null)
+		SkeletonAnimation skeleton = clone.GetComponent<SkeletonAnimation>();
+		if (skeleton != null)
 		{
+			modelSkeleton = skeleton;
 			modelAnimationManager = clone.AddComponent<SpineAnimationManager>();
 			modelTransform = clone.transform;
 			modelTransform.parent = cachedTransform;
