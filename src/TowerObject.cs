@@ -389,10 +389,8 @@ public class TowerObject : TObject
                 }
             }
             yield return new WaitForSeconds(time);
-            // After a full pass i equals min(count, 4); the modulo only restarts at 0 when i
-            // reached the count, e.g. 3 targets give 3 % 3 = 0 for another pass, while 6 targets
-            // give 4 % 6 = 4, which fails the i < 4 test, so only the first pass lands.
-            i %= CloseBUnit.Length;
+            // Each pass restarts at index 0, so every pass hits the same first four targets.
+            i = 0;
             for (; i < CloseBUnit.Length && i < 4; i++)
             {
                 if (CloseBUnit[i] != null)
@@ -417,7 +415,7 @@ public class TowerObject : TObject
                 }
             }
             yield return new WaitForSeconds(time);
-            i %= CloseBUnit.Length;
+            i = 0;
             for (; i < CloseBUnit.Length && i < 4; i++)
             {
                 if (CloseBUnit[i] != null)
