@@ -114,9 +114,8 @@ public class UnitInfoUI : MonoBehaviour
                 float size = 1;
                 SkeletonRenderSize skeletonRenderSize = m_model.GetComponent<SkeletonRenderSize>();
 
-                // This reads the size component before the null check on the next line, so a model
-                // without it throws here.
-                float halfSize = skeletonRenderSize.modelHalfSize;
+                // A model without the size component keeps the default size.
+                float halfSize = skeletonRenderSize ? skeletonRenderSize.modelHalfSize : size;
                 if (skeletonRenderSize && skeletonRenderSize.modelHalfSize > 1.4f)
                 {
                     // Large models are scaled to a half size of 1.2, e.g. 2.0 gives factor 0.6 and
