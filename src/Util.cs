@@ -59,6 +59,7 @@ public class Util
             string name = Path.GetFileName(destPath);
             if (name != string.Empty)
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(destPath));
                 FileStream fs = File.Create(destPath);
                 int byteConut = 2048;
                 byte[] bytes = new byte[2048];
@@ -526,7 +527,7 @@ public class Util
         for (int i = min; i < max; i++)
         {
             int rValue = random.Next(0, max - min);
-            returnValue += source[i + rValue];
+            returnValue += source[(i + rValue) % source.Length];
         }
 
         return returnValue;
@@ -850,8 +851,8 @@ public class Util
     public static void SendMail(string address, string subject, string body)
     {
         Application.OpenURL("mailto:" + address +
-                    "?subject:" + subject +
-                    "&body:" + body);
+                    "?subject=" + Uri.EscapeDataString(subject ?? string.Empty) +
+                    "&body=" + Uri.EscapeDataString(body ?? string.Empty));
     }
 
     public static string CutLongText(string longText, int byteLength = 10)
