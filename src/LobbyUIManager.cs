@@ -252,7 +252,7 @@ public class LobbyUIManager : MonoBehaviour
 				continue;
 			}
 			NoticePopup.ShowPopup(eventData.id, string.Format("{0}/notice/event?id={1}", Config.BASE_URL, eventData.id));
-			UnitData unitData = UnitTable.GetUnitData(eventData.datas[0]);
+			UnitData unitData = eventData.datas.Count > 0 ? UnitTable.GetUnitData(eventData.datas[0]) : null;
 			if (unitData != null)
 			{
 				FullScreenPopup.ShowUnitInfoPopup(string.Format("title_{0}", eventData.type), "btn_ok", LangPack.Get(string.Format("Event_{0}", eventData.type)), unitData, null, uiCamera.transform);
