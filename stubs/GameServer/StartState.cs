@@ -4,7 +4,9 @@
 // {"clearStageId":25, "stageScores":[3,...], "units":[{"unitId":23,"level":30,"reinforcement":4,"slot":0},...]
 //  (they replace the built-in units; "slot" is the team slot's orderNumber, none outside the team),
 //  "level":20, "exp":82200, "wealth":{"star","gold","stone","friendPoint","chargeTime"},
-//  "record":{"total":{"playCount":40,...},"weekly":{...},"today":{...}}, "maximumClearRound":5, "maximumClearTime":3725000}
+//  "record":{"total":{"playCount":40,...},"weekly":{...},"today":{...}}, "maximumClearRound":5, "maximumClearTime":3725000,
+//  "missions":[{"id":4,"type":"playCount","term":1,"target":3,"takeType":"unit","takeValue":3}] (they replace the built-in missions),
+//  "events":[{"id":1,"type":"goldBonus","value":2,"datas":"","start":"2026-12-01T00:00:00Z","end":"2027-01-01T00:00:00Z"}]}
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +42,8 @@ namespace GameServer
         public Dictionary<string, Dictionary<string, int>> Record;
         public int? MaximumClearRound;
         public long? MaximumClearTime;
+        public List<MissionState> Missions;
+        public List<EventState> Events;
 
         /// <summary>start/veteran.json beside the program: a user past stage 25 with a maxed pair, a Medic in the team, level 20 and wealth.</summary>
         public static string Veteran { get { return Path.Combine(AppContext.BaseDirectory, "start", "veteran.json"); } }
@@ -88,6 +92,8 @@ namespace GameServer
             }
             if (MaximumClearRound.HasValue) a.MaximumClearRound = MaximumClearRound.Value;
             if (MaximumClearTime.HasValue) a.MaximumClearTime = MaximumClearTime.Value;
+            if (Missions != null) a.Missions = new List<MissionState>(Missions);
+            if (Events != null) a.Events.AddRange(Events);
         }
     }
 }

@@ -39,6 +39,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMissionsUnitRewardJoinsTheOwnedUnits()
+        {
+            GameServer.Server server = new GameServer.Server(GameServer.Server.FreePort()) { StartState = new GameServer.StartState
+            {
+                Missions = new System.Collections.Generic.List<GameServer.MissionState> { new GameServer.MissionState { Id = 4, Type = "playCount", Term = 1, Target = 3, TakeType = "unit", TakeValue = 41 } },
+                Record = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, int>> { ["today"] = new System.Collections.Generic.Dictionary<string, int> { ["playCount"] = 3 } },
+            } };
+            server.Start();
+            GameRun run = new GameRun(null, server.BaseUrl + "/");
+            run.RegisterGuest("MisUnit");
+            int archers = User.myInfo.hasUnits.Values.Count(u => u.unitID == 41);
+            run.Run("click missionButton", "frames 40", "click acceptButton", "frames 30");
+            server.Stop();
+            Assert.Empty(server.Users.Single().Missions);
+            Assert.Equal(archers + 1, User.myInfo.hasUnits.Values.Count(u => u.unitID == 41));
+        }
+
+        [Fact]
+        public void AnEventWithoutDatasSignsInAndShowsItsNotice()
+        {
+            GameServer.Server server = new GameServer.Server(GameServer.Server.FreePort()) { StartState = new GameServer.StartState
+            {
+                Events = new System.Collections.Generic.List<GameServer.EventState> { new GameServer.EventState { Id = 1, Type = "goldBonus", Value = 2, Datas = "", Start = System.DateTime.UtcNow.AddDays(-1), End = System.DateTime.UtcNow.AddDays(7) } },
+            } };
+            server.Start();
+            GameRun run = new GameRun(null, server.BaseUrl + "/");
+            System.IO.StringWriter log = new System.IO.StringWriter();
+            System.IO.TextWriter console = System.Console.Out;
+            System.Console.SetOut(log);
+            try { run.RegisterGuest("NoDatas"); }
+            finally { System.Console.SetOut(console); }
+            string notice = run.Run("tree NoticePopup(Clone)/img");
+            server.Stop();
+            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.Empty(User.myInfo.events[1].datas);
+            Assert.Contains("/notice/event?id=1]", notice);
+        }
+
+        [Fact]
         public void UnclearedMissionAndAchievementAreRefused()
         {
             GameRun run = new GameRun();
