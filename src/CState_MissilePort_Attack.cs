@@ -18,7 +18,7 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 		// Weapon slot 0 is selected before any weapon query below, since every branch reads
 		// GetCurrentWeapon().
 		ownerMissilePort.SetCurrentWeapon(0);
-		TObject __target = null;
+		TObject target = null;
 		modelAnimationManager.CrossFadeAuto(StringList.ATTACK, false, 1f);
 		effectPosition = ownerMissilePort.cachedTransform.position;
 		// The effect is moved 100 units lower on z than the port, toward the camera.
@@ -52,11 +52,11 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 					}
 				}else{
 					if(ownerMissilePort.GetCurrentWeapon() != null && ownerMissilePort.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Throw) {
-						__target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
-						if(__target == null)
-							__target = ownerTower;
+						target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
+						if(target == null)
+							target = ownerTower;
 
-						ownerMissilePort.GetCurrentWeapon().ThrowWeapon(__target);
+						ownerMissilePort.GetCurrentWeapon().ThrowWeapon(target);
 					}
 				}
 			}else if(eventName == StringList.HIT) {
@@ -66,11 +66,11 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 						ownerMissilePort.Hit(param);
 					}
 				}else{
-					__target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
-					if(__target == null)
-						__target = ownerTower;
+					target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
+					if(target == null)
+						target = ownerTower;
 
-					ownerMissilePort.Hit(__target, param);
+					ownerMissilePort.Hit(target, param);
 				}
 			}else if(eventName == StringList.SHOW) {
 				attackEffect = null;
@@ -80,10 +80,10 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 							ownerMissilePort.GetCurrentWeapon().ShowWeapon(ownerMissilePort.targetObject);
 						}
 					}else{
-						__target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
-						if(__target == null)
-							__target = ownerTower;
-						ownerMissilePort.GetCurrentWeapon().ShowWeapon(__target);
+						target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
+						if(target == null)
+							target = ownerTower;
+						ownerMissilePort.GetCurrentWeapon().ShowWeapon(target);
 					}
 				}
 			}
@@ -99,22 +99,22 @@ public class CState_MissilePort_Attack : CState_MissilePort_Base {
 		// event.
 		if(ownerMissilePort.GetCurrentWeapon() != null && ownerMissilePort.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Effect) {
 			if(ownerMissilePort.attackType != UnitData.AttackType.Heal){
-				__target = ownerMissilePort.targetObject;
+				target = ownerMissilePort.targetObject;
 			}else{
-				__target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
-				if(__target == null)
-					__target = ownerTower;
+				target = ownerMissilePort.GetRecoveryTarget(ownerMissilePort.attackRange);
+				if(target == null)
+					target = ownerTower;
 			}
-			Vector3 __hitPosition = __target.cachedTransform.position;
+			Vector3 hitPosition = target.cachedTransform.position;
 			// The hit point is clamped to the attack range on the side the port faces: player
 			// ports clamp to at most rightXPos plus range, and enemy ports to at least leftXPos
 			// minus range.
 			if(ownerMissilePort.currentCamp == TObject.CampType.Player) {
-				__hitPosition.x = Mathf.Min(ownerMissilePort.rightXPos + ownerMissilePort.attackRange, __hitPosition.x);
+				hitPosition.x = Mathf.Min(ownerMissilePort.rightXPos + ownerMissilePort.attackRange, hitPosition.x);
 			}else{
-				__hitPosition.x = Mathf.Max(ownerMissilePort.leftXPos - ownerMissilePort.attackRange, __hitPosition.x);
+				hitPosition.x = Mathf.Max(ownerMissilePort.leftXPos - ownerMissilePort.attackRange, hitPosition.x);
 			}
-			ownerMissilePort.GetCurrentWeapon().HitWeapon(__target, __hitPosition);
+			ownerMissilePort.GetCurrentWeapon().HitWeapon(target, hitPosition);
 		}
 		m_stateTimer = 0f;
 		m_stateTime = ownerMissilePort.currFSMMsg.m_stateTotalTime;

@@ -49,16 +49,16 @@ public class CState_Tower_Change : CState_Tower_Base {
 		if(ownerTower.rider != null) {
 			// The skin name is built from the rider's camp and attack kind. For example, a player
 			// rider with a Slow attack gives "player_iced".
-			string __campName = ownerTower.rider.currentCamp == TObject.CampType.Player ? "player" : "enemy";
+			string campName = ownerTower.rider.currentCamp == TObject.CampType.Player ? "player" : "enemy";
 			switch(ownerTower.rider.unitItem.GetAttackType()) {
 			case UnitData.AttackType.Nomal:
-				ownerTower.modelSkeleton.skeleton.SetSkin(string.Format("{0}_gun", __campName));
+				ownerTower.modelSkeleton.skeleton.SetSkin(string.Format("{0}_gun", campName));
 				break;
 			case UnitData.AttackType.Slow:
-				ownerTower.modelSkeleton.skeleton.SetSkin(string.Format("{0}_iced", __campName));
+				ownerTower.modelSkeleton.skeleton.SetSkin(string.Format("{0}_iced", campName));
 				break;
 			case UnitData.AttackType.Fire:
-				ownerTower.modelSkeleton.skeleton.SetSkin(string.Format("{0}_poison", __campName));
+				ownerTower.modelSkeleton.skeleton.SetSkin(string.Format("{0}_poison", campName));
 				break;
 			}
 		}
@@ -85,8 +85,8 @@ public class CState_Tower_Change : CState_Tower_Base {
 		m_stateTimer += Time.deltaTime;
 		// Blends the shadow linearly from its old size to the new one. For example, going from
 		// 0.62 to 1 at ratio 0.5 gives 0.81.
-		float __ratio = Mathf.Min(m_stateTimer / m_stateTime, 1f);
-		ownerTower.ChangeShadowScale(m_prevShadowSize * (1f - __ratio) + m_shadowSize * __ratio);
+		float ratio = Mathf.Min(m_stateTimer / m_stateTime, 1f);
+		ownerTower.ChangeShadowScale(m_prevShadowSize * (1f - ratio) + m_shadowSize * ratio);
 	}
 	
 	public override void SetStateID ()

@@ -28,7 +28,7 @@ public class CState_Unit_Attack : CState_Unit_Base
 		// Weapon slot 0 is selected before any branch reads GetCurrentWeapon.
 		this.ownerUnit.SetCurrentWeapon(0);
 		TObject target = null;
-		UnityEngine.Vector3 vector;
+		UnityEngine.Vector3 hitPosition;
 		UnitData.AttackType attackType = this.ownerUnit.unitItem.GetAttackType();
 		if (attackType != UnitData.AttackType.Heal)
 		{
@@ -237,7 +237,7 @@ public class CState_Unit_Attack : CState_Unit_Base
 					target = this.ownerUnit;
 				}
 			}
-			vector = target.cachedTransform.position;
+			hitPosition = target.cachedTransform.position;
 			if (this.ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Effect)
 			{
 				if (this.ownerUnit.currentCamp == TObject.CampType.Player)
@@ -245,20 +245,20 @@ public class CState_Unit_Attack : CState_Unit_Base
 					// Effect hits are clamped to the unit's reach on the side it faces. Player
 					// units reach rightXPos + attackRange; enemy units reach leftXPos -
 					// attackRange.
-					vector.x = UnityEngine.Mathf.Min(this.ownerUnit.rightXPos + this.ownerUnit.unitObjData.attackRange, vector.x);
+					hitPosition.x = UnityEngine.Mathf.Min(this.ownerUnit.rightXPos + this.ownerUnit.unitObjData.attackRange, hitPosition.x);
 				}
 				else
 				{
-					vector.x = UnityEngine.Mathf.Max(this.ownerUnit.leftXPos - this.ownerUnit.unitObjData.attackRange, vector.x);
+					hitPosition.x = UnityEngine.Mathf.Max(this.ownerUnit.leftXPos - this.ownerUnit.unitObjData.attackRange, hitPosition.x);
 				}
 			}
 			else
 			{
 				// Other non-throw weapons start their hit from the weapon's own position instead
 				// of the target's.
-				vector = this.ownerUnit.GetCurrentWeapon().cachedTransform.position;
+				hitPosition = this.ownerUnit.GetCurrentWeapon().cachedTransform.position;
 			}
-			this.ownerUnit.GetCurrentWeapon().HitWeapon(target, vector);
+			this.ownerUnit.GetCurrentWeapon().HitWeapon(target, hitPosition);
 		}
 		this.m_stateTimer = 0f;
 		// The timer is reset after the delegates are set. Only OnEnd's leftover calculation and

@@ -252,25 +252,25 @@ public class CState_Unit_SpecialAttack : CState_Unit_Base
 					targetObject = this.ownerUnit;
 				}
 			}
-			Vector3 vector = targetObject.cachedTransform.position;
+			Vector3 hitPosition = targetObject.cachedTransform.position;
 			// Effect hits stop at attack range past the unit's front edge: a player unit at rightXPos
 			// 10 with range 5 hits no farther than x 15; an enemy is clamped on the left side.
 			if (this.ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Effect)
 			{
 				if (this.ownerUnit.currentCamp == TObject.CampType.Player)
 				{
-					vector.x = Mathf.Min(this.ownerUnit.rightXPos + this.ownerUnit.unitObjData.attackRange, vector.x);
+					hitPosition.x = Mathf.Min(this.ownerUnit.rightXPos + this.ownerUnit.unitObjData.attackRange, hitPosition.x);
 				}
 				else
 				{
-					vector.x = Mathf.Max(this.ownerUnit.leftXPos - this.ownerUnit.unitObjData.attackRange, vector.x);
+					hitPosition.x = Mathf.Max(this.ownerUnit.leftXPos - this.ownerUnit.unitObjData.attackRange, hitPosition.x);
 				}
 			}
 			else
 			{
-				vector = this.ownerUnit.GetCurrentWeapon().cachedTransform.position;
+				hitPosition = this.ownerUnit.GetCurrentWeapon().cachedTransform.position;
 			}
-			this.ownerUnit.GetCurrentWeapon().HitWeapon(targetObject, vector);
+			this.ownerUnit.GetCurrentWeapon().HitWeapon(targetObject, hitPosition);
 		}
 		this.m_stateTimer = 0f;
 		this.m_stateTime = this.ownerUnit.currFSMMsg.m_stateTotalTime;
