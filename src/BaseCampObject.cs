@@ -43,8 +43,8 @@ public class BaseCampObject : TObject
         // The gauge pivot and the die effect are created once and kept when _Init runs again.
         if(hpGaugeOffeset == null)
         {
-            GameObject hpGauge = new GameObject("HPGauge_Pivot");
-            hpGaugeOffeset = hpGauge.transform;
+            GameObject hpGaugePivot = new GameObject("HPGauge_Pivot");
+            hpGaugeOffeset = hpGaugePivot.transform;
             hpGaugeOffeset.parent = cachedTransform;
         }
 

@@ -244,11 +244,11 @@ public class BulletObject : baseObject
             {
                 // Flight progress from 0 at the start to 1 at the target, used to sample the
                 // ballistic curve.
-                float time = 1 - (distance / m_throwDistance);
+                float progress = 1 - (distance / m_throwDistance);
                 m_currentPosition = Vector3.MoveTowards(m_currentPosition, m_targetPosition, m_ownerWeaponObject.weaponSpeed * Time.deltaTime);
 
                 Vector3 currentPos = m_currentPosition;
-                currentPos.y += m_ownerWeaponObject.BallisticCurve.Evaluate(time) * m_throwPower;
+                currentPos.y += m_ownerWeaponObject.BallisticCurve.Evaluate(progress) * m_throwPower;
 
                 cachedTransform.position = currentPos;
             }
@@ -259,8 +259,8 @@ public class BulletObject : baseObject
     {
         m_currentState = BulletState.Hit;
 
-        float endTime1 = 0;
-        float endTime2 = 0;
+        float bulletEndTime = 0;
+        float hitEffectEndTime = 0;
 
 
 
@@ -291,7 +291,7 @@ public class BulletObject : baseObject
                 spineAnimationManager.EndEventTrigger = null;
             };
 
-            endTime1 = spineAnimationManager.currentTrack.endTime;
+            bulletEndTime = spineAnimationManager.currentTrack.endTime;
         }
         else
         {
@@ -320,10 +320,10 @@ public class BulletObject : baseObject
                 };
             }
 
-            if (endTime2 < hitEffects[i].currentTrack.endTime)
+            if (hitEffectEndTime < hitEffects[i].currentTrack.endTime)
             {
                 hitEffectMaxTimeSpineAnimation = hitEffects[i];
-                endTime2 = hitEffects[i].currentTrack.endTime;
+                hitEffectEndTime = hitEffects[i].currentTrack.endTime;
             }
         }
 
@@ -336,7 +336,7 @@ public class BulletObject : baseObject
 
             // When an effect outlasts the bullet's end animation, that effect takes over hiding
             // the bullet.
-            if (endTime2 > endTime1)
+            if (hitEffectEndTime > bulletEndTime)
             {
                 spineAnimationManager.EndEventTrigger = null;
 
@@ -352,7 +352,7 @@ public class BulletObject : baseObject
             m_ownerWeaponObject.Attack(targetObject, cachedTransform.position, 1);
         }
 
-        if (endTime1 + endTime2 == 0)
+        if (bulletEndTime + hitEffectEndTime == 0)
         {
             HideBullet();
         }

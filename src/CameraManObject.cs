@@ -419,18 +419,18 @@ public class CameraManObject : MonoBehaviour {
 	private void _CheckCameramanPosition() {
 		// The width is a full 1136 px over pixels-per-meter, so halving it gives the half-view. At
 		// 90 px/m the view is 12.6 m wide, and the x range is narrowed by 6.3 m on each side.
-		float halfWidth = 1136 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
-		float halfHeight = 640 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
+		float viewWidth = 1136 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
+		float viewHeight = 640 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
 		
 		// The x bounds come from the stage ends, while the y bounds come from backGroundArea.
-		if(m_cameraManPosition.x > endXPos-halfWidth/2 - ingameCamera.transform.localPosition.x)
-			m_cameraManPosition.x = endXPos-halfWidth/2 - ingameCamera.transform.localPosition.x;
-		if(m_cameraManPosition.x < startXPos+halfWidth/2 - ingameCamera.transform.localPosition.x)
-			m_cameraManPosition.x = startXPos+halfWidth/2 - ingameCamera.transform.localPosition.x;
-		if(m_cameraManPosition.y > backGroundArea.yMax - halfHeight/2 - ingameCamera.transform.localPosition.y)
-			m_cameraManPosition.y = backGroundArea.yMax - halfHeight/2 - ingameCamera.transform.localPosition.y;
-		if(m_cameraManPosition.y < backGroundArea.yMin + halfHeight/2 - ingameCamera.transform.localPosition.y)
-			m_cameraManPosition.y = backGroundArea.yMin + halfHeight/2 - ingameCamera.transform.localPosition.y;
+		if(m_cameraManPosition.x > endXPos-viewWidth/2 - ingameCamera.transform.localPosition.x)
+			m_cameraManPosition.x = endXPos-viewWidth/2 - ingameCamera.transform.localPosition.x;
+		if(m_cameraManPosition.x < startXPos+viewWidth/2 - ingameCamera.transform.localPosition.x)
+			m_cameraManPosition.x = startXPos+viewWidth/2 - ingameCamera.transform.localPosition.x;
+		if(m_cameraManPosition.y > backGroundArea.yMax - viewHeight/2 - ingameCamera.transform.localPosition.y)
+			m_cameraManPosition.y = backGroundArea.yMax - viewHeight/2 - ingameCamera.transform.localPosition.y;
+		if(m_cameraManPosition.y < backGroundArea.yMin + viewHeight/2 - ingameCamera.transform.localPosition.y)
+			m_cameraManPosition.y = backGroundArea.yMin + viewHeight/2 - ingameCamera.transform.localPosition.y;
 	}
 	
 	private void _Move(CustomTouchInfo touchInfo) {
@@ -442,10 +442,10 @@ public class CameraManObject : MonoBehaviour {
 	}
 
 	private void _PinchZoom(CustomTouchInfo touch0, CustomTouchInfo touch1) {
-		Vector2 prevPos = touch0.prevPos - touch1.prevPos;
-		Vector2 endPos = touch0.endPos - touch1.endPos;
+		Vector2 prevFingerGap = touch0.prevPos - touch1.prevPos;
+		Vector2 currentFingerGap = touch0.endPos - touch1.endPos;
 		
-		float deltaDistance = endPos.magnitude - prevPos.magnitude;
+		float deltaDistance = currentFingerGap.magnitude - prevFingerGap.magnitude;
 		
 		float deltaDistance1 = (touch0.endPos - touch0.prevPos).magnitude;
 		float deltaDistance2 = (touch1.endPos - touch1.prevPos).magnitude;
@@ -481,19 +481,19 @@ public class CameraManObject : MonoBehaviour {
 				ingameCamera.CameraSettings.orthographicPixelsPerMeter = cameraSize;
 			}
 			
-			float halfWidth = 1136 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
-			float halfHeight = 640 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
+			float viewWidth = 1136 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
+			float viewHeight = 640 / ingameCamera.CameraSettings.orthographicPixelsPerMeter;
 
 			Vector3 cameraManPos = cachedTransform.position;
 			//확대 축소 될 때 범위 넘어가면 보정을 해줌.
-			if(cameraManPos.x > backGroundArea.xMax - halfWidth/2 - ingameCamera.transform.localPosition.x)
-				cameraManPos.x = backGroundArea.xMax - halfWidth/2 - ingameCamera.transform.localPosition.x;
-			if(cameraManPos.x < backGroundArea.xMin + halfWidth/2 - ingameCamera.transform.localPosition.x)
-				cameraManPos.x = backGroundArea.xMin + halfWidth/2 - ingameCamera.transform.localPosition.x;
-			if(cameraManPos.y > backGroundArea.yMax - halfHeight/2 - ingameCamera.transform.localPosition.y)
-				cameraManPos.y = backGroundArea.yMax - halfHeight/2 - ingameCamera.transform.localPosition.y;
-			if(cameraManPos.y < backGroundArea.yMin + halfHeight/2 - ingameCamera.transform.localPosition.y)
-				cameraManPos.y = backGroundArea.yMin + halfHeight/2 - ingameCamera.transform.localPosition.y;
+			if(cameraManPos.x > backGroundArea.xMax - viewWidth/2 - ingameCamera.transform.localPosition.x)
+				cameraManPos.x = backGroundArea.xMax - viewWidth/2 - ingameCamera.transform.localPosition.x;
+			if(cameraManPos.x < backGroundArea.xMin + viewWidth/2 - ingameCamera.transform.localPosition.x)
+				cameraManPos.x = backGroundArea.xMin + viewWidth/2 - ingameCamera.transform.localPosition.x;
+			if(cameraManPos.y > backGroundArea.yMax - viewHeight/2 - ingameCamera.transform.localPosition.y)
+				cameraManPos.y = backGroundArea.yMax - viewHeight/2 - ingameCamera.transform.localPosition.y;
+			if(cameraManPos.y < backGroundArea.yMin + viewHeight/2 - ingameCamera.transform.localPosition.y)
+				cameraManPos.y = backGroundArea.yMin + viewHeight/2 - ingameCamera.transform.localPosition.y;
 			
 			cachedTransform.position = cameraManPos;
 			
