@@ -135,7 +135,7 @@ public class Achievement : Entity
     public override void Init(JSONObject data)
     {
         id = data.GetInt("id", -1);
-        achievementId = (AchievementData.AchievementType)Util.Parse<AchievementData.AchievementType>(data.GetString("type", "UnitMix"));
+        achievementId = Util.Parse<AchievementData.AchievementType>(data.GetString("type", "UnitMix"));
         grade = data.GetInt("grade", 0);
         currentValue = data.GetInt("currentValue", 0);
 
@@ -155,7 +155,7 @@ public class Achievement : Entity
             id = data.GetInt("id");
 
         if (data.Get("type") != null)
-            achievementId = (AchievementData.AchievementType)Util.Parse<AchievementData.AchievementType>(data.GetString("type"));
+            achievementId = Util.Parse<AchievementData.AchievementType>(data.GetString("type"));
 
         if (data.Get("grade") != null)
             grade = data.GetInt("grade");
