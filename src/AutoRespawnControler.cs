@@ -108,10 +108,9 @@ public class AutoRespawnControler : MonoBehaviour
 		AppearUnitPoolInfo[] appearUnitPoolInfos = new AppearUnitPoolInfo[m_stageData.se_appearUnit.Length];
 		int totalCount = m_stageData.GetAppearUnitCount(patternIndex);
 		int allOutCount = totalCount;
-		float totalUnitTime = appearPattern.patternTotalTime;
 		// Example: 10 units over 20 seconds gives a 2 second step. A count of zero makes this a
 		// division by zero, but then no units are created.
-		float IntervalTime = totalUnitTime / allOutCount;
+		float IntervalTime = appearPattern.patternTotalTime / allOutCount;
 
 		float totalRatio = 0f;
 		for (int i = 0; i < appearUnitPoolInfos.Length; i++)

@@ -13,8 +13,7 @@ public class CState_Unit_Defense : CState_Unit_Base
 		// ShowDefenceEffect in OnEnter.
 		if (this.ownerUnit is SummonUnitObject)
 		{
-			SummonUnitObject summonUnitObject = (SummonUnitObject)this.ownerUnit;
-			summonUnitObject.HideDefenceEffect();
+			((SummonUnitObject)this.ownerUnit).HideDefenceEffect();
 		}
 		// Summons resume walking afterwards while others idle, and the unused defence time carries
 		// over clamped at zero.
@@ -31,8 +30,7 @@ public class CState_Unit_Defense : CState_Unit_Base
 	{
 		if (this.ownerUnit is SummonUnitObject)
 		{
-			SummonUnitObject summonUnitObject = (SummonUnitObject)this.ownerUnit;
-			summonUnitObject.ShowDefenceEffect();
+			((SummonUnitObject)this.ownerUnit).ShowDefenceEffect();
 		}
 		this.modelAnimationManager.CrossFadeAuto(StringList.DEFENSE, true, 1f, 0);
 		if (this.subModelAnimationManager)

@@ -17,9 +17,8 @@ public class CState_Unit_Idle : CState_Unit_Base
 			// path for rolls 0 to 29, assuming an inclusive range.
 			if (Util.Rand(0, 99) < this.ownerUnit.objectData.specialAttackRate)
 			{
-				UnitData.AttackType attackType = this.ownerUnit.unitItem.GetSpecialAttackType();
 				// Attack types not listed send no message, leaving the unit idle.
-				switch (attackType)
+				switch (this.ownerUnit.unitItem.GetSpecialAttackType())
 				{
 				case UnitData.AttackType.Nomal:
 				case UnitData.AttackType.Heal:
@@ -32,8 +31,7 @@ public class CState_Unit_Idle : CState_Unit_Base
 			}
 			else
 			{
-				UnitData.AttackType attackType2 = this.ownerUnit.unitItem.GetAttackType();
-				switch (attackType2)
+				switch (this.ownerUnit.unitItem.GetAttackType())
 				{
 				case UnitData.AttackType.Nomal:
 				case UnitData.AttackType.Heal:
