@@ -51,7 +51,7 @@ public class AchievementTable : CSVParser
 
 			string _name = string.Empty;
 			// One slot per language: KOR, ENG, SPA, CHA, indexed by LangPack.LangType.
-			string[] _description = new string[4];
+			string[] _description = new string[(int)LangPack.LangType.OutOfIndex];
 			int[] _achievementGoals = null;
 			int[] _achievementRewards = null;
 			// Defaults to five stone rewards when the row gives no "rewardType".
@@ -228,7 +228,7 @@ public class AchievementTable : CSVParser
 			}
 		}
 
-		string[] _description = new string[4];
+		string[] _description = new string[(int)LangPack.LangType.OutOfIndex];
 		_description[(int)LangPack.LangType.KOR] = _desc_default;
 		_description[(int)LangPack.LangType.ENG] = _desc_eng;
 

@@ -77,7 +77,7 @@ public class AttackButton : MonoBehaviour {
 	private void _CheckChargeGauge()
 	{
 		// Charge is read on a 0 to 100 scale, so 50 sets the gauge to 0.5.
-		attackPowerGauge.SetValue( m_playerBaseCamp.baseCampObjectData.currentAttackCharge / 100f );
+		attackPowerGauge.SetValue( m_playerBaseCamp.baseCampObjectData.currentAttackCharge / BaseCampObjectData.maxAttackCharge );
 	}
 
 	private void _CheckCoolTIme()
