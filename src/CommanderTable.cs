@@ -42,7 +42,7 @@ public class CommanderData
 	public CommanderData(int hitPoint, float maxEnergy, float chargeEnergyForTick, int attack, float attackAreaRange,
                             int specialAttack, float specialAttackAreaRange, int attackMaxCnt, float attackChargeTime,
                             float hitPointRate, int[] hitPointPrice, float attackRate, int[] attackPrice,
-                            float energyChargeRate, int[] energyChargePrice, float taticmaxEnergy, int[] maxEnergyPrice,
+                            float energyChargeRate, int[] energyChargePrice, float taticMaxEnergyRate, int[] maxEnergyPrice,
                             float gatherGoldRate, int[] gatherGoldPrice, float gatherExpRate, int[] gatherExpPrice,
                             float leaderShipRate, int[] leaderShipPrice)
 	{
@@ -62,7 +62,7 @@ public class CommanderData
 		this.TaticAttackPrice = attackPrice;
 		this.TaticEnergyChargeRate = energyChargeRate;
         this.TaticEnergyChargePrice = energyChargePrice;
-        this.TaticMaxEnergyRate = taticmaxEnergy;
+        this.TaticMaxEnergyRate = taticMaxEnergyRate;
         this.TaticMaxEnergyPrice = maxEnergyPrice;
         this.TaticGatherGoldRate = gatherGoldRate;
         this.TaticGatherGoldPrice = gatherGoldPrice;

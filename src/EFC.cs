@@ -69,7 +69,7 @@ public class EFC
         }
 
         //gone delete
-        List<int> tempUsers = new List<int>(ranking.Keys);
+        List<int> staleUserIds = new List<int>(ranking.Keys);
 
         foreach (var rankingData in rankingDatas)
         {
@@ -79,9 +79,9 @@ public class EFC
                 continue;
 
             int otherId = rankingData.GetInt("id");
-            if (tempUsers.Contains(otherId))
+            if (staleUserIds.Contains(otherId))
             {
-                tempUsers.Remove(otherId);
+                staleUserIds.Remove(otherId);
             }
 
             // When myInfo is null, no rows are added, but stale ids are still removed below.
@@ -116,10 +116,10 @@ public class EFC
             }
         }
 
-        foreach (var i in tempUsers)
+        foreach (var userId in staleUserIds)
         {
-            ranking.Remove(i);
-            OtherUserManager.RemoveUserData(i);
+            ranking.Remove(userId);
+            OtherUserManager.RemoveUserData(userId);
         }
     }
 

@@ -68,7 +68,7 @@ public class EffectObject : MonoBehaviour {
     /// </summary>
     public virtual void DeactiveObject() {
         if (EffectObjectPool.Instance) {
-            EffectObjectPool.Instance.DeactiveUnit(this);
+            EffectObjectPool.Instance.DeactiveObject(this);
         } else {
             Object.DestroyObject(gameObject);
         }

@@ -144,13 +144,13 @@ public class EffectObjectPool : MonoBehaviour {
 
 		// Takes the first free object of this type, or creates one if isCreate is true.
 		// ActiveObject then removes it from the free list so it is not handed out twice.
-		EffectObject unit = _GetEffectObject(effectType, isCreate);
-		if(unit != null) {
-            EffectObjectPool.Instance.ActiveObject(unit);
-            unit.ShowObject(eventTrigger);
+		EffectObject effectObject = _GetEffectObject(effectType, isCreate);
+		if(effectObject != null) {
+            EffectObjectPool.Instance.ActiveObject(effectObject);
+            effectObject.ShowObject(eventTrigger);
         }
 
-        return unit;
+        return effectObject;
 	}
 
     public virtual EffectObject ShowObject(EffectType effectType, Transform parent, Vector3 localPosition, bool isCreate = true, EffectObject.endEventListner eventTrigger= null) {
@@ -158,12 +158,12 @@ public class EffectObjectPool : MonoBehaviour {
             return null;
         }
 
-        EffectObject unit = ShowObject(effectType, isCreate, eventTrigger);
-        if(unit != null) {
-            unit.transform.parent = parent;
-            unit.transform.localPosition = localPosition;
+        EffectObject effectObject = ShowObject(effectType, isCreate, eventTrigger);
+        if(effectObject != null) {
+            effectObject.transform.parent = parent;
+            effectObject.transform.localPosition = localPosition;
         }
-        return unit;
+        return effectObject;
     }
 
     public virtual EffectObject ShowObject(EffectType effectType, Vector3 position, TObject owner,  bool isCreate = true, EffectObject.endEventListner eventTrigger= null) {
@@ -171,26 +171,26 @@ public class EffectObjectPool : MonoBehaviour {
 			return null;
 		}
 
-        EffectObject unit = ShowObject(effectType, isCreate, eventTrigger);
-        if(unit != null) {
-            if (unit.isFixedHeight) {
-                position.y = unit.fixedHeight;
+        EffectObject effectObject = ShowObject(effectType, isCreate, eventTrigger);
+        if(effectObject != null) {
+            if (effectObject.isFixedHeight) {
+                position.y = effectObject.fixedHeight;
             }
 
-            if (!unit.isFixedPosition) {
-                unit.cachedTransform.position = position;
+            if (!effectObject.isFixedPosition) {
+                effectObject.cachedTransform.position = position;
             } else {
                 // The fixed offset is mirrored on x when the owner faces LEFT. z is pushed to -100
                 // relative to the owner.
-                unit.cachedTransform.position = new Vector3(owner.cachedTransform.position.x + (unit.fixedPosition.x * (owner.currentMoveDir == TObject.MoveDir.Left ? -1 : 1)), owner.cachedTransform.position.y + unit.fixedPosition.y, owner.cachedTransform.position.z + -100f);
+                effectObject.cachedTransform.position = new Vector3(owner.cachedTransform.position.x + (effectObject.fixedPosition.x * (owner.currentMoveDir == TObject.MoveDir.Left ? -1 : 1)), owner.cachedTransform.position.y + effectObject.fixedPosition.y, owner.cachedTransform.position.z + -100f);
             }
 
-            if (unit.isFixedRotate) {
+            if (effectObject.isFixedRotate) {
                 // Facing LEFT negates all three Euler components.
-                unit.cachedTransform.localRotation = Quaternion.Euler(unit.fixedRotate * (owner.currentMoveDir == TObject.MoveDir.Left ? -1 : 1));
+                effectObject.cachedTransform.localRotation = Quaternion.Euler(effectObject.fixedRotate * (owner.currentMoveDir == TObject.MoveDir.Left ? -1 : 1));
             }
         }
-        return unit;
+        return effectObject;
 	}
 
     private EffectObject _GetEffectObject(EffectType effectType, bool isCreate = true) {
@@ -222,7 +222,7 @@ public class EffectObjectPool : MonoBehaviour {
         }
     }
 
-    public void DeactiveUnit(EffectObject effectObject) {
+    public void DeactiveObject(EffectObject effectObject) {
         _AddEffectObjectPool(effectObject);
     }
 

@@ -24,7 +24,7 @@ public class FriendFindUI : LobbyUI {
 			searchText.label.text = LangPack.Get("InputNickName");
 			searchText.value = string.Empty;
 
-			AcceptGrid.UpdateList(GetAcceptGrid());
+			AcceptGrid.UpdateList(GetAcceptList());
 			SearchGrid.UpdateList(GetSearchList());
 
 		});
@@ -36,16 +36,16 @@ public class FriendFindUI : LobbyUI {
 
 	public override void Refresh(){
 		if(scrollView.activeSelf){
-			AcceptGrid.UpdateData (GetAcceptGrid());
+			AcceptGrid.UpdateData (GetAcceptList());
 			SearchGrid.UpdateData (GetSearchList());
 		}else{
 			scrollView.SetActive(true);
-			AcceptGrid.UpdateList(GetAcceptGrid());
+			AcceptGrid.UpdateList(GetAcceptList());
 			SearchGrid.UpdateList(GetSearchList());
 		}
 	}
 
-	public virtual List<User.FriendInfo> GetAcceptGrid(){
+	public virtual List<User.FriendInfo> GetAcceptList(){
 		// Sorted ascending by lastUpdated, then by level. The header count text is also updated as
 		// a side effect.
 		List<User.FriendInfo> tmpList = new List<User.FriendInfo>(User.myInfo.friendRequests.Values);

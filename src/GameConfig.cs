@@ -77,8 +77,8 @@ public class GameConfig : MonoBehaviour
 			// The analytics controller is added to a new object, and its Awake is called by hand
 			// so the plugin is ready before the SDK calls at the end of Init.
 			GameObject game_analytics = new GameObject("GameAnalytics");
-			GameAnalyticsUnityPluginController a = game_analytics.AddComponent<GameAnalyticsUnityPluginController>();
-			a.Awake();
+			GameAnalyticsUnityPluginController analyticsController = game_analytics.AddComponent<GameAnalyticsUnityPluginController>();
+			analyticsController.Awake();
 
 			// When the inspector flag is set, all saved preferences are wiped before
 			// PlayerPrefsManager reads them later in Init. The flag is then cleared on this

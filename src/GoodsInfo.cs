@@ -15,7 +15,7 @@ public class GoodsInfo {
         OutOfIndex = 3
     }
 
-    public delegate void GoodsChange( int gameMoney, int cash, int trophyPoint );
+    public delegate void GoodsChange( int gameMoney, int cash, int friendPoint );
     public static event GoodsChange On_ChangeGoods;
 
     int[] goods = new int[3];

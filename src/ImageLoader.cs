@@ -168,12 +168,12 @@ public class ImageLoader : MonoBehaviour
                 }
                 if (!localFileHashList.Contains(fileName))
                 {
-                    using (WWW www2 = new WWW(url))
+                    using (WWW www = new WWW(url))
                     {
-                        yield return www2;
-                        if ((www2.error == null) && !m_cachedTexture.ContainsKey(url))
+                        yield return www;
+                        if ((www.error == null) && !m_cachedTexture.ContainsKey(url))
                         {
-                            m_cachedTexture.Add(url, saveFile(url, www2.texture));
+                            m_cachedTexture.Add(url, saveFile(url, www.texture));
                         }
                     }
                 }
@@ -277,9 +277,9 @@ public class ImageLoader : MonoBehaviour
         }
         else if (((queue.renderer != null) && (queue.renderer.material != null)))
         {
-            Material mat2 = new Material(queue.renderer.material);
-            mat2.mainTexture = tex;
-            queue.renderer.material = mat2;
+            Material mat = new Material(queue.renderer.material);
+            mat.mainTexture = tex;
+            queue.renderer.material = mat;
         }
         // The callback always receives true, even when the download failed and the default photo
         // was shown.

@@ -72,8 +72,8 @@ public class InventoryGrid : ListGridBase
             // count resets to 0, which includes -1.
             if (index == -1)
             {
-                int lineCount = Mathf.CeilToInt(this.mPanel.baseClipRegion.w / cellHeight) + 1;
-                if (index <= lineCount)
+                int visibleLineCount = Mathf.CeilToInt(this.mPanel.baseClipRegion.w / cellHeight) + 1;
+                if (index <= visibleLineCount)
                 {
                     index = 0;
                 }
@@ -86,8 +86,8 @@ public class InventoryGrid : ListGridBase
         else
         {
             //Refresh 로 호출하면 관리 용이함
-            int lineCount = Mathf.CeilToInt(this.mPanel.baseClipRegion.w / cellHeight) + 1;
-            if (index <= lineCount)
+            int visibleLineCount = Mathf.CeilToInt(this.mPanel.baseClipRegion.w / cellHeight) + 1;
+            if (index <= visibleLineCount)
             {
                 index = 0;
             }

@@ -67,7 +67,7 @@ public class InventorySellWindow : InventoryScrollWindow
 
         helpText.SetActive(sellList.Count == 0);
 
-        _UpdateSpendText();
+        _UpdateSellGoldText();
     }
 
     public void RemoveSellUnit(Unit unit)
@@ -81,9 +81,9 @@ public class InventorySellWindow : InventoryScrollWindow
 
         helpText.SetActive(sellList.Count == 0);
 
-        _UpdateSpendText();
+        _UpdateSellGoldText();
     }
-    private void _UpdateSpendText()
+    private void _UpdateSellGoldText()
     {
         sellGoldText.text = string.Format("{0}", _calcSellGold());
     }
@@ -184,7 +184,7 @@ public class InventorySellWindow : InventoryScrollWindow
                     SoundManager.instance.PlaySound(SoundManager.SoundType.effect, SoundManager.effectSoundName.slotmachine_lever.ToString());
                     sellList.Clear();
                     helpText.SetActive(sellList.Count == 0);
-                    _UpdateSpendText();
+                    _UpdateSellGoldText();
 
                     // The lobby refreshes before the achievement and mission checks, so those read
                     // the updated user data.
@@ -272,7 +272,7 @@ public class InventorySellWindow : InventoryScrollWindow
 
         helpText.SetActive(sellList.Count == 0);
 
-        _UpdateSpendText();
+        _UpdateSellGoldText();
 
         m_filterType = FilterType.Sell;
         showMove.Play(true);
