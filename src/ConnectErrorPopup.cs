@@ -40,7 +40,7 @@ public class ConnectErrorPopup : MonoBehaviour
         if (UICamera.currentCamera != null) { 
             // An existing instance is kept under whatever parent it was created with, even if the
             // camera has changed since.
-            if (m_instance == (ConnectErrorPopup)null)
+            if (m_instance == null)
             {
                 m_instance = ((GameObject)Instantiate(ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "UI/ConnectErrorPopup/ConnectErrorPopup"))).GetComponent<ConnectErrorPopup>();
                 m_instance.transform.parent = UICamera.currentCamera.transform;      
@@ -48,9 +48,9 @@ public class ConnectErrorPopup : MonoBehaviour
                 m_instance.transform.localPosition = Vector3.zero;
             }
         }
-        else if ((bool)LobbyUIManager.Instance)
+        else if (LobbyUIManager.Instance)
         {
-            if (m_instance == (ConnectErrorPopup)null)
+            if (m_instance == null)
             {
                 m_instance = ((GameObject)Instantiate(ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "UI/ConnectErrorPopup/ConnectErrorPopup"))).GetComponent<ConnectErrorPopup>();
                 m_instance.transform.parent = LobbyUIManager.Instance.transform;
@@ -58,10 +58,10 @@ public class ConnectErrorPopup : MonoBehaviour
                 m_instance.transform.localPosition = Vector3.zero;
             }
         }
-        else if ((bool)IngameUIManager.Instance)
+        else if (IngameUIManager.Instance)
         {
             // 인게임 UI
-            if (m_instance == (ConnectErrorPopup)null)
+            if (m_instance == null)
             {
                 m_instance = ((GameObject)Instantiate(ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "UI/ConnectErrorPopup/ConnectErrorPopup"))).GetComponent<ConnectErrorPopup>();
                 m_instance.transform.parent = IngameUIManager.Instance.transform;

@@ -115,7 +115,7 @@ public class FriendObject : ListObjectBase
     /// </summary>
     public void Update()
     {
-        if ((bool)friendData.friendItem && null != sendButton)
+        if (friendData.friendItem && null != sendButton)
         {
             if (sendButton.isEnabled == false )
             {

@@ -215,7 +215,7 @@ public class ImageLoader : MonoBehaviour
                         // The angle goes through one full turn, with 1.0 equal to 2π. Each quarter
                         // clears the pixel column between the arc and the image edge in one
                         // corner. Rows are flipped with h - y - 1 to match texture coordinates.
-                        for (float angle = 0f; angle <= 1f; angle += (1f / w) / ((float) 10))
+                        for (float angle = 0f; angle <= 1f; angle += (1f / w) / 10f)
                         {
                             float x;
                             float y;

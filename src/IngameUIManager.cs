@@ -286,7 +286,7 @@ public class IngameUIManager : MonoBehaviour {
 		// The top popup's sorting order decides whether it covers the singleton popups below.
 		if(EarthKeeperPopupUI.popupStack.Count > 0 && EarthKeeperPopupUI.popupStack[EarthKeeperPopupUI.popupStack.Count-1].popupPanel != null) {
 			//EarthKeeperPopupUI 이 생성되어있을경우.
-			sortOrder = (int)EarthKeeperPopupUI.popupStack[EarthKeeperPopupUI.popupStack.Count-1].popupPanel.sortingOrder;
+			sortOrder = EarthKeeperPopupUI.popupStack[EarthKeeperPopupUI.popupStack.Count-1].popupPanel.sortingOrder;
 		}
 
 		//Worth Check

@@ -72,7 +72,7 @@ public static class LangPack
 		// A CSV in the temporary cache takes priority over the built-in Resources asset at path.
 		string filePath = Application.temporaryCachePath + "/Assets/lang.csv";
 
-		if (!File.Exists(filePath.ToString()))
+		if (!File.Exists(filePath))
 		{
 			TextAsset textAssets = Resources.Load(path, typeof(TextAsset)) as TextAsset;
 
