@@ -107,9 +107,7 @@ public class CollectTable : CSVParser  //수집 물품 테이블
 				    break;
 			    }	
 			}
-            CollectData item = new CollectData(id, descript, reward, rewardType, units);
-
-            s_itemDataList.Add(item);
+            s_itemDataList.Add(new CollectData(id, descript, reward, rewardType, units));
 		}    
 	}
 	

@@ -161,8 +161,7 @@ public class DebugPVPSetter : MonoBehaviour
 		}
 
 		
-		PVPInfo pvpInfo = new PVPInfo(playerSlotInfoList.ToArray(), enemySlotInfoList.ToArray(), startXPos, endXPos, towerCount, commandCenterHP);
-		return pvpInfo;
+		return new PVPInfo(playerSlotInfoList.ToArray(), enemySlotInfoList.ToArray(), startXPos, endXPos, towerCount, commandCenterHP);
 	}
 	
 	public StageData GetStageData()
@@ -174,7 +173,6 @@ public class DebugPVPSetter : MonoBehaviour
 		}
 		// Builds a stage with a random value from Util.Rand(0, 12), every tower named "PVP", and
 		// the inspector's positions, tower count and command center HP.
-		StageData stageData = new StageData(5000, Util.Rand(0, 12), 0, 0, "PVP", towerNames, SoundManager.bgmSoundName.ingame_boss, StageData.VConditionType.Nomal, 0, startXPos, endXPos, towerCount, 2000, 20000,null, -1, 0, 1, 1, 0, commandCenterHP, null, null, null, null, null, null, null, null, null, null, null, null, null, 500);
-		return stageData;
+		return new StageData(5000, Util.Rand(0, 12), 0, 0, "PVP", towerNames, SoundManager.bgmSoundName.ingame_boss, StageData.VConditionType.Nomal, 0, startXPos, endXPos, towerCount, 2000, 20000,null, -1, 0, 1, 1, 0, commandCenterHP, null, null, null, null, null, null, null, null, null, null, null, null, null, 500);
 	}
 }

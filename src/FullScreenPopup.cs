@@ -39,9 +39,7 @@ public class FullScreenPopup : MonoBehaviour
 			obj.transform.localPosition = Vector3.zero;
 			obj.transform.localScale = Vector3.one;
 			
-			FullScreenPopup popup = obj.GetComponent<FullScreenPopup>();
-			
-			return popup;
+			return obj.GetComponent<FullScreenPopup>();
 		}
 		
 		return null;

@@ -33,8 +33,7 @@ public class GoldInfoUI : LobbyUI {
 	/// In the Ready state the label shows GetCalcGold() instead of the raw wealth.gold balance.
 	/// </summary>
 	override public void ShowUI() {
-		LobbyUIManager.LobbyState currentState = LobbyUIManager.Instance.currentState;
-		if(currentState != LobbyUIManager.LobbyState.Ready) {
+		if(LobbyUIManager.Instance.currentState != LobbyUIManager.LobbyState.Ready) {
 			numberText.SetValue(User.myInfo.wealth.gold);
 		}
 		else {
@@ -54,8 +53,7 @@ public class GoldInfoUI : LobbyUI {
 	}
 
 	override public void Refresh() {
-		LobbyUIManager.LobbyState currentState = LobbyUIManager.Instance.currentState;
-		if(currentState != LobbyUIManager.LobbyState.Ready) {
+		if(LobbyUIManager.Instance.currentState != LobbyUIManager.LobbyState.Ready) {
 			numberText.SetValue(User.myInfo.wealth.gold);
 		}
 		else {

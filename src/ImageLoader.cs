@@ -400,8 +400,7 @@ public class ImageLoader : MonoBehaviour
     {
         if (item != null)
         {
-            List<PhotoQueue> list = m_downloadQueue;
-            list.Remove(item);
+            m_downloadQueue.Remove(item);
             if ((item.uiTexture == m_instance.m_currentQueue.uiTexture) || (item.renderer == m_instance.m_currentQueue.renderer))
             {
                 base.StopCoroutine("_display");
@@ -428,8 +427,7 @@ public class ImageLoader : MonoBehaviour
                 }
                 else
                 {
-                    char[] separator = new char[] { '/' };
-                    string[] split = file.Split(separator);
+                    string[] split = file.Split(new char[] { '/' });
                     string fileName = split[split.Length - 1];
                     localFileHashList.Add(fileName);
                 }

@@ -173,8 +173,7 @@ public class ItemTable : CSVParser
              // including several objects left at id -1.
              if(!s_itemDataList.ContainsKey(id))
             {
-                ItemData item = new ItemData(id, name, descript, itemIcon, price, color, value, value2);
-                s_itemDataList.Add(id, item);
+                s_itemDataList.Add(id, new ItemData(id, name, descript, itemIcon, price, color, value, value2));
             }
 		}
 	}
