@@ -18,7 +18,7 @@ public class GoodsInfo {
     public delegate void GoodsChange( int gameMoney, int cash, int friendPoint );
     public static event GoodsChange On_ChangeGoods;
 
-    int[] goods = new int[3];
+    int[] goods = new int[(int)GoodsType.OutOfIndex];
 
     public GoodsInfo() {
     }

@@ -205,7 +205,7 @@ public class ImageLoader : MonoBehaviour
                         // The PNG round trip makes a separate, writable copy, so the cached source
                         // texture is not changed. LoadImage resizes the 100x100 texture to the
                         // real image size.
-                        Texture2D roundedTex = new Texture2D(100, 100, TextureFormat.ARGB32, false, false);
+                        Texture2D roundedTex = new Texture2D(IMAGE_WIDTH, IMAGE_HEIGHT, TextureFormat.ARGB32, false, false);
                         roundedTex.LoadImage(tex.EncodeToPNG());
                         // For example, a 100-pixel-wide image with roundedCorner 0.2 gets a
                         // 20-pixel corner radius. The angle step is 1/(10w), giving 1000 steps
@@ -421,7 +421,7 @@ public class ImageLoader : MonoBehaviour
             foreach (string file in Directory.GetFiles(getPath()))
             {
                 TimeSpan span = now - File.GetLastAccessTime(file);
-                if (span.TotalDays > 7)
+                if (span.TotalDays > IMAGE_AGE)
                 {
                     File.Delete(file);
                 }
@@ -524,7 +524,7 @@ public class ImageLoader : MonoBehaviour
 
     public Texture2D loadLocalFile(string url)
     {
-        Texture2D tex = new Texture2D(100, 100, TextureFormat.ARGB32, false, false);
+        Texture2D tex = new Texture2D(IMAGE_WIDTH, IMAGE_HEIGHT, TextureFormat.ARGB32, false, false);
         using (FileStream fs = File.OpenRead(getPath() + getName(url)))
         {
             byte[] buffer = new byte[fs.Length];

@@ -119,7 +119,7 @@ public class ItemTable : CSVParser
 			int id = -1;
             string name = string.Empty;
 			// Four slots indexed by LangType, filled the same way as the collection table.
-			string[] descript = new string[4];
+			string[] descript = new string[(int)LangPack.LangType.OutOfIndex];
 			string itemIcon = string.Empty;
 			int price = 0;
 			// Default color string parses to black.
