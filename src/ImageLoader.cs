@@ -168,12 +168,12 @@ public class ImageLoader : MonoBehaviour
                 }
                 if (!localFileHashList.Contains(fileName))
                 {
-                    using (WWW www2 = new WWW(url))
+                    using (WWW www = new WWW(url))
                     {
-                        yield return www2;
-                        if ((www2.error == null) && !m_cachedTexture.ContainsKey(url))
+                        yield return www;
+                        if ((www.error == null) && !m_cachedTexture.ContainsKey(url))
                         {
-                            m_cachedTexture.Add(url, saveFile(url, www2.texture));
+                            m_cachedTexture.Add(url, saveFile(url, www.texture));
                         }
                     }
                 }
@@ -205,7 +205,7 @@ public class ImageLoader : MonoBehaviour
                         // The PNG round trip makes a separate, writable copy, so the cached source
                         // texture is not changed. LoadImage resizes the 100x100 texture to the
                         // real image size.
-                        Texture2D roundedTex = new Texture2D(100, 100, TextureFormat.ARGB32, false, false);
+                        Texture2D roundedTex = new Texture2D(IMAGE_WIDTH, IMAGE_HEIGHT, TextureFormat.ARGB32, false, false);
                         roundedTex.LoadImage(tex.EncodeToPNG());
                         // For example, a 100-pixel-wide image with roundedCorner 0.2 gets a
                         // 20-pixel corner radius. The angle step is 1/(10w), giving 1000 steps
@@ -215,7 +215,7 @@ public class ImageLoader : MonoBehaviour
                         // The angle goes through one full turn, with 1.0 equal to 2π. Each quarter
                         // clears the pixel column between the arc and the image edge in one
                         // corner. Rows are flipped with h - y - 1 to match texture coordinates.
-                        for (float angle = 0f; angle <= 1f; angle += (1f / w) / ((float) 10))
+                        for (float angle = 0f; angle <= 1f; angle += (1f / w) / 10f)
                         {
                             float x;
                             float y;
@@ -277,9 +277,9 @@ public class ImageLoader : MonoBehaviour
         }
         else if (((queue.renderer != null) && (queue.renderer.material != null)))
         {
-            Material mat2 = new Material(queue.renderer.material);
-            mat2.mainTexture = tex;
-            queue.renderer.material = mat2;
+            Material mat = new Material(queue.renderer.material);
+            mat.mainTexture = tex;
+            queue.renderer.material = mat;
         }
         // The callback always receives true, even when the download failed and the default photo
         // was shown.
@@ -400,8 +400,7 @@ public class ImageLoader : MonoBehaviour
     {
         if (item != null)
         {
-            List<PhotoQueue> list = m_downloadQueue;
-            list.Remove(item);
+            m_downloadQueue.Remove(item);
             if ((item.uiTexture == m_instance.m_currentQueue.uiTexture) || (item.renderer == m_instance.m_currentQueue.renderer))
             {
                 base.StopCoroutine("_display");
@@ -422,14 +421,13 @@ public class ImageLoader : MonoBehaviour
             foreach (string file in Directory.GetFiles(getPath()))
             {
                 TimeSpan span = now - File.GetLastAccessTime(file);
-                if (span.TotalDays > 7)
+                if (span.TotalDays > IMAGE_AGE)
                 {
                     File.Delete(file);
                 }
                 else
                 {
-                    char[] separator = new char[] { '/' };
-                    string[] split = file.Split(separator);
+                    string[] split = file.Split(new char[] { '/' });
                     string fileName = split[split.Length - 1];
                     localFileHashList.Add(fileName);
                 }
@@ -526,7 +524,7 @@ public class ImageLoader : MonoBehaviour
 
     public Texture2D loadLocalFile(string url)
     {
-        Texture2D tex = new Texture2D(100, 100, TextureFormat.ARGB32, false, false);
+        Texture2D tex = new Texture2D(IMAGE_WIDTH, IMAGE_HEIGHT, TextureFormat.ARGB32, false, false);
         using (FileStream fs = File.OpenRead(getPath() + getName(url)))
         {
             byte[] buffer = new byte[fs.Length];

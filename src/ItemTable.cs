@@ -119,7 +119,7 @@ public class ItemTable : CSVParser
 			int id = -1;
             string name = string.Empty;
 			// Four slots indexed by LangType, filled the same way as the collection table.
-			string[] descript = new string[4];
+			string[] descript = new string[(int)LangPack.LangType.OutOfIndex];
 			string itemIcon = string.Empty;
 			int price = 0;
 			// Default color string parses to black.
@@ -173,8 +173,7 @@ public class ItemTable : CSVParser
              // including several objects left at id -1.
              if(!s_itemDataList.ContainsKey(id))
             {
-                ItemData item = new ItemData(id, name, descript, itemIcon, price, color, value, value2);
-                s_itemDataList.Add(id, item);
+                s_itemDataList.Add(id, new ItemData(id, name, descript, itemIcon, price, color, value, value2));
             }
 		}
 	}
