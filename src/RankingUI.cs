@@ -323,14 +323,14 @@ public class RankingUI : LobbyUI
 		});
 		// Dense ranking: equal ranks share a number and the next distinct rank adds one, e.g.
 		// ranks 5,5,9 become 1,1,2.
-		int num = 1;
+		int localRank = 1;
 		for (int i = 0; i < list.Count; i++)
 		{
 			if (i > 0 && list[i - 1].rank != list[i].rank)
 			{
-				num++;
+				localRank++;
 			}
-			list[i].localRanking = num;
+			list[i].localRanking = localRank;
 		}
 		return list;
 	}

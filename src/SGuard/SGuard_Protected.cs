@@ -61,17 +61,17 @@ namespace SGuard
 
 		public static uint WELLRNG512()
 		{
-			uint num = WellRng._state[WellRng._index];
+			uint a = WellRng._state[WellRng._index];
 			// Indices wrap with & 15, so the 16-entry table is walked as a ring.
-			uint num2 = WellRng._state[WellRng._index + 13u & 15u];
-			uint num3 = num ^ num2 ^ num << 16 ^ num2 << 15;
-			num2 = WellRng._state[WellRng._index + 9u & 15u];
-			num2 ^= num2 >> 11;
-			num = (WellRng._state[WellRng._index] = (num3 ^ num2));
-			uint num4 = num ^ (num << 5 & 3661901088u);
+			uint c = WellRng._state[WellRng._index + 13u & 15u];
+			uint b = a ^ c ^ a << 16 ^ c << 15;
+			c = WellRng._state[WellRng._index + 9u & 15u];
+			c ^= c >> 11;
+			a = (WellRng._state[WellRng._index] = (b ^ c));
+			uint d = a ^ (a << 5 & 3661901088u);
 			WellRng._index = (WellRng._index + 15u & 15u);
-			num = WellRng._state[WellRng._index];
-			WellRng._state[WellRng._index] = (num ^ num3 ^ num4 ^ num << 2 ^ num3 << 18 ^ num2 << 28);
+			a = WellRng._state[WellRng._index];
+			WellRng._state[WellRng._index] = (a ^ b ^ d ^ a << 2 ^ b << 18 ^ c << 28);
 			return WellRng._state[WellRng._index];
 		}
 	}
@@ -143,19 +143,19 @@ namespace SGuard
 			nIndex = 0;
 			nOldIndex = 0;
 			int currentStrgIndex = this.GetCurrentStrgIndex();
-			int num = 0;
-			int num2 = 0;
-			while (++num <= 10)
+			int tries = 0;
+			int candidateIndex = 0;
+			while (++tries <= 10)
 			{
-				num2 = this.GetRandom(0, 19);
-				if (num2 != currentStrgIndex && num2 != this.m_nOldIndex)
+				candidateIndex = this.GetRandom(0, 19);
+				if (candidateIndex != currentStrgIndex && candidateIndex != this.m_nOldIndex)
 				{
 					break;
 				}
 			}
 			this.m_nOldIndex = currentStrgIndex;
 			nOldIndex = currentStrgIndex;
-			nIndex = num2;
+			nIndex = candidateIndex;
 		}
 
 		protected int GetTickTime()
@@ -259,25 +259,25 @@ namespace SGuard
 			{
 				return false;
 			}
-			int num;
-			int num1;
-			this.GetStrgIndexToSave(out num, out num1);
+			int newIndex;
+			int oldIndex;
+			this.GetStrgIndexToSave(out newIndex, out oldIndex);
 			for (int i = 0; i < this.m_nTypeSize; i++)
 			{
-				this.m_pstStrg[num].acStorage[i] = (byte)(pBuff[i] ^ this.m_abyDataXorKey[i]);
+				this.m_pstStrg[newIndex].acStorage[i] = (byte)(pBuff[i] ^ this.m_abyDataXorKey[i]);
 			}
-			this.m_nActiveIndex = num;
-			this.m_pstStrg[num].bActive = true;
+			this.m_nActiveIndex = newIndex;
+			this.m_pstStrg[newIndex].bActive = true;
 			// The old slot gets its noise back and is marked inactive, so one slot at most
 			// normally holds the live value.
-			if (num != num1)
+			if (newIndex != oldIndex)
 			{
-				Buffer.BlockCopy(this.m_pstStrg[num1].acGarbage, 0, this.m_pstStrg[num1].acStorage, 0, this.m_nTypeSize);
-				this.m_pstStrg[num1].bActive = false;
+				Buffer.BlockCopy(this.m_pstStrg[oldIndex].acGarbage, 0, this.m_pstStrg[oldIndex].acStorage, 0, this.m_nTypeSize);
+				this.m_pstStrg[oldIndex].bActive = false;
 			}
 			if (NotifyEvent.bEnable)
 			{
-				this.SetIntegrityCheckValue(num);
+				this.SetIntegrityCheckValue(newIndex);
 			}
 			return true;
 		}
@@ -286,8 +286,8 @@ namespace SGuard
 		{
 			for (int i = 0; i < this.m_nTypeSize; i++)
 			{
-				byte num = (byte)(this.m_pstStrg[nActiveIndex].acStorage[i] ^ this.m_byVerifXorKey);
-				if (num != this.m_acVerifyStorage[i])
+				byte verifyByte = (byte)(this.m_pstStrg[nActiveIndex].acStorage[i] ^ this.m_byVerifXorKey);
+				if (verifyByte != this.m_acVerifyStorage[i])
 				{
 					return false;
 				}
@@ -342,40 +342,40 @@ namespace SGuard
 
 		public T Get()
 		{
-			byte[] numArray = new byte[8];
-			this.GetValue(numArray, (int)numArray.Length);
-			int num = this.m_nTypeSize;
+			byte[] buffer = new byte[8];
+			this.GetValue(buffer, (int)buffer.Length);
+			int typeSize = this.m_nTypeSize;
 			// A 1-byte non-bool type is decoded as Int16 from the 8-byte buffer and then narrowed
 			// by Convert.ChangeType.
-			if (num == 1)
+			if (typeSize == 1)
 			{
 				if (!typeof(T).Equals(typeof(bool)))
 				{
-					return this.ConvertInt16(numArray);
+					return this.ConvertInt16(buffer);
 				}
-				return this.ConvertBool(numArray);
+				return this.ConvertBool(buffer);
 			}
-			if (num == 2)
+			if (typeSize == 2)
 			{
-				return this.ConvertInt16(numArray);
+				return this.ConvertInt16(buffer);
 			}
-			if (num == 4)
+			if (typeSize == 4)
 			{
 				if (!typeof(T).Equals(typeof(float)))
 				{
-					return this.ConvertInt32(numArray);
+					return this.ConvertInt32(buffer);
 				}
-				return this.ConvertFloat(numArray);
+				return this.ConvertFloat(buffer);
 			}
-			if (num != 8)
+			if (typeSize != 8)
 			{
-				return this.ConvertInt64(numArray);
+				return this.ConvertInt64(buffer);
 			}
 			if (!typeof(T).Equals(typeof(double)))
 			{
-				return this.ConvertInt64(numArray);
+				return this.ConvertInt64(buffer);
 			}
-			return this.ConvertDouble(numArray);
+			return this.ConvertDouble(buffer);
 		}
 
 		public bool Set(T value)
