@@ -71,7 +71,7 @@ public class Loading : MonoBehaviour
 
     private static void CheckInstance()
     {
-        var isState = false;
+        var anyEnabled = false;
 
         if (m_list.Count > 0)
         {
@@ -79,13 +79,13 @@ public class Loading : MonoBehaviour
             {
                 if (item.Value)
                 {
-                    isState = true;
+                    anyEnabled = true;
                     break;
                 }
             }
         }
 
-        if (isState)
+        if (anyEnabled)
         {
             if (m_instance == null)
             {

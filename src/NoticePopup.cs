@@ -134,7 +134,7 @@ public class NoticePopup : MonoBehaviour {
     /// Suppression is saved only if the box was ticked. Unticking deletes the keys, so the notice
     /// returns next time. CRM offers instead record a single shared show time.
     /// </summary>
-    public void UpdateNoticePrefab(PopupInfo popupInfo)
+    public void UpdateNoticePrefs(PopupInfo popupInfo)
     {
         if(popupInfo.crmData == null)
         {
@@ -262,7 +262,7 @@ public class NoticePopup : MonoBehaviour {
         m_hideAnim = true;
         SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
         // Suppression uses the checkbox state at the moment of closing.
-        UpdateNoticePrefab(m_popupInfo);
+        UpdateNoticePrefs(m_popupInfo);
     }
 
     public void OnChangeCheckBox(bool check)

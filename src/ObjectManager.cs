@@ -1116,10 +1116,10 @@ public class ObjectManager : MonoBehaviour {
 	IEnumerator StartFireBallEffect_Player(TObject target) {
 		Vector3 showPosition = target.transform.position;
 		showPosition.y = 2;
-		// pValue points the fireball row away from the target's own base. The first ball starts 1
+		// direction points the fireball row away from the target's own base. The first ball starts 1
 		// unit back, and each next ball steps 1.2 units along that direction.
-		int pValue = target.currentCamp == TObject.CampType.Player ? -1 : 1;
-		showPosition.x -= (1 * pValue);
+		int direction = target.currentCamp == TObject.CampType.Player ? -1 : 1;
+		showPosition.x -= (1 * direction);
 
 		if (m_itemPool.ContainsKey ((int)ItemObject.ItemType.FireBall)) {
 			if (null != m_itemPool [(int)ItemObject.ItemType.FireBall]) {
@@ -1132,7 +1132,7 @@ public class ObjectManager : MonoBehaviour {
 						((FireBallItemObject)m_itemPool [(int)ItemObject.ItemType.FireBall] [a]).ShowItem (target, showPosition);
 
 						showCount++;
-						showPosition.x += 1.2f * pValue;
+						showPosition.x += 1.2f * direction;
 						// The loop breaks before the wait, so there is no 0.2-second delay after
 						// the last ball.
 						if (showCount >= 5) {
@@ -1148,8 +1148,8 @@ public class ObjectManager : MonoBehaviour {
 	IEnumerator StartFireBallEffect_Enemy(TObject target) {
 		Vector3 showPosition = target.transform.position;
 		showPosition.y = 2;
-		int pValue = target.currentCamp == TObject.CampType.Player ? -1 : 1;
-		showPosition.x -= (1 * pValue);
+		int direction = target.currentCamp == TObject.CampType.Player ? -1 : 1;
+		showPosition.x -= (1 * direction);
 
 		if (m_itemPool.ContainsKey ((int)ItemObject.ItemType.FireBall)) {
 			if (null != m_itemPool [(int)ItemObject.ItemType.FireBall]) {
@@ -1160,7 +1160,7 @@ public class ObjectManager : MonoBehaviour {
 						((FireBallItemObject)m_itemPool [(int)ItemObject.ItemType.FireBall] [a]).ShowItem (target, showPosition);
 
 						showCount++;
-						showPosition.x += 1.2f * pValue;
+						showPosition.x += 1.2f * direction;
 						if (showCount >= 5) {
 							break;
 						}
@@ -1174,8 +1174,8 @@ public class ObjectManager : MonoBehaviour {
 	IEnumerator StartFireBallEffect(TObject target) {
 		Vector3 showPosition = target.transform.position;
 		showPosition.y = 2;
-		int pValue = target.currentCamp == TObject.CampType.Player ? -1 : 1;
-		showPosition.x -= (1 * pValue);
+		int direction = target.currentCamp == TObject.CampType.Player ? -1 : 1;
+		showPosition.x -= (1 * direction);
 
 		if (m_itemPool.ContainsKey ((int)ItemObject.ItemType.FireBall)) {
 			if (null != m_itemPool [(int)ItemObject.ItemType.FireBall]) {
@@ -1186,7 +1186,7 @@ public class ObjectManager : MonoBehaviour {
 					if(m_itemPool[(int)ItemObject.ItemType.FireBall][a] is FireBallItemObject) {
 						((FireBallItemObject)m_itemPool[(int)ItemObject.ItemType.FireBall][a]).ShowItem(target, showPosition);
 					}
-					showPosition.x += 1.2f * pValue;
+					showPosition.x += 1.2f * direction;
 					yield return new WaitForSeconds(0.2f);
 				}
 			}

@@ -53,16 +53,16 @@ public class RankingObject : ListObjectBase
 			
 			// Format swaps arguments so the label text comes before the round number.
 			clearRound.text = string.Format ("{1} {0}", rankingData.friendInfo.maximumClearRound, LangPack.Get ("Player_ClearRound").ToUpper ());
-			clearTime.text = string.Format ("[1ee81e]{0}[-]", ConvertSecondToTime(rankingData.friendInfo.maximumClearTime));
+			clearTime.text = string.Format ("[1ee81e]{0}[-]", ConvertMillisecondsToTime(rankingData.friendInfo.maximumClearTime));
 		}
 	}
 
 	/// <summary>
-	/// Takes milliseconds despite the name; e.g. 3,725,000 ms gives 3725 s, shown as 01 : 02 : 05.
+	/// Takes milliseconds; e.g. 3,725,000 ms gives 3725 s, shown as 01 : 02 : 05.
 	/// </summary>
-	public string ConvertSecondToTime(long time) {
+	public string ConvertMillisecondsToTime(long milliseconds) {
 		// Dividing through float loses precision for very large values before flooring.
-		long remainTime = (long)Mathf.FloorToInt(time / 1000f);
+		long remainTime = (long)Mathf.FloorToInt(milliseconds / 1000f);
 		int remain_hours = Mathf.FloorToInt((float)(remainTime / 60 / 60));
 		int remain_minutes = Mathf.FloorToInt((float)((remainTime - remain_hours * 60 * 60) / 60));
 		int remain_seconds = (int)(remainTime - remain_hours * 60 * 60 - remain_minutes * 60);

@@ -214,7 +214,7 @@ public class RankingUI : LobbyUI
 		if (User.myInfo.clearRound > 0)
 		{
 			clearRound.text = string.Format("{0}", User.myInfo.clearRound);
-			clearTime.text = this.ConvertSecondToTime(User.myInfo.clearTime);
+			clearTime.text = this.ConvertMillisecondsToTime(User.myInfo.clearTime);
 			this.resetBtn.isEnabled = true;
 		}
 		else
@@ -229,7 +229,7 @@ public class RankingUI : LobbyUI
 			ranking.text = string.Format("{0}", User.myInfo.rank);
 			// The [1ee81e]...[-] wrapper is NGUI colour markup for the best-record labels.
 			maximumClearRound.text = string.Format("[1ee81e]{0}[-]", User.myInfo.maximumClearRound);
-			maximumClearTime.text = string.Format("[1ee81e]{0}[-]", this.ConvertSecondToTime(User.myInfo.maximumClearTime));
+			maximumClearTime.text = string.Format("[1ee81e]{0}[-]", this.ConvertMillisecondsToTime(User.myInfo.maximumClearTime));
 		}
 		else
 		{
@@ -239,11 +239,11 @@ public class RankingUI : LobbyUI
 		}
 	}
 
-	public string ConvertSecondToTime(long time)
+	public string ConvertMillisecondsToTime(long milliseconds)
 	{
 		// Input is in milliseconds. Example: 3725000 gives 3725 s, so 1 h, 2 min, 5 s, shown as
 		// "01 : 02 : 05".
-		long totalSecond	= Mathf.FloorToInt(time / 1000f);
+		long totalSecond	= Mathf.FloorToInt(milliseconds / 1000f);
 		int hour			= Mathf.FloorToInt(totalSecond / 60 / 60);
 		int min 			= Mathf.FloorToInt((totalSecond - (hour * 60 * 60)) / 60);
 		int second			= (int)(totalSecond - (hour * 60 * 60) - (min * 60));

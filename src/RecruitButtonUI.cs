@@ -46,7 +46,7 @@ public class RecruitButtonUI : LobbyUI
 
 		SolmeVia.SlotData slotData = SlotMachineTable.itemDataList.ContainsKey(productID) ? SlotMachineTable.itemDataList[productID] : null;
 
-		List<EventData> sceneEvents = User.myInfo != null ? User.myInfo.GetEventData(EventData.EventType.SlotMachineRateUP) : null;
+		List<EventData> rateUpEvents = User.myInfo != null ? User.myInfo.GetEventData(EventData.EventType.SlotMachineRateUP) : null;
 		rateEvent = null;
 
 		List<EventData> specialSlotEvents = User.myInfo != null ? User.myInfo.GetEventData(EventData.EventType.specialSlotMachine) : null;
@@ -62,13 +62,13 @@ public class RecruitButtonUI : LobbyUI
 			priceValue = slotData.priceValue;
 		}
 
-		if(sceneEvents != null && sceneEvents.Count > 0)
+		if(rateUpEvents != null && rateUpEvents.Count > 0)
 		{
-			for(int loop = 0; loop < sceneEvents.Count; loop++)
+			for(int loop = 0; loop < rateUpEvents.Count; loop++)
 			{
-				if(sceneEvents[loop].value == productID)
+				if(rateUpEvents[loop].value == productID)
 				{
-					rateEvent = sceneEvents[loop];
+					rateEvent = rateUpEvents[loop];
 
 					if(rateEvent.datas.Count > 0)
 					{

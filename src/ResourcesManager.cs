@@ -83,14 +83,14 @@ public class ResourcesManager {
             return null;
         }
 
-        var card = UnityEngine.Object.Instantiate(obj) as GameObject;
+        var unitObject = UnityEngine.Object.Instantiate(obj) as GameObject;
         // Parent is set before the position and scale reset so that zero position and unit scale
         // are relative to the parent.
-        card.transform.parent = parent;
-        card.transform.localPosition = Vector3.zero;
-        card.transform.localScale = Vector3.one;
+        unitObject.transform.parent = parent;
+        unitObject.transform.localPosition = Vector3.zero;
+        unitObject.transform.localScale = Vector3.one;
 
-        MeshRenderer meshRenderer = card.GetComponent<MeshRenderer>();
+        MeshRenderer meshRenderer = unitObject.GetComponent<MeshRenderer>();
         if (meshRenderer != null)
         {
             // Spine draws through the MeshRenderer, so sortingOrder decides which units draw in
@@ -98,7 +98,7 @@ public class ResourcesManager {
             meshRenderer.sortingOrder = sortOrder;
         }
 
-        SkeletonAnimation skeletonAnimation = card.GetComponent<SkeletonAnimation>();
+        SkeletonAnimation skeletonAnimation = unitObject.GetComponent<SkeletonAnimation>();
         // The skin is set on initialSkinName and applied by Reset, so the order matters.
         // ClearTracks then leaves the unit with no animation playing.
         skeletonAnimation.initialSkinName = unitData.skin;

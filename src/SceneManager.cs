@@ -64,7 +64,7 @@ public class SceneManager : MonoBehaviour
 
 	AsyncOperation async;
 	bool m_isLoadLevel = false;
-    float m_isLoadStartTime;
+    float m_loadStartTime;
     bool m_isLoadAdditiveLevel = false;
 
     public SceneType currentSceneNum;
@@ -263,7 +263,7 @@ public class SceneManager : MonoBehaviour
             if(m_isLoadLevel) {
                 _screenEffectType = ScreenEffectType.None;
             } else {
-                m_isLoadStartTime = RealTime.time;
+                m_loadStartTime = RealTime.time;
             }
 
             m_isLoadLevel = true;
@@ -340,7 +340,7 @@ public class SceneManager : MonoBehaviour
         // The screen is held for at least 3 seconds from the start of the load, counted on
         // RealTime so timeScale does not affect it. Together with the 1-second wait above, the
         // total is often longer than 3 seconds.
-        var waitTime = RealTime.time - m_isLoadStartTime;
+        var waitTime = RealTime.time - m_loadStartTime;
         if (waitTime < 3f) {
             yield return new WaitForSeconds(3f - waitTime);
         }
@@ -391,7 +391,7 @@ public class SceneManager : MonoBehaviour
 
             process = true;
             m_isLoadLevel = true;
-            m_isLoadStartTime = RealTime.time;
+            m_loadStartTime = RealTime.time;
             StartCoroutine(LoadALevel(loadLevel, effectType, startAction, endAction));
         }
     }
@@ -411,7 +411,7 @@ public class SceneManager : MonoBehaviour
 
             process = true;
             m_isLoadLevel = true;
-            m_isLoadStartTime = RealTime.time;
+            m_loadStartTime = RealTime.time;
 
             // The try covers only starting the coroutine. Errors inside LoadALevel after its first
             // yield are not caught here.
@@ -524,7 +524,7 @@ public class SceneManager : MonoBehaviour
 
         switch (screenEffect) {
             case ScreenEffectType.LoadingTip:
-                var waitTime = RealTime.time - m_isLoadStartTime;
+                var waitTime = RealTime.time - m_loadStartTime;
                 if (waitTime < 3f) {
                     yield return new WaitForSeconds(3f - waitTime);
                 }

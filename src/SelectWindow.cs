@@ -128,12 +128,12 @@ public class SelectWindow : LobbyUI
         }
         else
         {
-            foreach (User.FriendInfo item1 in User.myInfo.friends.Values)
+            foreach (User.FriendInfo friend in User.myInfo.friends.Values)
             {
                 // Only friends whose call cooldown is over can be picked.
-                if (item1.RemainCallTime() <= 0)
+                if (friend.RemainCallTime() <= 0)
                 {
-                    tInventoryList.Add(item1);
+                    tInventoryList.Add(friend);
                 }
             }
 
@@ -169,11 +169,11 @@ public class SelectWindow : LobbyUI
                 tInventoryList.RemoveRange(30, tInventoryList.Count - 30);
             }
 
-            foreach (ProductData item2 in ProductTable.itemDataList)
+            foreach (ProductData npcProduct in ProductTable.itemDataList)
             {
-                if (item2.productType == ProductData.ProductType.Npc)
+                if (npcProduct.productType == ProductData.ProductType.Npc)
                 {
-                    tInventoryList.Add(item2);
+                    tInventoryList.Add(npcProduct);
                 }
             }
         }

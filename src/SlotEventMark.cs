@@ -26,13 +26,13 @@ public class SlotEventMark : LobbyUI
 
 		// The unboxing casts need param1 and param2 boxed as int and param3 as long, or they throw
 		// InvalidCastException.
-		int reward = (int)param1;
+		int targetId = (int)param1;
 
-		// Rewards of 5000 and above show the grade badge.
-		if (reward < 5000)
+		// Target ids of 5000 and above show the grade badge.
+		if (targetId < 5000)
 		{
 			if (unitIcon != null)
-				unitIcon.ShowUI((object)reward);
+				unitIcon.ShowUI((object)targetId);
 
 			if (gradeObject != null)
 				gradeObject.SetActive(false);
@@ -40,13 +40,13 @@ public class SlotEventMark : LobbyUI
 		else
 		{
 			if (unitIcon != null)
-				unitIcon.ShowUI((object)reward);
+				unitIcon.ShowUI((object)targetId);
 
 			if (gradeObject != null)
 			{
 				gradeObject.SetActive(true);
 				// The badge shows the last three digits, so 5003 shows "3".
-				gradeText.text = string.Format("{0}", reward % 1000);
+				gradeText.text = string.Format("{0}", targetId % 1000);
 			}
 		}
 

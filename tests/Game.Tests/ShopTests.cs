@@ -131,7 +131,7 @@ namespace Game.Tests
             };
             screen = winRound();
             Assert.Equal(new[] { 1, 5, -1 }, new[] { stored.ClearRound, stored.MaximumClearRound, stored.EfcRound });
-            Assert.Contains("clearRound \"1\"\n  clearTime \"" + LobbyUIManager.Instance.rankingUI.ConvertSecondToTime(stored.ClearTime) + "\"", screen);
+            Assert.Contains("clearRound \"1\"\n  clearTime \"" + LobbyUIManager.Instance.rankingUI.ConvertMillisecondsToTime(stored.ClearTime) + "\"", screen);
 
             screen = run.Run("click resetBtn", "frames 5", "click okBtn", "frames 10", "tree LobbyUIManager/rankingUI");
             Assert.Equal(new[] { -1, 1 }, new[] { stored.ClearRound, stored.EfcResetCount });
