@@ -166,7 +166,7 @@ public class MissilePort : TObject
             return false;
         }
         
-		m_targetObject = ObjectManager.Instance.GetTargetUnit((TObject)this);
+		m_targetObject = ObjectManager.Instance.GetTargetUnit(this);
 		
 		if (m_targetObject == null){
 			return false;

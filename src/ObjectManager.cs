@@ -171,7 +171,7 @@ public class ObjectManager : MonoBehaviour {
 		if (null != User.myInfo.equipSlot.helperSlot) {
 			// 보조용 캐릭터 소환 파티클 생성
 			GameObject chaSummonPrefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/friend_summon");
-			if(null != (UnityEngine.Object)chaSummonPrefab) {
+			if(null != chaSummonPrefab) {
 				GameObject summonParticleObject = Instantiate(chaSummonPrefab) as GameObject;
 				summonParticleObject.transform.parent = transform;
 				summonParticleObject.transform.localPosition = Vector3.zero;

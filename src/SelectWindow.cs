@@ -113,7 +113,7 @@ public class SelectWindow : LobbyUI
                 foreach (Unit hasUnit in User.myInfo.hasSummons.Values)
                 {
                     // Matches by reference to the same table entry, not by ID.
-                    if ((object)hasUnit.unitData == (object)unitData)
+                    if (hasUnit.unitData == unitData)
                     {
                         unit = hasUnit;
                         break;

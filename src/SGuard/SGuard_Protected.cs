@@ -250,7 +250,7 @@ namespace SGuard
 			this.m_pstStrg[0].bActive = true;
 			byte[] pBuff = new byte[8];
 			// Stores zero so that a new variable reads back as 0 or false.
-			this.SetValue(pBuff, (int)pBuff.Length);
+			this.SetValue(pBuff, pBuff.Length);
 		}
 
 		protected bool SetValue(byte[] pBuff, int nBuffSize)
@@ -343,7 +343,7 @@ namespace SGuard
 		public T Get()
 		{
 			byte[] buffer = new byte[8];
-			this.GetValue(buffer, (int)buffer.Length);
+			this.GetValue(buffer, buffer.Length);
 			int typeSize = this.m_nTypeSize;
 			// A 1-byte non-bool type is decoded as Int16 from the 8-byte buffer and then narrowed
 			// by Convert.ChangeType.
@@ -399,7 +399,7 @@ namespace SGuard
 				// m_nTypeSize bytes hold the narrower value.
 				bytes = BitConverter.GetBytes(Convert.ToInt64(value));
 			}
-			return this.SetValue(bytes, (int)bytes.Length);
+			return this.SetValue(bytes, bytes.Length);
 		}
 	}
 }
