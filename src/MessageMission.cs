@@ -284,9 +284,8 @@ public class Message : Entity
         entities.Add(Util.CreateEntityReq("user", -1, new object[] { "id", "messages", "wealth" }));
         entities.Add(Util.CreateEntityReq("friend", friend.id, new object[] { "id", "lastFriendShip" }));
 
-        int friendId = friend.id;
         JSON.post(Config.URL_MESSAGE_FRIEND, new Dictionary<string, object> {
-             { "friendId", friendId },
+             { "friendId", friend.id },
              {"entities", entities},
         }, (HttpManager.HttpStatus httpStatus, JSONObject data) =>
         {

@@ -85,9 +85,7 @@ public class ProductTable : CSVParser
 				}
 			}
 			
-			ProductData productData = new ProductData(id, index,type,_data, description, priceType, price, takePrice, imgName, eventProduct);
-			
-			s_itemDataList.Add(productData);
+			s_itemDataList.Add(new ProductData(id, index,type,_data, description, priceType, price, takePrice, imgName, eventProduct));
 		}
 	}
 
