@@ -25,9 +25,9 @@ public class Loading : MonoBehaviour
         m_hideAnimTime = 0.3f;
         m_transform.localScale = Vector3.one;
 
-        // Stays hidden on the login screen until the login state reaches 13, and while a scene
+        // Stays hidden on the login screen until the login state reaches LoginComplete, and while a scene
         // change is in progress.
-        gameObject.SetActive((LobbyUIManager.Instance == null || LobbyUIManager.Instance.currentState != LobbyUIManager.LobbyState.Login || (int)LobbyUIManager.Instance.titleUI.currentLoginState >= 13) && !SceneManager.isProcess);
+        gameObject.SetActive((LobbyUIManager.Instance == null || LobbyUIManager.Instance.currentState != LobbyUIManager.LobbyState.Login || LobbyUIManager.Instance.titleUI.currentLoginState >= TitleUI.LoginState.LoginComplete) && !SceneManager.isProcess);
     }
 
     void Update()

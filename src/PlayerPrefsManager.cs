@@ -51,7 +51,7 @@ public class PlayerPrefsManager
 		{
 			// 2 is Korean and 1 is everything else. With no stored value, the device's system
 			// language picks the default.
-			langType = PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? 2 : 1); //기본언어 로컬값으로
+			langType = PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? (int)LangPack.LangType.KOR : (int)LangPack.LangType.ENG); //기본언어 로컬값으로
 			musicOn = PlayerPrefs.GetInt("MusicOn", 1);
 			sfxOn = PlayerPrefs.GetInt("SFXOn", 1);
 			alreadyLogin = PlayerPrefs.GetInt("AlreadyLogin", 0);
@@ -83,7 +83,7 @@ public class PlayerPrefsManager
 		if(isGetData == true)
 			return langType;
 		else
-			return PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? 2 : 1);
+			return PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? (int)LangPack.LangType.KOR : (int)LangPack.LangType.ENG);
 	}
 
 	/// <summary>
@@ -94,9 +94,9 @@ public class PlayerPrefsManager
 	public static bool IsLangDefault()
 	{
 		if(isGetData == true)
-			return langType == 2;
+			return langType == (int)LangPack.LangType.KOR;
 		else
-			return PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? 2 : 1) == 2;
+			return PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? (int)LangPack.LangType.KOR : (int)LangPack.LangType.ENG) == (int)LangPack.LangType.KOR;
 	}
 		
 	public static void SetLangType(int lang){

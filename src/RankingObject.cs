@@ -49,7 +49,7 @@ public class RankingObject : ListObjectBase
 				lv.text = string.Format ("{0}", rankingData.friendInfo.level);
 			}
 			
-			ImageLoader.DisplayImage(photo, rankingData.friendInfo.GetImgURL(0), 0.5f);
+			ImageLoader.DisplayImage(photo, rankingData.friendInfo.GetImgURL((int)User.Image_Type.FacePhoto), 0.5f);
 			
 			// Format swaps arguments so the label text comes before the round number.
 			clearRound.text = string.Format ("{1} {0}", rankingData.friendInfo.maximumClearRound, LangPack.Get ("Player_ClearRound").ToUpper ());

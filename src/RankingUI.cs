@@ -198,7 +198,7 @@ public class RankingUI : LobbyUI
 		//클리어 라운드가 없으면 버튼을 막고, 패널을 깨끗하게 비우고
 		//막라운드는 '-'을 찍은다
 
-		ImageLoader.DisplayImage(this.photo, User.myInfo.GetImgURL(0), 0.5f, true);
+		ImageLoader.DisplayImage(this.photo, User.myInfo.GetImgURL((int)User.Image_Type.FacePhoto), 0.5f, true);
 		Util.ClampContentForNGUILabel(this.nameLabel, User.myInfo.fullname, "...");
 		
 		if (EFC.resetCount > 0)

@@ -46,7 +46,7 @@ public class SelectFriendInfoPanel : LobbyUI
 		{
 			User.FriendInfo friend = (User.FriendInfo)m_inventoryItem;
 			infoObject.SetActive(true);
-			ImageLoader.DisplayImage(photo, friend.GetImgURL(0), 0.5f);
+			ImageLoader.DisplayImage(photo, friend.GetImgURL((int)User.Image_Type.FacePhoto), 0.5f);
 			Util.ClampContentForNGUILabel(nameLabel, friend.fullname, "...");
 			levelLabel.text = string.Format("{0}", friend.level);
 			priceObject.SetActive(false);

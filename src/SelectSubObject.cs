@@ -48,7 +48,7 @@ public class SelectSubObject : MonoBehaviour
 		else if (inventoryItem is User.FriendInfo)
 		{
 			User.FriendInfo friend = (User.FriendInfo)inventoryItem;
-			ImageLoader.DisplayImage(icon, friend.GetImgURL(0), 0.5f);
+			ImageLoader.DisplayImage(icon, friend.GetImgURL((int)User.Image_Type.FacePhoto), 0.5f);
 			Util.ClampContentForNGUILabel(nameLabel, friend.fullname, "...");
 			valueLabel.text = string.Format("{0}", friend.level);
 		}
