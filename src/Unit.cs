@@ -486,19 +486,19 @@ public class Unit : Entity
     public int GetSellPrice(int targetLevel)
     {
         float basePrice = 100;      //基託価格
-        float addPrice = 1;       //ゴールド引き上げ率(％)
+        float priceRate = 1;       //ゴールド引き上げ率(％)
         switch (GetGrade())
         {
-            case 1: basePrice = 100; addPrice = 1.1f; break;
-            case 2: basePrice = 150; addPrice = 1.1f; break;
-            case 3: basePrice = 200; addPrice = 1.1f; break;
-            case 4: basePrice = 300; addPrice = 1.1f; break;
-            case 5: basePrice = 400; addPrice = 1.1f; break;
-            case 6: basePrice = 500; addPrice = 1.2f; break;
+            case 1: basePrice = 100; priceRate = 1.1f; break;
+            case 2: basePrice = 150; priceRate = 1.1f; break;
+            case 3: basePrice = 200; priceRate = 1.1f; break;
+            case 4: basePrice = 300; priceRate = 1.1f; break;
+            case 5: basePrice = 400; priceRate = 1.1f; break;
+            case 6: basePrice = 500; priceRate = 1.2f; break;
         }
-        // This is basePrice plus addPrice times basePrice per level above 1. Grade 2 at level 3
+        // This is basePrice plus priceRate times basePrice per level above 1. Grade 2 at level 3
         // gives 150 + 1.1 * 150 * 2 = 480. A grade outside 1 to 6 keeps 100 and 1.
-        return Mathf.FloorToInt(basePrice + addPrice * basePrice * (targetLevel - 1));
+        return Mathf.FloorToInt(basePrice + priceRate * basePrice * (targetLevel - 1));
     }
 
     public int GetDemandingExp() { return GetDemandingExp(level); }
@@ -521,9 +521,9 @@ public class Unit : Entity
     /// </summary>
     public float GetExpPercent(float targetExp, int targetLevel)
     {
-        float exp = GetDemandingExp(targetLevel);
-        float befExp = GetDemandingExp(targetLevel - 1);
-        float expPercent = (targetExp - befExp) / (exp - befExp);
+        float levelEndExp = GetDemandingExp(targetLevel);
+        float levelStartExp = GetDemandingExp(targetLevel - 1);
+        float expPercent = (targetExp - levelStartExp) / (levelEndExp - levelStartExp);
         expPercent = Mathf.Clamp(expPercent, 0, 1);
         return expPercent;
     }
@@ -558,39 +558,39 @@ public class Unit : Entity
         // This is the exp given when this unit is consumed as material. The grade argument is the
         // base unit's grade. SupportM falls through to the default table, and only SupportL uses
         // the larger one. A grade 3 material with no exp gives 6000.
-        int exp = 0;
+        int mixExp = 0;
         switch (GetUnitType())
         {
             case UnitData.UnitType.SupportM:
             default:
                 switch (GetGrade())
                 {
-                    case 6: exp = 60000; break;
-                    case 5: exp = 30000; break;
-                    case 4: exp = 15000; break;
-                    case 3: exp = 6000; break;
-                    case 2: exp = 2000; break;
-                    case 1: exp = 1000; break;
+                    case 6: mixExp = 60000; break;
+                    case 5: mixExp = 30000; break;
+                    case 4: mixExp = 15000; break;
+                    case 3: mixExp = 6000; break;
+                    case 2: mixExp = 2000; break;
+                    case 1: mixExp = 1000; break;
                 }
                 break;
 
             case UnitData.UnitType.SupportL:
                 switch (GetGrade())
                 {
-                    case 6: exp = 250000; break;
-                    case 5: exp = 100000; break;
-                    case 4: exp = 70000; break;
-                    case 3: exp = 30000; break;
-                    case 2: exp = 12000; break;
-                    case 1: exp = 6000; break;
+                    case 6: mixExp = 250000; break;
+                    case 5: mixExp = 100000; break;
+                    case 4: mixExp = 70000; break;
+                    case 3: mixExp = 30000; break;
+                    case 2: mixExp = 12000; break;
+                    case 1: mixExp = 6000; break;
                 }
                 break;
         }
 
         // The material's own exp carries over at 90%. The rate drops 10 points for each grade the
         // base is above this unit, and it is never raised when the base is lower.
-        exp += Mathf.FloorToInt(this.exp * (0.9f - (0.1f * Mathf.Max(0, grade - GetGrade()))));
-        return exp;
+        mixExp += Mathf.FloorToInt(this.exp * (0.9f - (0.1f * Mathf.Max(0, grade - GetGrade()))));
+        return mixExp;
     }
 
     /// <summary>

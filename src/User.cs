@@ -739,10 +739,10 @@ public class User {
 		entities.Add(Util.CreateEntityReq(entityName, id, fieldName, query));
 		
 		string URLAddress = Config.URL_ENTITY;
-		Dictionary<string, object> query2 = new Dictionary<string, object>();
-		query2.Add("entities", entities);
+		Dictionary<string, object> requestBody = new Dictionary<string, object>();
+		requestBody.Add("entities", entities);
 		
-		JSON.post(URLAddress, query2, ((HttpManager.HttpStatus httpStatus, JSONObject data) => {
+		JSON.post(URLAddress, requestBody, ((HttpManager.HttpStatus httpStatus, JSONObject data) => {
 			if(httpStatus==HttpManager.HttpStatus.Ok){
 				bool success = data.GetBoolean("success");
 				int statusCode = data.GetInt("status");
@@ -1614,15 +1614,14 @@ public class User {
 			
 			result = (current >= target);
 			
-			// Despite its name, this holds true when the mission was not yet cleared before this
-			// check. A mission is queued in clearMissions only on its transition from not cleared
-			// to cleared.
-			bool oldClear = !mission.clear;
+			// True when the mission was not yet cleared before this check. A mission is queued in
+			// clearMissions only on its transition from not cleared to cleared.
+			bool wasNotCleared = !mission.clear;
 
 			mission.clear = result;
 
 			if(result){
-				if(oldClear && !clearMissions.Contains(mission)){
+				if(wasNotCleared && !clearMissions.Contains(mission)){
 					clearMissions.Add(mission);
 				}
 			}else{
@@ -1668,11 +1667,11 @@ public class User {
 		}
 
 
-		public bool isRewardMission(bool isToDayMission){
+		public bool isRewardMission(bool isTotalMission){
 			foreach(Mission missionData in hasmissions.Values){
 				// true selects missions with term 0, which are the cumulative ones by the rule
 				// above. false selects the rest.
-				if(isToDayMission){
+				if(isTotalMission){
 					if(missionData.term == 0){
 						if(missionData.clear && !missionData.acceptReward){
 							return true;
@@ -1759,11 +1758,11 @@ public class User {
 
 			// Same rule as for missions: true here means the achievement was not cleared before
 			// this check.
-			bool oldClear = !achievement.clear;
+			bool wasNotCleared = !achievement.clear;
 			
 			achievement.clear = result;
 			if(result){
-				if(oldClear && !clearAchievements.Contains(achievement)){
+				if(wasNotCleared && !clearAchievements.Contains(achievement)){
 					clearAchievements.Add(achievement);
 				}
 			}else{
@@ -1945,8 +1944,8 @@ public class User {
 					bool result = true;
 					
 					for(int i=0; i < collectData.unitList.Length; i++){
-						int unitCompileId = collectData.unitList[i];
-						if(!User.myInfo.unitCollectIds.ContainsKey(unitCompileId)){
+						int collectedUnitId = collectData.unitList[i];
+						if(!User.myInfo.unitCollectIds.ContainsKey(collectedUnitId)){
 							result = false;
 							break;
 						}
@@ -1963,8 +1962,8 @@ public class User {
 			// An index out of range returns true, the same as a complete group.
 			if(collectId >= 0 && collectId < CollectTable.itemDataList.Count){
 				for(int i=0; i < CollectTable.itemDataList[collectId].unitList.Length; i++){
-					int unitCompileId = CollectTable.itemDataList[collectId].unitList[i];
-					if(!User.myInfo.unitCollectIds.ContainsKey(unitCompileId)){
+					int collectedUnitId = CollectTable.itemDataList[collectId].unitList[i];
+					if(!User.myInfo.unitCollectIds.ContainsKey(collectedUnitId)){
 						return false;
 					}
 				}
@@ -2319,12 +2318,12 @@ public class User {
 				// counted again, so after a repeat update this is the number of newly collected
 				// friendly units, not a total.
 				unitCollectId = 0;
-				foreach(int unitCompileKey in newUnitCollectIds){
+				foreach(int collectedUnitId in newUnitCollectIds){
 					
-					keys.Remove(unitCompileKey);
-					if(!unitCollectIds.ContainsKey(unitCompileKey)){
-						unitCollectIds.Add(unitCompileKey, true);
-						if(unitCompileKey > 1000){
+					keys.Remove(collectedUnitId);
+					if(!unitCollectIds.ContainsKey(collectedUnitId)){
+						unitCollectIds.Add(collectedUnitId, true);
+						if(collectedUnitId > 1000){
 							isNewEnemyCollect = true;
 						}else{
 							isNewCollect = true;
@@ -2436,12 +2435,12 @@ public class User {
 				List<int> newUnitCollectIds = data.GetIntList("unitCollects");
 				List<int> keys = new List<int>(unitCollectIds.Keys);
 				unitCollectId = 0;
-				foreach(int unitCompileKey in newUnitCollectIds){
+				foreach(int collectedUnitId in newUnitCollectIds){
 
-					keys.Remove(unitCompileKey);
-					if(!unitCollectIds.ContainsKey(unitCompileKey)){
-						unitCollectIds.Add(unitCompileKey, true);
-						if(unitCompileKey > 1000){
+					keys.Remove(collectedUnitId);
+					if(!unitCollectIds.ContainsKey(collectedUnitId)){
+						unitCollectIds.Add(collectedUnitId, true);
+						if(collectedUnitId > 1000){
 							isNewEnemyCollect = true;
 						}else{
 							isNewCollect = true;

@@ -122,7 +122,7 @@ public class Util
         //save the full screen aspect
         cam.rect = new Rect(0, 0, 1, 1);
         cam.ResetProjectionMatrix();
-        Matrix4x4 m1 = cam.projectionMatrix;
+        Matrix4x4 fullScreenProjection = cam.projectionMatrix;
 
         cam.rect = r;
 
@@ -130,7 +130,7 @@ public class Util
         //transform by negative amounts
         Matrix4x4 scaleMat = Matrix4x4.TRS(new Vector3(1 / r.width - 1, 1 / r.height - 1, 0), Quaternion.identity, new Vector3(1 / r.width, 1 / r.height, 1));
         Matrix4x4 translateMat = Matrix4x4.TRS(new Vector3(-r.x * 2 / r.width, -r.y * 2 / r.height, 0), Quaternion.identity, Vector3.one);
-        cam.projectionMatrix = translateMat * scaleMat * m1;
+        cam.projectionMatrix = translateMat * scaleMat * fullScreenProjection;
     }
 
     public static Dictionary<string, object> CreateEntityReq(string name, int id = -1, object[] fieldNames = null, Dictionary<string, object> query = null)
@@ -1020,10 +1020,10 @@ public class Util
     public static string MD5(byte[] bytes)
     {
         StringBuilder sb = new StringBuilder();
-        byte[] r1 = new MD5CryptoServiceProvider().ComputeHash(bytes);
-        for (int i = 0; i < r1.Length; i++)
+        byte[] hash = new MD5CryptoServiceProvider().ComputeHash(bytes);
+        for (int i = 0; i < hash.Length; i++)
         {
-            sb.Append(r1[i].ToString("X2"));
+            sb.Append(hash[i].ToString("X2"));
         }
         return sb.ToString();
     }
@@ -1057,16 +1057,16 @@ public class Util
     public static string MD5File2(string path)
     {
         StringBuilder sb = new StringBuilder();
-        byte[] r1;
+        byte[] hash;
 
         using (FileStream fs = File.OpenRead(path))
         {
-            r1 = new MD5CryptoServiceProvider().ComputeHash(fs);
+            hash = new MD5CryptoServiceProvider().ComputeHash(fs);
         }
 
-        for (int i = 0; i < r1.Length; i++)
+        for (int i = 0; i < hash.Length; i++)
         {
-            sb.Append(r1[i].ToString("X2"));
+            sb.Append(hash[i].ToString("X2"));
         }
         return sb.ToString();
     }
@@ -1116,9 +1116,9 @@ public class Util
 
         for (int i = 0; i < data.Length; i++)
         {
-            string[] unit = data[i].Split('=');
+            string[] pair = data[i].Split('=');
 
-            m_response_data.Add(unit[0], unit[1]);
+            m_response_data.Add(pair[0], pair[1]);
         }
     }
 
@@ -1204,9 +1204,9 @@ public class Util
     /// </summary>
     public static void UnloadTexture(string matPath, string texPath)
     {
-        Material mat2 = Resources.Load<Material>(matPath);
-        Texture2D tex2 = Resources.Load<Texture2D>(texPath);
-        UnloadTexture(mat2, tex2);
+        Material mat = Resources.Load<Material>(matPath);
+        Texture2D tex = Resources.Load<Texture2D>(texPath);
+        UnloadTexture(mat, tex);
     }
 
     /// <summary>
