@@ -119,15 +119,15 @@ public class Unit : Entity
     #region Init
     public override void Init(JSONObject jsonData)
     {
-        id = (int)jsonData.GetInt("id", -1);
-        unitID = (int)jsonData.GetInt("unitId", -1);
+        id = jsonData.GetInt("id", -1);
+        unitID = jsonData.GetInt("unitId", -1);
         // isEnemy is set true only for 1001 to 1999, and false below that. IDs of 2000 or more
         // leave the previous value. It does not follow the same bounds as unitGroup.
         if (unitID < 2000)
             m_isEnemy = (unitID > 1000);
-        level = (int)jsonData.GetInt("level", 1);
-        reinforcement = (int)jsonData.GetInt("reinforcement", 0);
-        exp = (int)jsonData.GetInt("exp", 0);
+        level = jsonData.GetInt("level", 1);
+        reinforcement = jsonData.GetInt("reinforcement", 0);
+        exp = jsonData.GetInt("exp", 0);
         // A missing "lastUsed" defaults to one hour before now, which makes RemainTime start at
         // about 0. ParseExact throws FormatException if the string is not in exactly
         // yyyyMMddHHmmss form.
@@ -146,29 +146,29 @@ public class Unit : Entity
     {
         if (jsonData.Get("id") != null)
         {
-            id = (int)jsonData.GetInt("id");
+            id = jsonData.GetInt("id");
         }
 
         if (jsonData.Get("unitId") != null)
         {
-            unitID = (int)jsonData.GetInt("unitId");
+            unitID = jsonData.GetInt("unitId");
             if (unitID < 2000)
                 m_isEnemy = (unitID > 1000);
         }
 
         if (jsonData.Get("level") != null)
         {
-            level = (int)jsonData.GetInt("level");
+            level = jsonData.GetInt("level");
         }
 
         if (jsonData.Get("reinforcement") != null)
         {
-            reinforcement = (int)jsonData.GetInt("reinforcement");
+            reinforcement = jsonData.GetInt("reinforcement");
         }
 
         if (jsonData.Get("exp") != null)
         {
-            exp = (int)jsonData.GetInt("exp");
+            exp = jsonData.GetInt("exp");
         }
 
         if (jsonData.Get("lastUsed") != null)
@@ -688,7 +688,7 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
+                    int status = data.GetInt("status");
 
                     //トラッキングのためのログ送信
                     if (success)
@@ -723,7 +723,7 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
+                    int status = data.GetInt("status");
 
                     //トラッキングのためのログ送信
                     if (success)
@@ -768,8 +768,8 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
-                    int rewardGold = (int)data.GetInt("rewardGold");
+                    int status = data.GetInt("status");
+                    int rewardGold = data.GetInt("rewardGold");
 
                     ////トラッキングのためのログ送信
                     if (success)
@@ -812,8 +812,8 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
-                    int rewardGold = (int)data.GetInt("rewardGold");
+                    int status = data.GetInt("status");
+                    int rewardGold = data.GetInt("rewardGold");
 
                     ////トラッキングのためのログ送信
                     if (success)

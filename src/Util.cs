@@ -953,12 +953,12 @@ public class Util
                 if (nStart < 0)
                     nStart = 0;
                 else if (nStart > nLengthSource)
-                    nStart = (int)nLengthSource;
+                    nStart = nLengthSource;
 
                 if (nLen < 0)
                     nLen = 0;
                 else if (nLen > (nLengthSource - nStart))
-                    nLen = (int)(nLengthSource - nStart);
+                    nLen = nLengthSource - nStart;
 
                 #endregion
 
