@@ -621,9 +621,7 @@ public class Unit : Entity
 
         // Each grade the material is above the base adds 25, capped at 100. The same grade gives
         // 50, one grade higher gives 75, and two or more give 100.
-        int per = Mathf.Min(25 + 25 * (1 + (subUnit.GetGrade() - GetGrade())), 100);
-
-        return per;
+        return Mathf.Min(25 + 25 * (1 + (subUnit.GetGrade() - GetGrade())), 100);
     }
     #endregion
 

@@ -130,11 +130,10 @@ public class UnitSlot : LobbyUI
 		int prevLv = m_prevUnitLevel;
 		// Starts from the bar's shown value, so it is only meaningful in Exp mode where _ApplyData
 		// filled the bar.
-		float prevExp = unitExpSlider.value;
+		float currentProgress = unitExpSlider.value;
 		
 		int levelUpCount = 0;
 		
-		float currentProgress = prevExp;
 		float totalProgress = (unitItem.level - prevLv) + unitItem.GetExpPercent(unitItem.exp, unitItem.level);
 		// Ends by exact equality, which the Min clamp guarantees, or by the max-level break.
 		while(currentProgress != totalProgress) {

@@ -1180,8 +1180,7 @@ public class User {
 			// Facebook graph links are rewritten to ask for a 128x128 normal picture. Any other
 			// URL is returned unchanged.
 			if(profileURL.Contains("http://graph.facebook.com/")){
-				string url = profileURL;
-				return url.Replace("picture?type=large","picture?&height=128&type=normal&width=128");
+				return profileURL.Replace("picture?type=large","picture?&height=128&type=normal&width=128");
 			}else{ 
 				return profileURL;
 			}

@@ -883,11 +883,7 @@ public class Util
 
     public static int TextByteLength(string text)
     {
-        int returnValue = 0;
-
-        returnValue = System.Text.Encoding.UTF8.GetByteCount(text);
-
-        return returnValue;
+        return System.Text.Encoding.UTF8.GetByteCount(text);
     }
 
     public static string GetEnc64ToPlain(string a)
