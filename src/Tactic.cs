@@ -12,7 +12,7 @@ public class Tactic : Entity
 
 	public Tactic(JSONObject data = null) : base(null)
 	{
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < (int)TacticsObjectData.TacticsType.OutOfIndex; i++)
         {
             tacticLevels.Add((TacticsObjectData.TacticsType)i, new CSecureVar<int>(1));
         }
@@ -32,7 +32,7 @@ public class Tactic : Entity
 	
     public override void Init(JSONObject data)
     {
-        for (TacticsObjectData.TacticsType i = TacticsObjectData.TacticsType.energyCharge; (int)i < 7; i++)
+        for (TacticsObjectData.TacticsType i = TacticsObjectData.TacticsType.energyCharge; (int)i < (int)TacticsObjectData.TacticsType.OutOfIndex; i++)
         {
             // JSON keys are the enum names, and a missing key keeps the current level.
             if (data.Get("" + i) != null)
@@ -44,7 +44,7 @@ public class Tactic : Entity
 
     public override void Update(JSONObject data)
     {
-        for (TacticsObjectData.TacticsType i = TacticsObjectData.TacticsType.energyCharge; (int)i < 7; i++)
+        for (TacticsObjectData.TacticsType i = TacticsObjectData.TacticsType.energyCharge; (int)i < (int)TacticsObjectData.TacticsType.OutOfIndex; i++)
         {
             if (data.Get("" + i) != null)
             {

@@ -67,7 +67,7 @@ public class UnitInfoButtonUI : LobbyUI {
 	/// </summary>
 	public void OnClickButton() {
 		if(m_unitItem != null) {
-			UIMessageManager.SendUIMessage(UIMessageID.ShowLobbyPopup, new object[] { (int)UIMessageID.NONE, m_unitItem });
+			UIMessageManager.SendUIMessage(UIMessageID.ShowLobbyPopup, new object[] { (int)LobbyPopupUI.PopupType.UnitStatus, m_unitItem });
 		}
 		else {
 			SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString());

@@ -252,7 +252,7 @@ public class Util
                 break;
             case "userTactic":
                 List<int> userTactic = new List<int>();
-                for(int ut=0;ut<7;ut++)
+                for(int ut=0;ut<(int)TacticsObjectData.TacticsType.OutOfIndex;ut++)
                 {
                     userTactic.Add(ut+1);
                 }
