@@ -119,15 +119,15 @@ public class Unit : Entity
     #region Init
     public override void Init(JSONObject jsonData)
     {
-        id = (int)jsonData.GetInt("id", -1);
-        unitID = (int)jsonData.GetInt("unitId", -1);
+        id = jsonData.GetInt("id", -1);
+        unitID = jsonData.GetInt("unitId", -1);
         // isEnemy is set true only for 1001 to 1999, and false below that. IDs of 2000 or more
         // leave the previous value. It does not follow the same bounds as unitGroup.
         if (unitID < 2000)
             m_isEnemy = (unitID > 1000);
-        level = (int)jsonData.GetInt("level", 1);
-        reinforcement = (int)jsonData.GetInt("reinforcement", 0);
-        exp = (int)jsonData.GetInt("exp", 0);
+        level = jsonData.GetInt("level", 1);
+        reinforcement = jsonData.GetInt("reinforcement", 0);
+        exp = jsonData.GetInt("exp", 0);
         // A missing "lastUsed" defaults to one hour before now, which makes RemainTime start at
         // about 0. ParseExact throws FormatException if the string is not in exactly
         // yyyyMMddHHmmss form.
@@ -146,29 +146,29 @@ public class Unit : Entity
     {
         if (jsonData.Get("id") != null)
         {
-            id = (int)jsonData.GetInt("id");
+            id = jsonData.GetInt("id");
         }
 
         if (jsonData.Get("unitId") != null)
         {
-            unitID = (int)jsonData.GetInt("unitId");
+            unitID = jsonData.GetInt("unitId");
             if (unitID < 2000)
                 m_isEnemy = (unitID > 1000);
         }
 
         if (jsonData.Get("level") != null)
         {
-            level = (int)jsonData.GetInt("level");
+            level = jsonData.GetInt("level");
         }
 
         if (jsonData.Get("reinforcement") != null)
         {
-            reinforcement = (int)jsonData.GetInt("reinforcement");
+            reinforcement = jsonData.GetInt("reinforcement");
         }
 
         if (jsonData.Get("exp") != null)
         {
-            exp = (int)jsonData.GetInt("exp");
+            exp = jsonData.GetInt("exp");
         }
 
         if (jsonData.Get("lastUsed") != null)
@@ -486,19 +486,19 @@ public class Unit : Entity
     public int GetSellPrice(int targetLevel)
     {
         float basePrice = 100;      //基託価格
-        float addPrice = 1;       //ゴールド引き上げ率(％)
+        float priceRate = 1;       //ゴールド引き上げ率(％)
         switch (GetGrade())
         {
-            case 1: basePrice = 100; addPrice = 1.1f; break;
-            case 2: basePrice = 150; addPrice = 1.1f; break;
-            case 3: basePrice = 200; addPrice = 1.1f; break;
-            case 4: basePrice = 300; addPrice = 1.1f; break;
-            case 5: basePrice = 400; addPrice = 1.1f; break;
-            case 6: basePrice = 500; addPrice = 1.2f; break;
+            case 1: basePrice = 100; priceRate = 1.1f; break;
+            case 2: basePrice = 150; priceRate = 1.1f; break;
+            case 3: basePrice = 200; priceRate = 1.1f; break;
+            case 4: basePrice = 300; priceRate = 1.1f; break;
+            case 5: basePrice = 400; priceRate = 1.1f; break;
+            case 6: basePrice = 500; priceRate = 1.2f; break;
         }
-        // This is basePrice plus addPrice times basePrice per level above 1. Grade 2 at level 3
+        // This is basePrice plus priceRate times basePrice per level above 1. Grade 2 at level 3
         // gives 150 + 1.1 * 150 * 2 = 480. A grade outside 1 to 6 keeps 100 and 1.
-        return Mathf.FloorToInt(basePrice + addPrice * basePrice * (targetLevel - 1));
+        return Mathf.FloorToInt(basePrice + priceRate * basePrice * (targetLevel - 1));
     }
 
     public int GetDemandingExp() { return GetDemandingExp(level); }
@@ -521,9 +521,9 @@ public class Unit : Entity
     /// </summary>
     public float GetExpPercent(float targetExp, int targetLevel)
     {
-        float exp = GetDemandingExp(targetLevel);
-        float befExp = GetDemandingExp(targetLevel - 1);
-        float expPercent = (targetExp - befExp) / (exp - befExp);
+        float levelEndExp = GetDemandingExp(targetLevel);
+        float levelStartExp = GetDemandingExp(targetLevel - 1);
+        float expPercent = (targetExp - levelStartExp) / (levelEndExp - levelStartExp);
         expPercent = Mathf.Clamp(expPercent, 0, 1);
         return expPercent;
     }
@@ -558,39 +558,39 @@ public class Unit : Entity
         // This is the exp given when this unit is consumed as material. The grade argument is the
         // base unit's grade. SupportM falls through to the default table, and only SupportL uses
         // the larger one. A grade 3 material with no exp gives 6000.
-        int exp = 0;
+        int mixExp = 0;
         switch (GetUnitType())
         {
             case UnitData.UnitType.SupportM:
             default:
                 switch (GetGrade())
                 {
-                    case 6: exp = 60000; break;
-                    case 5: exp = 30000; break;
-                    case 4: exp = 15000; break;
-                    case 3: exp = 6000; break;
-                    case 2: exp = 2000; break;
-                    case 1: exp = 1000; break;
+                    case 6: mixExp = 60000; break;
+                    case 5: mixExp = 30000; break;
+                    case 4: mixExp = 15000; break;
+                    case 3: mixExp = 6000; break;
+                    case 2: mixExp = 2000; break;
+                    case 1: mixExp = 1000; break;
                 }
                 break;
 
             case UnitData.UnitType.SupportL:
                 switch (GetGrade())
                 {
-                    case 6: exp = 250000; break;
-                    case 5: exp = 100000; break;
-                    case 4: exp = 70000; break;
-                    case 3: exp = 30000; break;
-                    case 2: exp = 12000; break;
-                    case 1: exp = 6000; break;
+                    case 6: mixExp = 250000; break;
+                    case 5: mixExp = 100000; break;
+                    case 4: mixExp = 70000; break;
+                    case 3: mixExp = 30000; break;
+                    case 2: mixExp = 12000; break;
+                    case 1: mixExp = 6000; break;
                 }
                 break;
         }
 
         // The material's own exp carries over at 90%. The rate drops 10 points for each grade the
         // base is above this unit, and it is never raised when the base is lower.
-        exp += Mathf.FloorToInt(this.exp * (0.9f - (0.1f * Mathf.Max(0, grade - GetGrade()))));
-        return exp;
+        mixExp += Mathf.FloorToInt(this.exp * (0.9f - (0.1f * Mathf.Max(0, grade - GetGrade()))));
+        return mixExp;
     }
 
     /// <summary>
@@ -621,9 +621,7 @@ public class Unit : Entity
 
         // Each grade the material is above the base adds 25, capped at 100. The same grade gives
         // 50, one grade higher gives 75, and two or more give 100.
-        int per = Mathf.Min(25 + 25 * (1 + (subUnit.GetGrade() - GetGrade())), 100);
-
-        return per;
+        return Mathf.Min(25 + 25 * (1 + (subUnit.GetGrade() - GetGrade())), 100);
     }
     #endregion
 
@@ -688,7 +686,7 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
+                    int status = data.GetInt("status");
 
                     //トラッキングのためのログ送信
                     if (success)
@@ -723,7 +721,7 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
+                    int status = data.GetInt("status");
 
                     //トラッキングのためのログ送信
                     if (success)
@@ -768,8 +766,8 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
-                    int rewardGold = (int)data.GetInt("rewardGold");
+                    int status = data.GetInt("status");
+                    int rewardGold = data.GetInt("rewardGold");
 
                     ////トラッキングのためのログ送信
                     if (success)
@@ -812,8 +810,8 @@ public class Unit : Entity
                 if (httpStatus == HttpManager.HttpStatus.Ok)
                 {
                     bool success = data.GetBoolean("success");
-                    int status = (int)data.GetInt("status");
-                    int rewardGold = (int)data.GetInt("rewardGold");
+                    int status = data.GetInt("status");
+                    int rewardGold = data.GetInt("rewardGold");
 
                     ////トラッキングのためのログ送信
                     if (success)
