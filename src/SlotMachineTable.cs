@@ -70,11 +70,11 @@ public class SlotMachineTable : CSVParser
 				}
 			}
 
-			SolmeVia.SlotData productData = new SolmeVia.SlotData(id, displayUnitId ,name, minGrade, maxGrade, slotCount, priceType, priceValue);
+			SolmeVia.SlotData slotData = new SolmeVia.SlotData(id, displayUnitId ,name, minGrade, maxGrade, slotCount, priceType, priceValue);
 			
 			// Dictionary.Add throws on a repeated id, and entries with no id all share -1, so a
 			// second one throws too.
-			s_itemDataList.Add(id,productData);
+			s_itemDataList.Add(id,slotData);
 		}
 	}
 	

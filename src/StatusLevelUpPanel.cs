@@ -52,7 +52,7 @@ public class StatusLevelUpPanel : LobbyUI
 	public SkeletonAnimation showEffect;
 
 	private bool m_isShow = false;
-	private float m_isShowTimer = 0f;
+	private float m_showTimer = 0f;
 	private bool m_isShowAnimate = false;
 
 	private bool m_calc = false;
@@ -101,7 +101,7 @@ public class StatusLevelUpPanel : LobbyUI
 		gameObject.SetActive(true);
 
 		PrefixPlaySpeed = 1f;
-		m_isShowTimer = 0f;
+		m_showTimer = 0f;
 		m_levelUpCount = 0;
 		
 		m_currentProgress = 0f;
@@ -153,18 +153,18 @@ public class StatusLevelUpPanel : LobbyUI
 	void Update()
 	{
 		if(m_isShow && m_calc) {
-			m_isShowTimer += Time.deltaTime * m_prefixPlaySpeed;
-			if(m_isShowTimer < showTime) {
+			m_showTimer += Time.deltaTime * m_prefixPlaySpeed;
+			if(m_showTimer < showTime) {
 				// 70% of showTime grows the scale 0 to 1.1, the last 30% settles 1.1 back to 1. At
 				// showTime 0.4 the overshoot peaks at 0.28 s.
 				float t = showTime * 0.7f;
 				float ratio = 0f;
 				
-				if(m_isShowTimer < t) {
-					ratio = Ease.sineIn(m_isShowTimer / t);
+				if(m_showTimer < t) {
+					ratio = Ease.sineIn(m_showTimer / t);
 					cachedTransform.localScale = Vector3.one * 1.1f * ratio;
 				} else {
-					ratio = Ease.sineOut((m_isShowTimer - t) / (showTime - t));
+					ratio = Ease.sineOut((m_showTimer - t) / (showTime - t));
 					cachedTransform.localScale = Vector3.one * (1.1f * (1 - ratio) + ratio);
 				}
 			} else {

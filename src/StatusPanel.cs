@@ -33,8 +33,8 @@ public class StatusPanel : LobbyUI
 	
 	public SkeletonAnimation showEffect;
 
-	private float showTimer = 0f;
-	private bool isShowEffect = false;
+	private float fadeTimer = 0f;
+	private bool isFading = false;
 	
 	private bool isShowCaptainStatus = false;
 	private bool changeValue = false;
@@ -70,8 +70,8 @@ public class StatusPanel : LobbyUI
 			showEffect.state.SetAnimation(0, "animation", false);
 		}
 		
-		isShowEffect = false;
-		showTimer = 0f;
+		isFading = false;
+		fadeTimer = 0f;
 		isShowCaptainStatus = false;
 		changeValue = false;
 	}
@@ -88,8 +88,8 @@ public class StatusPanel : LobbyUI
 		}
 		
 		m_unitItem = null;
-		isShowEffect = false;
-		showTimer = 0f;
+		isFading = false;
+		fadeTimer = 0f;
 		isShowCaptainStatus = false;
 		changeValue = false;
 	}
@@ -156,17 +156,17 @@ public class StatusPanel : LobbyUI
 	{
 		if(m_unitItem != null && m_unitItem == User.myInfo.equipSlot.unitSlots[0]) {
 			// Timer runs at double speed: 3 units of wait is 1.5 s, each 0.5 fade half is 0.25 s.
-			showTimer += Time.deltaTime * 2f;
-			if(isShowEffect) {
-				if(showTimer > 1f) {
-					showTimer = 0f;
-					isShowEffect = false;
+			fadeTimer += Time.deltaTime * 2f;
+			if(isFading) {
+				if(fadeTimer > 1f) {
+					fadeTimer = 0f;
+					isFading = false;
 					unitAttack.alpha = 1;
 					unitHP.alpha = 1;
-				} else if(showTimer > 0.5f) {
+				} else if(fadeTimer > 0.5f) {
 					// Second half fades back from 0.2 to 1 alpha; the text swaps once at the
 					// darkest point via changeValue.
-					float ratio = (showTimer - 0.5f) / 0.5f;
+					float ratio = (fadeTimer - 0.5f) / 0.5f;
 					unitAttack.alpha = 1 * ratio + 0.2f * (1 - ratio);
 					unitHP.alpha = 1 * ratio + 0.2f * (1 - ratio);
 					if(changeValue) {
@@ -181,14 +181,14 @@ public class StatusPanel : LobbyUI
 						}
 					}
 				} else {
-					float ratio = showTimer / 0.5f;
+					float ratio = fadeTimer / 0.5f;
 					unitAttack.alpha = 1 * (1 - ratio) + 0.2f * ratio;
 					unitHP.alpha = 1 * (1 - ratio) + 0.2f * ratio;
 				}
 			} else {
-				if(showTimer > 3f) {
-					showTimer = 0f;
-					isShowEffect = true;
+				if(fadeTimer > 3f) {
+					fadeTimer = 0f;
+					isFading = true;
 					// Flips between plain and leader values every cycle.
 					isShowCaptainStatus = !isShowCaptainStatus;
 					changeValue = true;

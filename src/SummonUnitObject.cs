@@ -61,41 +61,41 @@ public class SummonUnitObject : UnitObject
 	
 		// This value goes into the last SetBaseData argument; the type sets a base of 4 to 6
 		// points.
-		float HP = 0;
+		float superArmorTime = 0;
 		switch (m_unitItem.GetUnitType())
 		{
 			case UnitData.UnitType.Attack:
-				HP = 4;
+				superArmorTime = 4;
 				break;
 			case UnitData.UnitType.Balance:
-				HP = 5;
+				superArmorTime = 5;
 				break;
 			case UnitData.UnitType.Defense:
-				HP = 6;
+				superArmorTime = 6;
 				break;
 			case UnitData.UnitType.Range:
-				HP = 4;
+				superArmorTime = 4;
 				break;
 			case UnitData.UnitType.Speed:
-				HP = 4;
+				superArmorTime = 4;
 				break;
 			case UnitData.UnitType.Special:
-				HP = 6;
+				superArmorTime = 6;
 				break;
 			case UnitData.UnitType.Summon:
-				HP = 6;
+				superArmorTime = 6;
 				break;
 		}
 		// Units with an attack range under 5 get 40% more, and each grade adds 0.5: a Defense unit
 		// at range 3, grade 2 gives 6 * 1.4 + 1 = 9.4.
 		if (m_unitItem.GetAttackRange() < 5.0f)
-			HP *= 1.4f;
-		HP += m_unitItem.GetGrade() * 0.5f;
+			superArmorTime *= 1.4f;
+		superArmorTime += m_unitItem.GetGrade() * 0.5f;
 
 		//======
 		UnitObjectData data = new UnitObjectData();
 		data.SetBaseData(unit.level, unit.GetHitPoint(), unit.GetAttack(), unit.GetAttackSpeed(), unit.GetAttackRange(), unit.GetAttackAreaRange(), unit.GetSpecialAttackRate(), unit.GetSpecialAttack(),
-		                 unit.GetSpecialAttackRange(), unit.GetSpecialAttackAreaRange(), unit.GetMoveSpeed(), HP);
+		                 unit.GetSpecialAttackRange(), unit.GetSpecialAttackAreaRange(), unit.GetMoveSpeed(), superArmorTime);
 		SetObjectData(data);
 
 		shadowTransform.localScale = Vector3.one * ((6 + 2 * unit.GetSize())/ 10f);
@@ -104,9 +104,9 @@ public class SummonUnitObject : UnitObject
 		// normal attack, the others the special attack.
 		for (int i = 0;i < 3;i++)
 		{
-			string resGradeStr = i == 0 ? "Weapon" : string.Format("Weapon{0}",i);
+			string weaponName = i == 0 ? "Weapon" : string.Format("Weapon{0}",i);
 			GameObject weaponObject;
-			weaponObject =ResourcesManager.CreateWeapon(unitItem, resGradeStr);
+			weaponObject =ResourcesManager.CreateWeapon(unitItem, weaponName);
 			if(weaponObject != null)
 			{
 				// A null entry is kept for a missing weapon so weapons[i] stays aligned with slot

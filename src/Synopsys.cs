@@ -20,7 +20,7 @@ public class Synopsys : MonoBehaviour
 
 	private static SynopsysScene currentScene = SynopsysScene.OutOfIndex;
 	public static bool showSynopsys = false;
-	private static SceneManager.SceneType sceneNumber;
+	private static SceneManager.SceneType sceneType;
 
 	public static void StartSynopsys()
 	{
@@ -33,22 +33,22 @@ public class Synopsys : MonoBehaviour
 		{
 		case SynopsysScene.Scene1:
 		case SynopsysScene.Scene5:
-			sceneNumber = SceneManager.SceneType.Synopsys0;
+			sceneType = SceneManager.SceneType.Synopsys0;
 			break;
 		case SynopsysScene.Scene2:
-			sceneNumber = SceneManager.SceneType.Synopsys1;
+			sceneType = SceneManager.SceneType.Synopsys1;
 			break;
 		case SynopsysScene.Scene4:
-			sceneNumber = SceneManager.SceneType.Synopsys2;
+			sceneType = SceneManager.SceneType.Synopsys2;
 			break;
 		case SynopsysScene.Scene6:
-			sceneNumber = SceneManager.SceneType.Synopsys3;
+			sceneType = SceneManager.SceneType.Synopsys3;
 			break;
 		}
 
 
 		showSynopsys = true;
-		SceneManager.LoadScene(sceneNumber, SceneManager.ScreenEffectType.FadeInOut);
+		SceneManager.LoadScene(sceneType, SceneManager.ScreenEffectType.FadeInOut);
 	}
 
 	public static void NextSynopsys()
@@ -89,21 +89,21 @@ public class Synopsys : MonoBehaviour
 			{
 			case SynopsysScene.Scene1:
 			case SynopsysScene.Scene5:
-				sceneNumber = SceneManager.SceneType.Synopsys0;
+				sceneType = SceneManager.SceneType.Synopsys0;
 				break;
 			case SynopsysScene.Scene2:
-				sceneNumber = SceneManager.SceneType.Synopsys1;
+				sceneType = SceneManager.SceneType.Synopsys1;
 				break;
 			case SynopsysScene.Scene4:
 				SoundManager.instance.PlayBgm(SoundManager.SoundType.bgm, SoundManager.bgmSoundName.synopsis_bgm.ToString());
-				sceneNumber = SceneManager.SceneType.Synopsys2;
+				sceneType = SceneManager.SceneType.Synopsys2;
 				break;
 			case SynopsysScene.Scene6:
-				sceneNumber = SceneManager.SceneType.Synopsys3;
+				sceneType = SceneManager.SceneType.Synopsys3;
 				break;
 			}
 
-			if (SceneManager.LoadScene(sceneNumber, SceneManager.ScreenEffectType.FadeInOut))
+			if (SceneManager.LoadScene(sceneType, SceneManager.ScreenEffectType.FadeInOut))
 			{
 				currentScene = nextScene;
 			}

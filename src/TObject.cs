@@ -276,14 +276,14 @@ public class TObject : baseObject
 		}
 	}
 
-	public override void SetTimeScale(float time)
+	public override void SetTimeScale(float timeScale)
 	{
-		base.SetTimeScale(time);
+		base.SetTimeScale(timeScale);
 
-		modelAnimationManager.SetTimeScale(time);
+		modelAnimationManager.SetTimeScale(timeScale);
 		if (subModelAnimationManager != null)
 		{
-			subModelAnimationManager.SetTimeScale(time);
+			subModelAnimationManager.SetTimeScale(timeScale);
 		}
 
 		// Only thrown weapons follow the owner's time scale.
@@ -293,7 +293,7 @@ public class TObject : baseObject
 			{
 				if (weapons[i].weaponType == WeaponObject.WeaponType.Throw)
 				{
-					weapons[i].SetTimeScale(time);
+					weapons[i].SetTimeScale(timeScale);
 				}
 			}
 		}

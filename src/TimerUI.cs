@@ -15,9 +15,9 @@ public class TimerUI : MonoBehaviour
 
     private bool m_isChangeValue;
     public bool IsChangeValue { get { return m_isChangeValue; } }
-    private float m_gameFinissIncreaseNumberAnimationTime = 0.7f;
-    private float m_gameFinissIncreaseNumberAnimationTimer = 0;
-    public float GameFinissIncreaseNumberAnimationTime { get { return m_gameFinissIncreaseNumberAnimationTime; } set { m_gameFinissIncreaseNumberAnimationTime = value; } }
+    private float m_changeAnimationTime = 0.7f;
+    private float m_changeAnimationTimer = 0;
+    public float GameFinissIncreaseNumberAnimationTime { get { return m_changeAnimationTime; } set { m_changeAnimationTime = value; } }
 
     private float m_prefixPlaySpeed = 1f;
     public float PrefixPlaySpeed { set { m_prefixPlaySpeed = value; } }
@@ -36,14 +36,14 @@ public class TimerUI : MonoBehaviour
         {
             if (m_isChangeValue)
             {
-                if (m_gameFinissIncreaseNumberAnimationTimer == 0f)
+                if (m_changeAnimationTimer == 0f)
                 {
-                    m_gameFinissIncreaseNumberAnimationTimer += Time.deltaTime * m_prefixPlaySpeed;
+                    m_changeAnimationTimer += Time.deltaTime * m_prefixPlaySpeed;
                 }
-                else if (m_gameFinissIncreaseNumberAnimationTimer < m_gameFinissIncreaseNumberAnimationTime)
+                else if (m_changeAnimationTimer < m_changeAnimationTime)
                 {
-                    m_gameFinissIncreaseNumberAnimationTimer += Time.deltaTime * m_prefixPlaySpeed;
-                    float percent = m_gameFinissIncreaseNumberAnimationTimer / m_gameFinissIncreaseNumberAnimationTime;
+                    m_changeAnimationTimer += Time.deltaTime * m_prefixPlaySpeed;
+                    float percent = m_changeAnimationTimer / m_changeAnimationTime;
 
                     if (percent > 1)
                     {
@@ -107,7 +107,7 @@ public class TimerUI : MonoBehaviour
         nextValue = value;
         prevValue = currentValue;
         m_isChangeValue = true;
-        m_gameFinissIncreaseNumberAnimationTimer = 0f;
+        m_changeAnimationTimer = 0f;
         m_isPlaying = true;
 
         
@@ -129,13 +129,13 @@ public class TimerUI : MonoBehaviour
         nextValue = value;
         prevValue = currentValue;
         m_isChangeValue = true;
-        m_gameFinissIncreaseNumberAnimationTimer = 0f;
-        m_gameFinissIncreaseNumberAnimationTime = time;
+        m_changeAnimationTimer = 0f;
+        m_changeAnimationTime = time;
         m_isPlaying = true;
     }
     public void SetAnimationTime(float time)
     {
-        m_gameFinissIncreaseNumberAnimationTime = time;
+        m_changeAnimationTime = time;
     }
     public void ResetText()
     {
@@ -152,32 +152,32 @@ public class TimerUI : MonoBehaviour
     /// </summary>
     public void setTimerUI()
     {
-        int collecCount = (int)Mathf.FloorToInt(currentValue);
+        int totalSeconds = (int)Mathf.FloorToInt(currentValue);
 
-        int collecHour = 0, collecMinute = 0, collecSecond = 0, collecMillieSecond = 0;
+        int hours = 0, minutes = 0, seconds = 0, hundredths = 0;
 
         if (hourLabel != null)
         {
-            collecHour = (int)Mathf.FloorToInt((collecCount / 60) / 60);
-            hourLabel.text = string.Format(@"{0:d2}", collecHour);
+            hours = (int)Mathf.FloorToInt((totalSeconds / 60) / 60);
+            hourLabel.text = string.Format(@"{0:d2}", hours);
         }
 
         if (minuteLabel != null)
         {
-            collecMinute = (int)Mathf.FloorToInt((collecCount - collecHour * 60 * 60) / 60);
-            minuteLabel.text = string.Format(@"{0:d2}", collecMinute);
+            minutes = (int)Mathf.FloorToInt((totalSeconds - hours * 60 * 60) / 60);
+            minuteLabel.text = string.Format(@"{0:d2}", minutes);
         }
 
         if (secondLabel != null)
         {
-            collecSecond = (int)Mathf.FloorToInt(collecCount - collecHour * 60 * 60 - collecMinute * 60);
-            secondLabel.text = string.Format(@"{0:d2}", collecSecond);
+            seconds = (int)Mathf.FloorToInt(totalSeconds - hours * 60 * 60 - minutes * 60);
+            secondLabel.text = string.Format(@"{0:d2}", seconds);
         }
 
         if (msLabel != null)
         {
-            collecMillieSecond = (int)Mathf.FloorToInt(currentValue * 100) % 100;
-            msLabel.text = string.Format(@"{0:d2}", collecMillieSecond);
+            hundredths = (int)Mathf.FloorToInt(currentValue * 100) % 100;
+            msLabel.text = string.Format(@"{0:d2}", hundredths);
         }
     }
 }

@@ -34,8 +34,8 @@ public class TowerObject : TObject
         // The lift is built once and reused on later calls.
         if(m_liftSkeleton == null)
         {
-            GameObject prefabPath = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Tower, "Tower/lift/lift");
-            GameObject go = Instantiate(prefabPath) as GameObject;
+            GameObject liftPrefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Tower, "Tower/lift/lift");
+            GameObject go = Instantiate(liftPrefab) as GameObject;
             m_liftTransform = go.transform;
             m_liftTransform.parent = cachedTransform;
             m_liftTransform.localScale = Vector3.one;
@@ -189,11 +189,11 @@ public class TowerObject : TObject
         
         if (prefab)
         {
-            GameObject dummy = Instantiate(prefab) as GameObject;
+            GameObject targetAreaObject = Instantiate(prefab) as GameObject;
 
-            if (dummy != null)
+            if (targetAreaObject != null)
             {
-                m_targetArea = dummy.GetComponent<TargetArea>();
+                m_targetArea = targetAreaObject.GetComponent<TargetArea>();
                 if (m_targetArea != null)
                 {
                     m_targetArea.transform.parent = modelTransform;
@@ -314,11 +314,11 @@ public class TowerObject : TObject
 
             // Shuffling before taking the first four spreads hits randomly when more than four
             // units are in range.
-            var CloseBUnit = Util.Shuffle<TObject>(targetArea.targetUnits.ToArray());
+            var targetUnits = Util.Shuffle<TObject>(targetArea.targetUnits.ToArray());
             
-            for (int i = 0; i < CloseBUnit.Length && i < 4; i++)
+            for (int i = 0; i < targetUnits.Length && i < 4; i++)
             {
-                CloseBUnit[i].OnDamage(m_rider.unitObjData.attack, false);
+                targetUnits[i].OnDamage(m_rider.unitObjData.attack, false);
             }
         }
     }
@@ -342,7 +342,7 @@ public class TowerObject : TObject
         {
 
 
-            TObject[] CloseBUnit = Util.Shuffle<TObject>(targetArea.targetUnits.ToArray());
+            TObject[] targetUnits = Util.Shuffle<TObject>(targetArea.targetUnits.ToArray());
             var attackType = UnitData.AttackType.Nomal;
             float attackValue = 0;
             float attackTime = 0;
@@ -366,23 +366,23 @@ public class TowerObject : TObject
             }
             int i=0;
             // The loop caps at four targets; array slots may be null and are skipped.
-            for (; i < CloseBUnit.Length && i < 4; i++)
+            for (; i < targetUnits.Length && i < 4; i++)
             {
-                if(CloseBUnit[i]!=null)
+                if(targetUnits[i]!=null)
                 {
 
-                    CloseBUnit[i].OnDamage(damage, false);
+                    targetUnits[i].OnDamage(damage, false);
 
                     switch (attackType)
                     {
                         case UnitData.AttackType.Slow:
                             {
-                                CloseBUnit[i].StartSlow(attackTime, attackValue);
+                                targetUnits[i].StartSlow(attackTime, attackValue);
                                 break;
                             }
                         case UnitData.AttackType.Fire:
                             {
-                                CloseBUnit[i].StartBurn(attackTime, attackValue);
+                                targetUnits[i].StartBurn(attackTime, attackValue);
                                 break;
                             }
                     }
@@ -391,24 +391,24 @@ public class TowerObject : TObject
             yield return new WaitForSeconds(time);
             // Each pass restarts at index 0, so every pass hits the same first four targets.
             i = 0;
-            for (; i < CloseBUnit.Length && i < 4; i++)
+            for (; i < targetUnits.Length && i < 4; i++)
             {
-                if (CloseBUnit[i] != null)
+                if (targetUnits[i] != null)
                 {
 
-                    CloseBUnit[i].OnDamage(damage, false);
+                    targetUnits[i].OnDamage(damage, false);
 
                    
                     switch (attackType)
                     {
                         case UnitData.AttackType.Slow:
                             {
-                                CloseBUnit[i].StartSlow(attackTime, attackValue);
+                                targetUnits[i].StartSlow(attackTime, attackValue);
                                 break;
                             }
                         case UnitData.AttackType.Fire:
                             {
-                                CloseBUnit[i].StartBurn(attackTime, attackValue);
+                                targetUnits[i].StartBurn(attackTime, attackValue);
                                 break;
                             }
                     }
@@ -416,24 +416,24 @@ public class TowerObject : TObject
             }
             yield return new WaitForSeconds(time);
             i = 0;
-            for (; i < CloseBUnit.Length && i < 4; i++)
+            for (; i < targetUnits.Length && i < 4; i++)
             {
-                if (CloseBUnit[i] != null)
+                if (targetUnits[i] != null)
                 {
 
-                    CloseBUnit[i].OnDamage(damage, false);
+                    targetUnits[i].OnDamage(damage, false);
 
                     
                     switch (attackType)
                     {
                         case UnitData.AttackType.Slow:
                             {
-                                CloseBUnit[i].StartSlow(attackTime, attackValue);
+                                targetUnits[i].StartSlow(attackTime, attackValue);
                                 break;
                             }
                         case UnitData.AttackType.Fire:
                             {
-                                CloseBUnit[i].StartBurn(attackTime, attackValue);
+                                targetUnits[i].StartBurn(attackTime, attackValue);
                                 break;
                             }
                     }

@@ -161,11 +161,11 @@ public class UnitCreateButton : MonoBehaviour {
         }
     }
 
-    private void UpdateButtonCoolTIme(float time)
+    private void UpdateButtonCoolTIme(float remainingRatio)
     {
-        time = Mathf.Clamp(time, 0f, 1f);
+        remainingRatio = Mathf.Clamp(remainingRatio, 0f, 1f);
 
-        delaySlider.fillAmount = time;
+        delaySlider.fillAmount = remainingRatio;
     }
 
     private void StartCheckCoolTime()

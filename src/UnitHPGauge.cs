@@ -21,9 +21,9 @@ public class UnitHPGauge : MonoBehaviour {
     private bool m_isActive = false;
     private bool m_isShow = false;
 
-    private float m_isShowTime = 3.0f;
+    private float m_showDuration = 3.0f;
     private bool m_isShowAlphaAnimate = false;
-    private float m_isShowTimer = 0.0f;
+    private float m_showTimer = 0.0f;
     
     private float m_alpha = 0;
     private float m_alphaSpeed = 6.0f;
@@ -110,7 +110,7 @@ public class UnitHPGauge : MonoBehaviour {
     public void HideGauge()
     {
         m_isShow = false;
-        m_isShowTimer = 0;
+        m_showTimer = 0;
     }
 
     public void Hide()
@@ -123,7 +123,7 @@ public class UnitHPGauge : MonoBehaviour {
         if (m_isActive)
         {
             // One timer serves both phases and is reset on every switch between them.
-            m_isShowTimer += Time.deltaTime;
+            m_showTimer += Time.deltaTime;
 
             if (m_isShow)
             {
@@ -141,10 +141,10 @@ public class UnitHPGauge : MonoBehaviour {
                         sliderMeshs[i].material.color = sliderColor;
                     }
                 }
-                else if(m_isBoss == false && m_isShowTimer > m_isShowTime)
+                else if(m_isBoss == false && m_showTimer > m_showDuration)
                 {
                     m_isShow = false;
-                    m_isShowTimer = 0;
+                    m_showTimer = 0;
                 }
             }
             else
@@ -163,9 +163,9 @@ public class UnitHPGauge : MonoBehaviour {
                         sliderMeshs[i].material.color = sliderColor;
                     }
                 }
-                else if (m_isShowTimer > m_isShowTime)
+                else if (m_showTimer > m_showDuration)
                 {
-                    m_isShowTimer = 0;
+                    m_showTimer = 0;
                     Hide();
                 }
             }

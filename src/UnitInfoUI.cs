@@ -26,10 +26,10 @@ public class UnitInfoUI : MonoBehaviour
 
     public static void CreateUI(UnitData unitData, Transform parent, Vector3 position, int depth)
     {
-        GameObject temp = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "UI/UnitInfo");
-        if (temp != null)
+        GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "UI/UnitInfo");
+        if (prefab != null)
         {
-            GameObject infoObj = (GameObject)Object.Instantiate(temp);
+            GameObject infoObj = (GameObject)Object.Instantiate(prefab);
             infoObj.transform.parent = parent;
             infoObj.transform.localPosition = position;
             infoObj.transform.localScale = Vector3.one;
@@ -146,16 +146,16 @@ public class UnitInfoUI : MonoBehaviour
             for (int i = 0; i < grade && i < starAlignTool.AlignItems.Count; i++)
             {
                 starAlignTool.AlignItems[i].gameObject.SetActive(true);
-                UISprite temp = starAlignTool.AlignItems[i].GetComponent<UISprite>();
+                UISprite starSprite = starAlignTool.AlignItems[i].GetComponent<UISprite>();
                 
-                if(temp != null)
+                if(starSprite != null)
                 {
                     starAlignTool.AlignItems[i].GetComponent<UISprite>().spriteName = isRare ? "star_medium_red" : "star_medium";
                 }
                 else
                 {
-                    UITexture temp2 = starAlignTool.AlignItems[i].GetComponent<UITexture>();
-                    temp2.mainTexture = ResourcesManager.LoadAsset<Texture>(AssetManager.AssetBundleType.Texture, string.Format("UITexture/{0}", isRare ? "star_medium_red" : "star_medium"));
+                    UITexture starTexture = starAlignTool.AlignItems[i].GetComponent<UITexture>();
+                    starTexture.mainTexture = ResourcesManager.LoadAsset<Texture>(AssetManager.AssetBundleType.Texture, string.Format("UITexture/{0}", isRare ? "star_medium_red" : "star_medium"));
                 }
             }
             

@@ -185,8 +185,8 @@ public class UnitObject : TObject
 		// its slot as null.
 		for (int i = 0; i < 3; i++)
 		{
-			string resGradeStr = i == 0 ? "Weapon" : string.Format("Weapon{0}", i);
-			GameObject weaponObject = ResourcesManager.CreateWeapon(unitItem, resGradeStr);
+			string weaponName = i == 0 ? "Weapon" : string.Format("Weapon{0}", i);
+			GameObject weaponObject = ResourcesManager.CreateWeapon(unitItem, weaponName);
 			if (weaponObject != null)
 			{
 				weapons.Add(weaponObject.GetComponent<WeaponObject>());

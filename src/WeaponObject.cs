@@ -123,12 +123,12 @@ public class WeaponObject : baseObject
 		}
 	}
 	//BulletObject에 TimeScale전달
-	public override void SetTimeScale(float time)
+	public override void SetTimeScale(float timeScale)
 	{
-		base.SetTimeScale(time);
+		base.SetTimeScale(timeScale);
 		for(int i=0; i<bulletObjects.Length; ++i)
 		{
-			bulletObjects[i].SetTimeScale(time);
+			bulletObjects[i].SetTimeScale(timeScale);
 		}
 	}
 

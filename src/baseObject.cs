@@ -11,7 +11,7 @@ public class baseObject : MonoBehaviour
 
 	protected bool m_isPause = false;
 
-	public virtual void SetTimeScale(float time)
+	public virtual void SetTimeScale(float timeScale)
 	{
 	}
 }
