@@ -22,7 +22,7 @@ public class TimeMission : MonoBehaviour
             }
             else
             {
-                descLabel.text = string.Format(@"{0}:{1:00}", (int)Mathf.FloorToInt(second / 60f), (int)(second % 60f));
+                descLabel.text = string.Format(@"{0}:{1:00}", Mathf.FloorToInt(second / 60f), (int)(second % 60f));
             }
             m_prevSecond = second;
         }

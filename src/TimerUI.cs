@@ -152,31 +152,31 @@ public class TimerUI : MonoBehaviour
     /// </summary>
     public void setTimerUI()
     {
-        int totalSeconds = (int)Mathf.FloorToInt(currentValue);
+        int totalSeconds = Mathf.FloorToInt(currentValue);
 
         int hours = 0, minutes = 0, seconds = 0, hundredths = 0;
 
         if (hourLabel != null)
         {
-            hours = (int)Mathf.FloorToInt((totalSeconds / 60) / 60);
+            hours = Mathf.FloorToInt((totalSeconds / 60) / 60);
             hourLabel.text = string.Format(@"{0:d2}", hours);
         }
 
         if (minuteLabel != null)
         {
-            minutes = (int)Mathf.FloorToInt((totalSeconds - hours * 60 * 60) / 60);
+            minutes = Mathf.FloorToInt((totalSeconds - hours * 60 * 60) / 60);
             minuteLabel.text = string.Format(@"{0:d2}", minutes);
         }
 
         if (secondLabel != null)
         {
-            seconds = (int)Mathf.FloorToInt(totalSeconds - hours * 60 * 60 - minutes * 60);
+            seconds = Mathf.FloorToInt(totalSeconds - hours * 60 * 60 - minutes * 60);
             secondLabel.text = string.Format(@"{0:d2}", seconds);
         }
 
         if (msLabel != null)
         {
-            hundredths = (int)Mathf.FloorToInt(currentValue * 100) % 100;
+            hundredths = Mathf.FloorToInt(currentValue * 100) % 100;
             msLabel.text = string.Format(@"{0:d2}", hundredths);
         }
     }

@@ -219,7 +219,7 @@ public class WeaponObject : baseObject
 					hitPosition = targetObject.cachedTransform.position;
 					// Effect is pushed a quarter of the target's width toward the attacker's side,
 					// plus up to 0.2 jitter either way, and 100 units toward the camera on z.
-					float  xRand = ((float)targetObject.modelScale.x * 0.25f) + (float)Util.Rand(-2, 2) / 10f;
+					float  xRand = (targetObject.modelScale.x * 0.25f) + (float)Util.Rand(-2, 2) / 10f;
 					float  yRand = Mathf.Min(targetObject.modelScale.y, ownerObject.modelScale.y) * 0.5f + (float)Util.Rand(-2, 2) / 10f;
 					hitPosition.x += (targetObject.currentCamp == TObject.CampType.Player) ? xRand : -xRand;
 					hitPosition.y += yRand;
@@ -264,7 +264,7 @@ public class WeaponObject : baseObject
 					if(targetObject != null)
 					{
 						hitPosition = targetObject.cachedTransform.position;
-						float  xRand = ((float)targetObject.modelScale.x * 0.25f) + (float)Util.Rand(-2, 2) / 10f;
+						float  xRand = (targetObject.modelScale.x * 0.25f) + (float)Util.Rand(-2, 2) / 10f;
 						float  yRand = Mathf.Min(targetObject.modelScale.y, ownerObject.modelScale.y) * 0.5f + (float)Util.Rand(-2, 5) / 10f;
 						hitPosition.x += (targetObject.currentCamp == TObject.CampType.Player) ? xRand : -xRand;
 						hitPosition.y += yRand;
@@ -273,7 +273,7 @@ public class WeaponObject : baseObject
 					else if(attackAreaUnits.Count > 0)
 					{
 						hitPosition = attackAreaUnits[0].cachedTransform.position;
-						float  xRand = ((float)attackAreaUnits[0].modelScale.x * 0.25f) + (float)Util.Rand(-2, 2) / 10f;
+						float  xRand = (attackAreaUnits[0].modelScale.x * 0.25f) + (float)Util.Rand(-2, 2) / 10f;
 						float  yRand = Mathf.Min(attackAreaUnits[0].modelScale.y, ownerObject.modelScale.y) * 0.5f + (float)Util.Rand(-2, 2) / 10f;
 						hitPosition.x += (attackAreaUnits[0].currentCamp == TObject.CampType.Player) ? xRand : -xRand;
 						hitPosition.y += yRand;
