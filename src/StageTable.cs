@@ -140,7 +140,7 @@ public StageTable(){}
 			string name = string.Empty;
 			// One slot per language, indexed by the LangPack.LangType value. A language with no
 			// column keeps a null entry.
-			string[] description = new string[4];
+			string[] description = new string[(int)LangPack.LangType.OutOfIndex];
 			SoundManager.bgmSoundName bgm = SoundManager.bgmSoundName.ingame_basic;
 			StageData.VConditionType vCondition = StageData.VConditionType.Nomal;
 			int vConditionValue = 0;

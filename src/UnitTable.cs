@@ -147,8 +147,8 @@ public class UnitTable : CSVParser
             int id = -1;
             int grade = 0;
             bool isDrawUnit = true;
-            string[] nameArray = new string[4];
-            string[] descriptionArray = new string[4];
+            string[] nameArray = new string[(int)LangPack.LangType.OutOfIndex];
+            string[] descriptionArray = new string[(int)LangPack.LangType.OutOfIndex];
             int hitPoint = 0;
             UnitData.GrowthType growthType = UnitData.GrowthType.Defense;
             UnitData.AttackType attackType = UnitData.AttackType.Nomal;
