@@ -20,7 +20,7 @@ public class FBPhoto : MonoBehaviour {
 
     public void SetUserInfo(User.FriendInfo user) {
         if (m_photoRenderer != null) {
-			ImageLoader.DisplayImage (m_photoRenderer, user.GetImgURL(0), 0.5f);
+			ImageLoader.DisplayImage (m_photoRenderer, user.GetImgURL((int)User.Image_Type.FacePhoto), 0.5f);
         }
     }
 }

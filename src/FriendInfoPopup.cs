@@ -24,7 +24,7 @@ public class FriendInfoPopup : EarthKeeperPopupUI
 		base.SetPopupInfo(popupType, param);
 
 		m_friendInfo = (User.FriendInfo)param;
-		ImageLoader.DisplayImage(photo, m_friendInfo.GetImgURL(0), 0.5f);
+		ImageLoader.DisplayImage(photo, m_friendInfo.GetImgURL((int)User.Image_Type.FacePhoto), 0.5f);
 		_ApplyData();
 
 		m_friendInfo.UpdateDetailInfo((bool success) => {

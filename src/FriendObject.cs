@@ -80,7 +80,7 @@ public class FriendObject : ListObjectBase
             plusButton.isEnabled = !(friendData.friendItem.requested);
         }
 
-		ImageLoader.DisplayImage(photo, friendData.friendItem.GetImgURL(0), 0.5f);
+		ImageLoader.DisplayImage(photo, friendData.friendItem.GetImgURL((int)User.Image_Type.FacePhoto), 0.5f);
 
         if( bg != null )
         {
