@@ -155,9 +155,9 @@ public class BulletObject : baseObject
         }
     }
 
-    public override void SetTimeScale(float time)
+    public override void SetTimeScale(float timeScale)
     {
-        base.SetTimeScale(time);
+        base.SetTimeScale(timeScale);
 
         // A bullet in flight keeps its animation speed.
         if (m_currentState == BulletState.Throw)
@@ -165,7 +165,7 @@ public class BulletObject : baseObject
 
         if (spineAnimationManager != null)
         {
-            spineAnimationManager.SetTimeScale(time);
+            spineAnimationManager.SetTimeScale(timeScale);
         }
     }
 
