@@ -51,8 +51,7 @@ public class CollectTable : CSVParser  //수집 물품 테이블
         foreach (JSONObject json in datas)
         {
 		    int id = -1;
-		    // Indexed by LangPack.LangType cast to int, so the enum must have no more than four
-		    // values; unfilled languages stay null.
+		    // Indexed by LangPack.LangType cast to int; unfilled languages stay null.
 		    string[] descript = new string[(int)LangPack.LangType.OutOfIndex];
             int[] units = null;
             int reward = 10;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The ids of the messages that buttons and list rows send through UIMessageManager. NONE stays
-/// first (0): UnitInfoButtonUI sends (int)NONE as the lobby popup type, which is UnitStatus (0).
+/// The ids of the messages that buttons and list rows send through UIMessageManager.
 /// </summary>
 public enum UIMessageID
 {
