@@ -25,15 +25,6 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("FB_STANDIN_PICTURE", fbPicture);
         }
 
-        static string Logged(Action action)
-        {
-            StringWriter log = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(log);
-            try { action(); } finally { Console.SetOut(console); }
-            return log.ToString();
-        }
-
         static GameRun Started(string prefs, params string[] commands)
         {
             GameRun run = new GameRun(prefs);
@@ -98,7 +89,7 @@ namespace Game.Tests
         {
             NewProcess();
             GameRun run = new GameRun();
-            string log = Logged(() => run.RegisterGuest("Pushy"));
+            string log = GameRun.Logged(() => run.RegisterGuest("Pushy"));
             string token = "push." + SystemInfo.deviceUniqueIdentifier;
             Assert.Contains("Succeeded device id : " + token, log);
             Assert.Equal(token, PushManager.deviceToken);
@@ -110,7 +101,7 @@ namespace Game.Tests
         {
             GameRun run = new GameRun();
             ProductData p = null;
-            string log = Logged(() =>
+            string log = GameRun.Logged(() =>
             {
                 run.RegisterGuest("Tracy");
                 Application.LoadLevel("Lobby");

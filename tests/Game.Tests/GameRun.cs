@@ -70,6 +70,16 @@ namespace Game.Tests
             return Output.ToString().Substring(start);
         }
 
+        /// <summary>What the action printed to the console (the engine's Debug log).</summary>
+        public static string Logged(Action action)
+        {
+            StringWriter log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try { action(); } finally { Console.SetOut(console); }
+            return log.ToString();
+        }
+
         /// <summary>From the title: a guest signs in and registers under the nickname, ending on the lobby's main screen.</summary>
         public string RegisterGuest(string nickname)
         {

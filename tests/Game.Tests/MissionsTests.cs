@@ -65,14 +65,10 @@ namespace Game.Tests
             } };
             server.Start();
             GameRun run = new GameRun(null, server.BaseUrl + "/");
-            System.IO.StringWriter log = new System.IO.StringWriter();
-            System.IO.TextWriter console = System.Console.Out;
-            System.Console.SetOut(log);
-            try { run.RegisterGuest("NoDatas"); }
-            finally { System.Console.SetOut(console); }
+            string log = GameRun.Logged(() => run.RegisterGuest("NoDatas"));
             string notice = run.Run("tree NoticePopup(Clone)/img");
             server.Stop();
-            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.DoesNotContain("Exception", log);
             Assert.Empty(User.myInfo.events[1].datas);
             Assert.Contains("/notice/event?id=1]", notice);
         }

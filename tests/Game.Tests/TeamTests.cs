@@ -146,12 +146,8 @@ namespace Game.Tests
                 Assert.Equal("Captain", stored.FullName);
                 Assert.Contains("nameLabel \"Captain\"", run.Run("tree settingPopup"));
 
-                StringWriter log = new StringWriter();
-                TextWriter console = Console.Out;
-                Console.SetOut(log);
-                try { run.Run("click creditButton", "frames 5", "click homePageBtn", "click faceBookBtn"); }
-                finally { Console.SetOut(console); }
-                Assert.Equal(new[] { "http://", "mailto:" }, log.ToString().Split("Application.OpenURL: ").Skip(1).Select(url => url.Substring(0, 7)));
+                string log = GameRun.Logged(() => run.Run("click creditButton", "frames 5", "click homePageBtn", "click faceBookBtn"));
+                Assert.Equal(new[] { "http://", "mailto:" }, log.Split("Application.OpenURL: ").Skip(1).Select(url => url.Substring(0, 7)));
                 // The credits scroll five times faster while the text area is held.
                 UnityEngine.Transform text = run.Host.Find("CreditPopup(Clone)/text").transform;
                 float y = text.localPosition.y;
