@@ -200,10 +200,14 @@ public class ConnectErrorPopup : MonoBehaviour
             iconArea.localScale = Vector3.one * Easing.EaseInOut(1f - progress, EasingType.Cubic);
             backGround.alpha = 0.7f * (1f - progress);
 
-            // The callback runs and the popup is destroyed at 60% of the fade-out, not at its end.
+            // The popup is destroyed and the callback runs at 60% of the fade-out, not at its end.
             // The remaining fade is never drawn.
             if (progress >= 0.6)
             {
+                GameObject.Destroy(m_instance.gameObject);
+                // Cleared first, so a Show from the callback creates a fresh instance.
+                m_instance = null;
+
                 // isClickOk defaults to true, so a popup that hides by itself counts as ok, but a
                 // button-less popup has no ok action to run.
                 if (isClickOk == true)
@@ -220,10 +224,6 @@ public class ConnectErrorPopup : MonoBehaviour
                         m_noAction();
                     }
                 }
-
-                GameObject.Destroy(m_instance.gameObject);
-                // Cleared so the next Show creates a fresh instance.
-                m_instance = null;
             }
         }
     }

@@ -219,16 +219,16 @@ public class InfoPopup : MonoBehaviour
                 if (t >= 0.6)
                 {
                     Destroy(m_instance.gameObject);
+                    m_instance = null;
 
                     // The static callback fires only once the last queued message is gone, and is
-                    // cleared so it runs once.
+                    // cleared so it runs once. m_instance is cleared before it, so a popup shown
+                    // from the callback gets a fresh instance.
                     if (InfoPopup.callBack != null)
                     {
                         InfoPopup.callBack();
                         InfoPopup.callBack = null;
                     }
-
-                    m_instance = null;
                 }
             }
         }

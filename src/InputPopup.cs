@@ -158,19 +158,18 @@ public class InputPopup : MonoBehaviour
             boxArea.localScale = Vector3.one * Easing.EaseInOut(1f - t, EasingType.Cubic);
             backGround.alpha = 0.7f * (1f - t);
 
-            // The object is destroyed at 60% of the hide; the callback then runs with the stored
-            // result.
+            // The object is destroyed at 60% of the hide and m_instance cleared, so a popup shown
+            // from the callback gets a fresh instance; the callback then runs with the stored result.
             if (t >= 0.6)
             {
                 Destroy(m_instance.gameObject);
+                m_instance = null;
 
                 if (_callBack != null)
                 {
-                    _callBack(m_instance._isOK);
+                    _callBack(_isOK);
                     _callBack = null;
                 }
-
-                m_instance = null;
             }
         }
     }

@@ -239,15 +239,15 @@ public class NoticePopup : MonoBehaviour {
             }
             else if (animPercent >= 0.6)
             {
-                // The callback fires once and is cleared. Clearing m_instance makes the next
-                // ShowPopup create a fresh popup.
+                // The callback fires once and is cleared. m_instance is cleared before it, so a
+                // ShowPopup from the callback creates a fresh popup.
                 Destroy(m_instance.gameObject);
+                m_instance = null;
                 if (callBack != null)
                 {
                     callBack();
                     callBack = null;
                 }
-                m_instance = null;
             }
         }
     }

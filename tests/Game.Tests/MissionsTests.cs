@@ -171,5 +171,17 @@ namespace Game.Tests
             again.Run("frames 150", "click NoticePopup(Clone)/closeBtn", "frames 30");
             Assert.DoesNotContain("  NoticePopup(Clone)", again.Run("tree"));
         }
+
+        [Fact]
+        public void ANoticeShownByTheClosingNoticesCallbackOpens()
+        {
+            GameRun run = new GameRun();
+            run.Host.Start("Lobby");
+            run.Run("frames 60");
+            NoticePopup.ShowPopup(1, Config.BASE_URL + "/notice/event?id=1");
+            NoticePopup.callBack = () => NoticePopup.ShowPopup(2, Config.BASE_URL + "/notice/event?id=2");
+            run.Run("frames 60", "click NoticePopup(Clone)/closeBtn", "frames 30");
+            Assert.Contains("/notice/event?id=2]", run.Run("tree NoticePopup(Clone)/img"));
+        }
     }
 }

@@ -54,5 +54,15 @@ namespace Game.Tests
             }
             finally { late.Stop(); }
         }
+
+        [Fact]
+        public void AnErrorShownByTheRetryItselfStaysOnScreen()
+        {
+            GameRun run = new GameRun(null, "http://127.0.0.1:" + GameServer.Server.FreePort() + "/");
+            run.Host.Start("Lobby");
+            run.Run("frames 30");
+            ConnectErrorPopup.ShowRetryPopup(() => ConnectErrorPopup.Show("second"));
+            Assert.Contains("descLabel \"second\"", run.Run("click okBtn", "frames 50", "tree ConnectErrorPopup(Clone)"));
+        }
     }
 }
